@@ -1,0 +1,6 @@
+using Prism.Events;
+
+namespace QuadaVan.Common.Events
+{
+    public class AddViewModelErrorEvent : PubSubEvent<ViewModelError> { }
+}

@@ -1,0 +1,5 @@
+using Prism.Events;
+namespace QuadaVan.Common.Events
+{
+    public class RemoveViewModelErrorEvent : PubSubEvent<ViewModelError> { }
+}

@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using Autodesk.Revit.DB;
+using QuadaVan.Common.Filtering.Interfaces;
+using System.Linq;
+
+namespace QuadaVan.Common.Filtering.Implementations
+{
+    public class MultiCompositeElementFilter : IMultiCompositionFilter<Element>
+    {
+        public string Name { get; set; }
+
+        public string Guid { get; set; }
+
+        public List<ICompositionFilter<Element>> Filters { get; set; } = new List<ICompositionFilter<Element>>();
+
+        public bool Belongs(Element item)
+        {
+            return Filters.All(f => f.Belongs(item));
+        }
+
+        public void Reset()
+        {
+            Filters?.ForEach(f => f.Reset());
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace QuadaVan.Common.Filtering.Model
+{
+  public enum FilterBooleanOperation
+  {
+    And,
+    Or
+  }
+}

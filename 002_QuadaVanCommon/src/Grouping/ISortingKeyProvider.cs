@@ -1,0 +1,9 @@
+using System.Data.SqlClient;
+
+namespace QuadaVan.Common.Grouping
+{
+  public interface ISortingKeyProvider<T>:IKeyProvider<T>
+  {
+    SortOrder Order { get; set; }
+  }
+}

@@ -1,0 +1,11 @@
+namespace QuadaVan.Common.Model
+{
+    public class DisplayModel<T>:DisplayModel
+    {
+        public DisplayModel(string id, string name, T value):base(id, name)
+        {
+            Value = value;
+        }
+        public T Value { get; set; }
+    }
+}

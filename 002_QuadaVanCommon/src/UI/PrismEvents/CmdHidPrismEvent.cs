@@ -1,0 +1,12 @@
+using Prism.Events;
+
+namespace QuadaVan.Common.UI.PrismEvents
+{
+    public class HideEvent : PubSubEvent
+    {
+    }
+
+    public class ShowEvent : PubSubEvent
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace QuadaVan.CommonControls
+{
+    public class CommonControlsHack
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace QuadaVan.CommonControls.UI.RepositoriesUI.RepositoryPath.ModelView
+{
+    public interface IBrowseForItem
+    {
+        string Browse(string previousPath);
+    }
+}

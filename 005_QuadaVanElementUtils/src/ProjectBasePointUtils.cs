@@ -1,0 +1,29 @@
+using System.Linq;
+
+using Autodesk.Revit.DB;
+
+namespace QuadaVan.ElementUtils
+{
+    public static class ProjectBasePointUtils
+    {
+        public static XYZ GetProjectBaseCoordinate(Document document)
+        {
+            XYZ zero = new XYZ(0, 0, 0);
+            XYZ projBase = document.ActiveProjectLocation.GetTotalTransform().OfPoint(zero);
+
+            var sharedBasePoint = CollectorUtils.GetElementsOfCategory(document, BuiltInCategory.OST_ProjectBasePoint)
+                .Cast<BasePoint>().FirstOrDefault(x => !x.IsShared);
+
+            if (sharedBasePoint != null)
+            {
+                var ns = sharedBasePoint.GetParameterValueAsDoubleNotNullable(BuiltInParameter.BASEPOINT_NORTHSOUTH_PARAM);
+                var we = sharedBasePoint.GetParameterValueAsDoubleNotNullable(BuiltInParameter.BASEPOINT_EASTWEST_PARAM);
+                var el = sharedBasePoint.GetParameterValueAsDoubleNotNullable(BuiltInParameter.BASEPOINT_ELEVATION_PARAM);
+
+                projBase = new XYZ(projBase.X + ns, projBase.Y + we, projBase.Z + el);
+            }
+
+            return projBase;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using QuadaVan.GeometryAnalyzer.Models;
+
+namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces
+{
+    public interface IStructuralConnectorsOnBeamEndsCollector
+    {
+        void SearchForStructuralConnectorsOnBeamEnds(IParsedBeam parsedBeam);
+    }
+
+}

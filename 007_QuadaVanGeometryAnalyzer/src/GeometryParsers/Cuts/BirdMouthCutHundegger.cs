@@ -1,0 +1,56 @@
+using Autodesk.Revit.DB;
+using QuadaVan.Geometry;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
+using QuadaVan.GeometryAnalyzer.Models.CutTypes;
+using QuadaVan.GeometryAnalyzer.Models.Hundegger_Format;
+using QuadaVan.GeometryAnalyzer.Models;
+using QuadaVan.GeometryAnalyzer.Utilities;
+using QuadaVan.Utilities;
+using System.Collections.Generic;
+using QuadaVan.GeometryAnalyzer.CutParameters.Hundegger.Curve_Help_Classes;
+using QuadaVan.GeometryAnalyzer.Enums;
+
+namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
+{
+    public class BirdMouthCutHundegger : ICutParser
+    {
+        public bool CorrectPosition = true;
+        public List<CutTypes.ICut> Calculate(IParsedBeam beamM, CutInfo cut)
+        {
+            try
+            {
+                BirdMouthCutGeneral bmg = new BirdMouthCutGeneral();
+                List<CutTypes.ICut> birdMouthCuts = bmg.Calculate(beamM, cut);
+                if (!CollectionUtils.IsNullOrEmptyIList(birdMouthCuts))
+                {
+                    List<CutTypes.ICut> birdMouthBTLx = new List<CutTypes.ICut>();
+                    foreach (CutTypes.ICut bm in birdMouthCuts)
+                    {
+                        CutTypes.BirdMouthSimple birdCut = bm as CutTypes.BirdMouthSimple;
+
+                        if (birdCut != null)
+                        {
+                            birdCut.Inclination1 = birdCut.StartFaceVectorFromCutPlane.AngleOnPlaneTo(
+                                beamM.BP.Right.Normal,
+                                birdCut.RightSidePlane.Normal);
+
+                            birdCut.Inclination2 = birdCut.EndFaceVectorFromCutPlane.AngleOnPlaneTo(
+                                beamM.BP.Right.Normal,
+                                birdCut.RightSidePlane.Normal);
+
+                            birdCut.Type = CutType.BirdsMouth;
+
+                            birdMouthBTLx.Add(birdCut);
+                        }
+                    }
+                    return birdMouthBTLx;
+                }
+            }
+            catch
+            {
+            }
+            return new List<CutTypes.ICut>();
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using Autodesk.Revit.DB;
+using QuadaVan.Geometry;
+using QuadaVan.GeometryAnalyzer.Enums;
+using QuadaVan.GeometryAnalyzer.Interfaces;
+using QuadaVan.GeometryAnalyzer.Models;
+using QuadaVan.Utilities;
+
+namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes
+{
+    public class DovtailMortiseTenon : ICut, IDovatailTenonBaseCut
+    {
+        #region Properties
+
+        public VectorDirection Orientation { get; set; } = VectorDirection.Length;
+        public CutPosition Position;
+        public int ReferenceSide = 1;
+        public CutInfo CutData { get; set; }
+
+        public CutType Type
+        {
+            get => CutType.DovtailMortiseTenon;
+            set => CutData.Type = value;
+        }
+
+        public XYZ Point { get; set; }
+        public XYZ PointOposite { get; set; }
+        public double DistanceFromStart { get; set; }
+        public double DistanceFromEnd { get; set; }
+        public double CrossMeas { get; set; }
+        public double Angle { get; set; }
+        public double Bevel { get; set; }
+        public double Rotation { get; set; }
+        public double Offset { get; set; }
+        public double Length { get; set; }
+        public double Width { get; set; }
+        public double Cone { get; set; }
+        public double Depth { get; set; }
+        public double MiddlePlane { get; set; }
+        #endregion
+
+        public override string ToString()
+        {
+            return Type.ToString();
+        }
+
+        public bool AreEqual(ICut other)
+        {
+            if (other is DovtailMortiseTenon otherCut)
+            {
+               
+                return Position == otherCut.Position &&
+                       Type == otherCut.Type &&
+                       ReferenceSide == otherCut.ReferenceSide &&
+                       Orientation == otherCut.Orientation &&
+                       PointUtils.IsTwoPointsEqualByDoubleComparison(Point, otherCut.Point, 0.0001) &&
+                       DistanceFromStart.IsDoublesEqual(otherCut.DistanceFromStart)  &&
+                       DistanceFromEnd.IsDoublesEqual(otherCut.DistanceFromEnd)  &&
+                       CrossMeas.IsDoublesEqual(otherCut.CrossMeas)  &&
+                       Angle.IsDoublesEqual(otherCut.Angle)  &&
+                       Bevel.IsDoublesEqual(otherCut.Bevel)  &&
+                       Rotation.IsDoublesEqual(otherCut.Rotation)  &&
+                       Offset.IsDoublesEqual(otherCut.Offset)  &&
+                       Length.IsDoublesEqual(otherCut.Length)  &&
+                       Width.IsDoublesEqual(otherCut.Width)  &&
+                       Cone.IsDoublesEqual(otherCut.Cone)  &&
+                       Depth.IsDoublesEqual(otherCut.Depth)  &&
+                       MiddlePlane.IsDoublesEqual(otherCut.MiddlePlane);
+            }
+
+            return false;
+        }
+    }
+}

@@ -1,0 +1,131 @@
+using QuadaVan.GeometryAnalyzer.Enums;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutsRecognizer;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.DovtailCut;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.RoundHoleCut;
+using QuadaVan.GeometryAnalyzer.Models;
+using Autodesk.Revit.DB;
+using System.Linq;
+
+namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutsParser
+{
+    public static class BTLXCutsParser
+    {
+        /// <summary>
+        /// Создает начальный парсер для анализа вырезов BTLx
+        /// </summary>
+        /// <returns>Начальный парсер</returns>
+        public static IChainedCutsParser CreateBTLXCutsParser()
+        {
+            var initialCutParser = new ChainedCutsParser();
+            initialCutParser.ParserRules = new ChainedParser()
+            {
+                Predicate = (beamM, cutInfo) => cutInfo.Type == CutType.StartCut || cutInfo.Type == CutType.EndCut,
+                CutParser = new CleanCutParserHundegger(),
+                Next = new ChainedParser()
+                {
+                    Predicate = (beamM, cutInfo) => cutInfo?.CuttingElement != null && cutInfo.Type == CutType.DrillByDetail && DrillCutByDetailParser.IsDrillElement(cutInfo?.CuttingElement as FamilyInstance),
+                    CutParser = new DrillCutByDetailParser(),
+                    Next = new ChainedParser()
+                    {
+                        Predicate = (beamM, cutInfo) => cutInfo.Type == CutType.RoundHole,
+                        CutParser = new DrillCutByCylindricalFacesInfoParser(),
+                        Next = new ChainedParser()
+                        {
+                            Predicate = DovtailMortiseTenonCutParser.IsPossibleDovtailMortiseTenonCuts,
+                            CutParser = new DovtailMortiseTenonCutParser(),
+                            Next = new ChainedParser()
+                            {
+                                Predicate = DovtailMortiseByDetailCutParser.IsPossibleDovtailMortiseCuts,
+                                CutParser = new DovtailMortiseByDetailCutParser(),
+                                Next = new ChainedParser()
+                                {
+                                    Predicate = (beamM, cutInfo) => cutInfo.Type == CutType.AlongSideCut,
+                                    CutParser = new AlongSideCutParser(),
+                                    Next = new ChainedParser()
+                                    {
+                                        Predicate = CutsRecognizeUtils.IsPosibleRoundOpening,
+                                        CutParser = new RoundCutParserHundegger(),
+                                        Next = new ChainedParser()
+                                        {
+                                            Predicate = CutsRecognizeUtils.IsPosibleRectangularOpening,
+                                            CutParser = new RectHoleCutParserBTL(),
+                                            Next = new ChainedParser()
+                                            {
+                                                Predicate = CutsRecognizeUtils.IsPosibleHousingCutTypeByFaces,
+                                                CutParser = new HousingCutParserBTL(),
+                                                Next = new ChainedParser()
+                                                {
+                                                    Predicate = CutsRecognizeUtils.IsPosibleMortise,
+                                                    CutParser = new MortiseCutParserBTL(),
+                                                    Next = new ChainedParser()
+                                                    {
+                                                        Predicate = CutsRecognizeUtils.IsPossibleVEndCut,
+                                                        CutParser = new VCutParserFrontBackBTLX(),
+                                                        Next = new ChainedParser()
+                                                        {
+                                                            Predicate = CutsRecognizeUtils.IsPossibleOneSidedBirdMouthHipValleyCut,
+                                                            CutParser = new HipValleyOneSideBirdMouthCutHundegger(),
+                                                            Next = new ChainedParser()
+                                                            {
+                                                                Predicate = HipValleyBirdMouthCutHundegger.BirdMouthHipValleyPossible,
+                                                                CutParser = new HipValleyBirdMouthCutHundegger(),
+                                                                Next = new ChainedParser()
+                                                                {
+                                                                    Predicate = CutsRecognizeUtils.IsPosibleRotatedSeatCut,
+                                                                    CutParser = new SeatCutParserBTL(new GeneralSeatCutParser(parserRules: GeneralSeatCutParser.CenterFaceByGrouping)),
+                                                                    Next = new ChainedParser()
+                                                                    {
+                                                                        Predicate = CutsRecognizeUtils.IsPosibleLapOrBirdCutTypeByFaces,
+                                                                        CutParser = new BirdMouthCutBTLx(),
+                                                                        Next = new ChainedParser()
+                                                                        {
+                                                                            Predicate = CutsRecognizeUtils.IsPossibleBirdMouthOnEdge,
+                                                                            CutParser = new BirdMouthCutBTLx() { CorrectPosition = false },
+                                                                            Next = new ChainedParser()
+                                                                            {
+                                                                                Predicate = CutsRecognizeUtils.IsPosibleLapOrBirdCutTypeByFaces,
+                                                                                CutParser = new SeatCutParserBTL(new GeneralSeatCutParser(parserRules: GeneralSeatCutParser.CenterFaceByPerpendcularFace)),
+                                                                                Next = new ChainedParser()
+                                                                                {
+                                                                                    Predicate = CutsRecognizeUtils.IsPossibleTwoBirdCuts,
+                                                                                    CutParser = new BirdMouthCutBTLx(),
+                                                                                    Next = new ChainedParser()
+                                                                                    {
+                                                                                        Predicate = CutsRecognizeUtils.IsPossibleSeveralBirdCuts,
+                                                                                        CutParser = new BirdMouthCutBTLx(),
+                                                                                        Next = new ChainedParser()
+                                                                                        {
+                                                                                            Predicate = (beamM, cutInfo) => true,
+                                                                                            CutParser = new SeatCutParserBTL(new GeneralSeveralSimpleSeatCutsParser()),
+                                                                                            Next = new ChainedParser()
+                                                                                            {
+                                                                                                Predicate = (beamM, cutInfo) => cutInfo?.CutFaces?.All(x => x.F is PlanarFace) ?? false,
+                                                                                                CutParser = new SeatCutParserBTL(new GeneralSeatCutByOneFaceParser()),
+                                                                                                Next = new VoidParser()
+                                                                                            }
+                                                                                        }
+                                                                                    }
+                                                                                }
+                                                                            }
+                                                                        }
+                                                                    }
+                                                                }
+                                                            }
+                                                        }
+                                                    }
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            };
+            return initialCutParser;
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
+using QuadaVan.GeometryAnalyzer.Models;
+using QuadaVan.Utilities;
+using Autodesk.Revit.DB;
+using QuadaVan.Geometry;
+
+namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
+{
+    public class RectRotatedHoleCutParserHundeggerWithAngle : ICutParser
+    {
+        public List<ICut> Calculate(IParsedBeam beamM, CutInfo cut)
+        {
+            try
+            {
+                GeneralRectRotatedHoleCutParser cp = new GeneralRectRotatedHoleCutParser();
+
+                var calculatedCut = cp.Calculate(beamM, cut);
+
+                if (!calculatedCut.IsNullOrEmptyIList())
+                {
+                    List<ICut> retVal = new List<ICut>();
+
+                    foreach (var c in calculatedCut)
+                    {
+                        if (c is RectHoleCut)
+                        {
+                            RectHoleCut rc = c as RectHoleCut;
+
+                            var lenc = rc.LengthCurve.GetVectorOfCurve();
+
+                            rc.Angle = lenc.GetAngleOnPlane(rc.LeftSidePlane.Normal, rc.CutPositionPlane.Normal);
+
+                            retVal.Add(rc);
+                        }
+                    }
+                    return retVal;
+                }
+            }
+            catch
+            {
+
+            }
+
+            return new List<ICut>();
+        }
+    }
+}

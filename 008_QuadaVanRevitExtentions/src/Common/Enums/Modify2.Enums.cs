@@ -1,0 +1,8 @@
+namespace QuadaVan.Revit.Extentions.Common.Enums
+{
+    public enum Modify2LoadOptions
+    {
+        Undefined = 0,
+        Partial = 1,
+    }
+}

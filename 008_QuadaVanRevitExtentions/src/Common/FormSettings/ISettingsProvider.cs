@@ -1,0 +1,9 @@
+using QuadaVan.Utilities.SerializationUtils;
+
+namespace QuadaVan.Revit.Extentions.Common.FormSettings
+{
+    public interface ISettingsProvider
+    {
+        SerializableDictionary<string, object> Settings { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace QuadaVan.Revit.Extentions.Common.Interfaces
+{
+	public interface IExitCodes
+	{
+		void CloseDataRefresh();
+	}
+}

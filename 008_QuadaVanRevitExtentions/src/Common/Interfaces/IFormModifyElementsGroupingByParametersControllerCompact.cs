@@ -1,0 +1,16 @@
+using QuadaVan.Revit.Extentions.Common.Controls;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using QuadaVan.ElementExtentions;
+using QuadaVan.ElementExtentions.StorageClasses;
+using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers;
+using GENERIC = QuadaVan.Utilities.Utilities;
+
+namespace QuadaVan.Revit.Extentions.Common.Interfaces
+{
+    public interface IFormModifyElementsGroupingByParametersControllerCompact
+    {
+        void InitController(ref ElementBrowserCompact elementBrowser);
+    }
+}

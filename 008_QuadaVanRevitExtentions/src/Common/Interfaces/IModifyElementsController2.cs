@@ -1,0 +1,18 @@
+using System.Windows.Forms;
+
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+using QuadaVan.ElementExtentions;
+using QuadaVan.ElementExtentions.StorageClasses;
+using QuadaVan.Revit.Extentions.Common.Controls;
+using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers;
+using GENERIC = QuadaVan.Utilities.Utilities;
+
+namespace QuadaVan.Revit.Extentions.Common.Interfaces
+{
+    public interface IModifyElementsController2
+    {
+        void InitController(ref ElementBrowserModify2 elementBrowser);
+    }
+}

@@ -1,0 +1,12 @@
+using QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands.OrientationForm;
+
+namespace QuadaVan.Revit.Extentions.CutOpening
+{
+    public enum OpeningShape
+    {
+        [Localized("globalCaptionRound", "Round")]
+        Round = 1,
+        [Localized("globalCaptionRectangle", "Rectangle")]
+        Rectangle = 2,
+    }
+}

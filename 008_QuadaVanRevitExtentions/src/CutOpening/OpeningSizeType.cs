@@ -1,0 +1,12 @@
+using QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands.OrientationForm;
+
+namespace QuadaVan.Revit.Extentions.CutOpening
+{
+    public enum OpeningSizeType
+    {
+        [Localized("globalCaptionApplyCutOffset", "Apply cut offset")]
+        ByOffset = 0,
+        [Localized("globalCaptionPredefinedSize", "Predefined Size")]
+        DefinedSize = 1
+    }
+}

@@ -1,0 +1,10 @@
+using QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands.OrientationForm;
+
+namespace QuadaVan.Revit.Extentions.CutOpening
+{
+    public enum RoundDimmensionPriority
+    {
+        [Localized("globalCaptionDiameter", "Diameter")]
+        Diameter = 1
+    }
+}

@@ -1,0 +1,8 @@
+namespace QuadaVan.Revit.Extentions.CutOpening
+{
+    public enum WorkWithCategoryType
+    {
+        Openings = 0,
+        Dampers = 1
+    }
+}

@@ -1,0 +1,9 @@
+namespace QuadaVan.Utilities.Regression
+{
+    public enum RegressionType
+    {
+        Linear,
+        Logarithmic,
+        Power
+    }
+}

@@ -12,6 +12,14 @@ namespace QuadaVan.CollectionExtensions
       }
     }
 
+    public static void ForEach<T>(this IEnumerable<T> sequence, System.Action<T> action)
+    {
+      foreach( T item in sequence )
+      {
+        action( item );
+      }
+    }
+
     public static void MoveUp<T>(this IList<T> sequence, T item)
     {
       int i = sequence.IndexOf( item );

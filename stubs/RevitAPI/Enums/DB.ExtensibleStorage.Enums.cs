@@ -1,0 +1,9 @@
+// Stand-in for the Revit API's enums of Autodesk.Revit.DB.ExtensibleStorage: the values the code names (Revit cannot be had here).
+// Values are appended one per line; this file merges by union.
+namespace Autodesk.Revit.DB.ExtensibleStorage
+{
+    public enum AccessLevel
+    {
+        Public,
+    }
+}

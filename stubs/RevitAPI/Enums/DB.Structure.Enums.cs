@@ -1,0 +1,28 @@
+// Stand-in for the Revit API's enums of Autodesk.Revit.DB.Structure: the values the code names (Revit cannot be had here).
+// Values are appended one per line; this file merges by union.
+namespace Autodesk.Revit.DB.Structure
+{
+    public enum StructuralType
+    {
+        NonStructural,
+        Beam,
+        Brace,
+        Column,
+    }
+
+    public enum StructuralMaterialType
+    {
+        Wood,
+    }
+
+    public enum StructuralInstanceUsage
+    {
+        HorizontalBracing,
+        VerticalBracing,
+    }
+
+    public enum AnalyticalCurveType
+    {
+        ActiveCurves,
+    }
+}

@@ -81,6 +81,14 @@ namespace Autodesk.Revit.DB
             element?.Document?.undoLog.Add(() => set(old));
         }
 
+        /// <summary>Sets a value held by the document and records how to undo it.</summary>
+        internal static void Change<T>(Document document, Func<T> get, Action<T> set, T value)
+        {
+            var old = get();
+            set(value);
+            document?.undoLog.Add(() => set(old));
+        }
+
         internal void RollBackTo(int mark)
         {
             for (int i = undoLog.Count - 1; i >= mark; i--)

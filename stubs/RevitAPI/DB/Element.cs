@@ -63,11 +63,13 @@ namespace Autodesk.Revit.DB
         }
 
         /// <summary>Stand-in only: gives the element a parameter of that name, its storage type read off the value.</summary>
-        public Parameter AddParameter(string name, object value) => AddParameter(new InternalDefinition(name), Parameter.StorageTypeOf(value), value);
+        public Parameter AddParameter(string name, object value) =>
+            AddParameter(new InternalDefinition(name) { ParameterType = Parameter.ParameterTypeOf(value) }, Parameter.StorageTypeOf(value), value);
 
         /// <summary>Stand-in only: gives the element a built-in parameter.</summary>
         public Parameter AddParameter(BuiltInParameter builtInParameter, object value, string name = null) =>
-            AddParameter(new InternalDefinition(name ?? builtInParameter.ToString(), builtInParameter), Parameter.StorageTypeOf(value), value);
+            AddParameter(new InternalDefinition(name ?? LabelUtils.GetLabelFor(builtInParameter), builtInParameter) { ParameterType = Parameter.ParameterTypeOf(value) },
+                Parameter.StorageTypeOf(value), value);
 
         public void Dispose()
         {

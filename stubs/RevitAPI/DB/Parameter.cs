@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Autodesk.Revit.DB
 {
@@ -25,6 +26,8 @@ namespace Autodesk.Revit.DB
 
         public bool IsReadOnly { get; set; }
 
+        public bool UserModifiable { get; set; } = true;
+
         public bool HasValue => value != null;
 
         public bool IsShared => Definition is ExternalDefinition;
@@ -42,6 +45,47 @@ namespace Autodesk.Revit.DB
         public string AsString() => StorageType == StorageType.String ? value as string : null;
 
         public ElementId AsElementId() => value as ElementId ?? ElementId.InvalidElementId;
+
+        /// <summary>The display unit of the value, from the document's units; a value without units has none.</summary>
+        public DisplayUnitType DisplayUnitType => Definition.UnitType == UnitType.UT_Undefined
+            ? throw new InvalidOperationException("The parameter does not represent a value with units.")
+            : UnitsOf(Element).GetFormatOptions(Definition.UnitType).DisplayUnits;
+
+        internal static Units UnitsOf(Element element) => element?.Document?.GetUnits() ?? new Units(UnitSystem.Metric);
+
+        /// <summary>The value as the user sees it: in the document's display units, or the name of the element it refers to.</summary>
+        public string AsValueString()
+        {
+            switch (StorageType)
+            {
+                case StorageType.Double:
+                    return Definition.UnitType == UnitType.UT_Undefined ? AsDouble().ToString(CultureInfo.InvariantCulture) : UnitsOf(Element).GetFormatOptions(Definition.UnitType).Format(AsDouble());
+                case StorageType.Integer:
+                    return Definition.ParameterType == ParameterType.YesNo ? (AsInteger() == 0 ? "No" : "Yes") : AsInteger().ToString(CultureInfo.InvariantCulture);
+                case StorageType.ElementId:
+                    return Element?.Document?.GetElement(AsElementId())?.Name;
+                default:
+                    return AsString();
+            }
+        }
+
+        /// <summary>Sets a number from the text a user types, in the document's display units or with a unit symbol.</summary>
+        public bool SetValueString(string valueString)
+        {
+            switch (StorageType)
+            {
+                case StorageType.Double:
+                    if (Definition.UnitType == UnitType.UT_Undefined)
+                    {
+                        return double.TryParse(valueString, NumberStyles.Float, CultureInfo.InvariantCulture, out var number) && Set(number);
+                    }
+                    return UnitFormatUtils.TryParse(UnitsOf(Element), Definition.UnitType, valueString, out var value) && Set(value);
+                case StorageType.Integer:
+                    return int.TryParse(valueString, NumberStyles.Integer, CultureInfo.InvariantCulture, out var integer) && Set(integer);
+                default:
+                    return false;
+            }
+        }
 
         public bool Set(double newValue) => StorageType == StorageType.Double && SetValue(newValue);
 
@@ -72,6 +116,17 @@ namespace Autodesk.Revit.DB
                 default: return StorageType.String;
             }
         }
+
+        internal static ParameterType ParameterTypeOf(object value)
+        {
+            switch (value)
+            {
+                case double _: return ParameterType.Length;
+                case int _: return ParameterType.Integer;
+                case ElementId _: return ParameterType.Invalid;
+                default: return ParameterType.Text;
+            }
+        }
     }
 
     public abstract partial class Definition
@@ -82,6 +137,28 @@ namespace Autodesk.Revit.DB
         }
 
         public string Name { get; }
+
+        /// <summary>Stand-in only: set where the host loads the definition.</summary>
+        public ParameterType ParameterType { get; set; } = ParameterType.Invalid;
+
+        public BuiltInParameterGroup ParameterGroup { get; set; } = BuiltInParameterGroup.INVALID;
+
+        public UnitType UnitType
+        {
+            get
+            {
+                switch (ParameterType)
+                {
+                    case ParameterType.Length: return UnitType.UT_Length;
+                    case ParameterType.Angle: return UnitType.UT_Angle;
+                    case ParameterType.Area: return UnitType.UT_Area;
+                    case ParameterType.Volume: return UnitType.UT_Volume;
+                    case ParameterType.Number: return UnitType.UT_Number;
+                    case ParameterType.HVACTemperature: return UnitType.UT_HVAC_Temperature;
+                    default: return UnitType.UT_Undefined;
+                }
+            }
+        }
     }
 
     public partial class InternalDefinition : Definition
@@ -92,6 +169,17 @@ namespace Autodesk.Revit.DB
         }
 
         public BuiltInParameter BuiltInParameter { get; }
+
+        public bool Visible { get; set; } = true;
+
+        public bool VariesAcrossGroups { get; private set; }
+
+        /// <summary>Lets the values of this parameter vary between group instances; returns the ids of the elements that changed.</summary>
+        public ICollection<ElementId> SetAllowVaryBetweenGroups(Document document, bool allowVaryBetweenGroups)
+        {
+            Document.Change(document, () => VariesAcrossGroups, v => VariesAcrossGroups = v, allowVaryBetweenGroups);
+            return new List<ElementId>();
+        }
     }
 
     public partial class ExternalDefinition : Definition
@@ -102,15 +190,32 @@ namespace Autodesk.Revit.DB
         }
 
         public Guid GUID { get; }
+
+        public bool Visible { get; set; } = true;
     }
 
     public partial class ParameterSet : IEnumerable<Parameter>
     {
         private readonly List<Parameter> parameters;
 
+        public ParameterSet()
+        {
+            parameters = new List<Parameter>();
+        }
+
         public ParameterSet(IEnumerable<Parameter> parameters)
         {
             this.parameters = new List<Parameter>(parameters);
+        }
+
+        public bool Insert(Parameter item)
+        {
+            if (parameters.Contains(item))
+            {
+                return false;
+            }
+            parameters.Add(item);
+            return true;
         }
 
         public int Size => parameters.Count;

@@ -137,6 +137,7 @@ namespace Autodesk.Revit.DB
     public enum WallKind
     {
         Curtain,
+        Basic,
     }
 
     public enum CurveElementType
@@ -258,6 +259,10 @@ namespace Autodesk.Revit.DB
         UT_Angle,
         UT_Length,
         UT_HVAC_DuctSize,
+        UT_Area,
+        UT_Volume,
+        UT_Number,
+        UT_HVAC_Temperature,
     }
 
     public enum ParameterType
@@ -297,6 +302,11 @@ namespace Autodesk.Revit.DB
         DUT_DECIMAL_INCHES,
         DUT_FEET_FRACTIONAL_INCHES,
         DUT_FRACTIONAL_INCHES,
+        DUT_CENTIMETERS,
+        DUT_METERS,
+        DUT_SQUARE_METERS,
+        DUT_CUBIC_METERS,
+        DUT_GENERAL,
     }
 
     public enum BuiltInParameterGroup
@@ -306,6 +316,7 @@ namespace Autodesk.Revit.DB
         PG_ENERGY_ANALYSIS,
         PG_GEOMETRY,
         PG_MECHANICAL_AIRFLOW,
+        INVALID = -1,
     }
 
     public enum DisplayUnit
@@ -340,5 +351,11 @@ namespace Autodesk.Revit.DB
     public enum PartType
     {
 
+    }
+
+    public enum UnitSystem
+    {
+        Metric,
+        Imperial,
     }
 }

@@ -1,0 +1,249 @@
+// Stand-in for Autodesk.Revit.DB.FilteredElementCollector and the element filters (Revit cannot be had here):
+// the collector walks the document's in-memory elements and keeps those that pass every condition given.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public partial class FilteredElementCollector : IEnumerable<Element>, IDisposable
+    {
+        private readonly Document document;
+        private readonly List<Func<Element, bool>> conditions = new List<Func<Element, bool>>();
+
+        public FilteredElementCollector(Document document)
+        {
+            this.document = document;
+        }
+
+        public FilteredElementCollector(Document document, ICollection<ElementId> elementIds) : this(document)
+        {
+            var ids = new HashSet<ElementId>(elementIds);
+            conditions.Add(e => ids.Contains(e.Id));
+        }
+
+        private FilteredElementCollector Where(Func<Element, bool> condition)
+        {
+            conditions.Add(condition);
+            return this;
+        }
+
+        public FilteredElementCollector OfClass(Type type) => Where(type.IsInstanceOfType);
+
+        public FilteredElementCollector OfCategory(BuiltInCategory category) => Where(e => e.Category?.Id.IntegerValue == (int)category);
+
+        public FilteredElementCollector OfCategoryId(ElementId categoryId) => Where(e => e.Category?.Id == categoryId);
+
+        public FilteredElementCollector WhereElementIsElementType() => Where(e => e is ElementType);
+
+        public FilteredElementCollector WhereElementIsNotElementType() => Where(e => !(e is ElementType));
+
+        public FilteredElementCollector WherePasses(ElementFilter filter) => Where(filter.PassesFilter);
+
+        public FilteredElementCollector Excluding(ICollection<ElementId> idsToExclude)
+        {
+            var ids = new HashSet<ElementId>(idsToExclude);
+            return Where(e => !ids.Contains(e.Id));
+        }
+
+        public IList<Element> ToElements() => this.ToList();
+
+        public ICollection<ElementId> ToElementIds() => this.Select(e => e.Id).ToList();
+
+        public Element FirstElement() => this.FirstOrDefault();
+
+        public ElementId FirstElementId() => FirstElement()?.Id ?? ElementId.InvalidElementId;
+
+        public int GetElementCount() => this.Count();
+
+        public IEnumerator<Element> GetEnumerator() => document.Elements.Where(e => conditions.All(c => c(e))).ToList().GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public abstract partial class ElementFilter
+    {
+        protected ElementFilter(bool inverted = false)
+        {
+            Inverted = inverted;
+        }
+
+        public bool Inverted { get; }
+
+        public bool PassesFilter(Element element) => Passes(element) != Inverted;
+
+        public bool PassesFilter(Document document, ElementId id) => PassesFilter(document.GetElement(id));
+
+        protected abstract bool Passes(Element element);
+    }
+
+    public partial class ElementCategoryFilter : ElementFilter
+    {
+        private readonly ElementId categoryId;
+
+        public ElementCategoryFilter(BuiltInCategory category, bool inverted = false) : this(new ElementId(category), inverted)
+        {
+        }
+
+        public ElementCategoryFilter(ElementId categoryId, bool inverted = false) : base(inverted)
+        {
+            this.categoryId = categoryId;
+        }
+
+        protected override bool Passes(Element element) => element.Category?.Id == categoryId;
+    }
+
+    public partial class ElementMulticategoryFilter : ElementFilter
+    {
+        private readonly HashSet<int> categories;
+
+        public ElementMulticategoryFilter(ICollection<BuiltInCategory> categories, bool inverted = false) : base(inverted)
+        {
+            this.categories = new HashSet<int>(categories.Select(c => (int)c));
+        }
+
+        protected override bool Passes(Element element) => element.Category != null && categories.Contains(element.Category.Id.IntegerValue);
+    }
+
+    public partial class ElementClassFilter : ElementFilter
+    {
+        private readonly Type type;
+
+        public ElementClassFilter(Type type, bool inverted = false) : base(inverted)
+        {
+            this.type = type;
+        }
+
+        protected override bool Passes(Element element) => type.IsInstanceOfType(element);
+    }
+
+    public partial class CurveElementFilter : ElementFilter
+    {
+        private readonly CurveElementType curveElementType;
+
+        public CurveElementFilter(CurveElementType curveElementType, bool inverted = false) : base(inverted)
+        {
+            this.curveElementType = curveElementType;
+        }
+
+        protected override bool Passes(Element element) => element is CurveElement curveElement && curveElement.CurveElementType == curveElementType;
+    }
+
+    public partial class LogicalOrFilter : ElementFilter
+    {
+        private readonly List<ElementFilter> filters;
+
+        public LogicalOrFilter(ElementFilter filter1, ElementFilter filter2) : this(new List<ElementFilter> { filter1, filter2 })
+        {
+        }
+
+        public LogicalOrFilter(IList<ElementFilter> filters)
+        {
+            this.filters = filters.ToList();
+        }
+
+        protected override bool Passes(Element element) => filters.Any(f => f.PassesFilter(element));
+    }
+
+    public partial class LogicalAndFilter : ElementFilter
+    {
+        private readonly List<ElementFilter> filters;
+
+        public LogicalAndFilter(ElementFilter filter1, ElementFilter filter2) : this(new List<ElementFilter> { filter1, filter2 })
+        {
+        }
+
+        public LogicalAndFilter(IList<ElementFilter> filters)
+        {
+            this.filters = filters.ToList();
+        }
+
+        protected override bool Passes(Element element) => filters.All(f => f.PassesFilter(element));
+    }
+
+    public partial class ElementParameterFilter : ElementFilter
+    {
+        private readonly List<FilterRule> rules;
+
+        public ElementParameterFilter(FilterRule rule, bool inverted = false) : this(new List<FilterRule> { rule }, inverted)
+        {
+        }
+
+        public ElementParameterFilter(IList<FilterRule> rules, bool inverted = false) : base(inverted)
+        {
+            this.rules = rules.ToList();
+        }
+
+        protected override bool Passes(Element element) => rules.All(r => r.ElementPasses(element));
+    }
+
+    public partial class ParameterValueProvider
+    {
+        public ParameterValueProvider(ElementId parameterId)
+        {
+            Parameter = parameterId;
+        }
+
+        public ElementId Parameter { get; }
+
+        internal Parameter GetParameter(Element element) => element.Parameters.FirstOrDefault(p => p.Id == Parameter);
+    }
+
+    public abstract partial class FilterRule
+    {
+        public abstract bool ElementPasses(Element element);
+    }
+
+    public partial class FilterStringRule : FilterRule
+    {
+        private readonly ParameterValueProvider valueProvider;
+        private readonly FilterStringRuleEvaluator evaluator;
+        private readonly bool caseSensitive;
+
+        public FilterStringRule(ParameterValueProvider valueProvider, FilterStringRuleEvaluator evaluator, string ruleString, bool caseSensitive)
+        {
+            this.valueProvider = valueProvider;
+            this.evaluator = evaluator;
+            RuleString = ruleString;
+            this.caseSensitive = caseSensitive;
+        }
+
+        public string RuleString { get; }
+
+        public override bool ElementPasses(Element element)
+        {
+            var parameter = valueProvider.GetParameter(element);
+            return parameter != null && parameter.StorageType == StorageType.String && evaluator.Evaluate(parameter.AsString() ?? string.Empty, RuleString, caseSensitive);
+        }
+    }
+
+    public partial class FilterInverseRule : FilterRule
+    {
+        private readonly FilterRule innerRule;
+
+        public FilterInverseRule(FilterRule innerRule)
+        {
+            this.innerRule = innerRule;
+        }
+
+        public FilterRule GetInnerRule() => innerRule;
+
+        public override bool ElementPasses(Element element) => !innerRule.ElementPasses(element);
+    }
+
+    public abstract partial class FilterStringRuleEvaluator
+    {
+        public abstract bool Evaluate(string value, string ruleString, bool caseSensitive);
+    }
+
+    public partial class FilterStringEquals : FilterStringRuleEvaluator
+    {
+        public override bool Evaluate(string value, string ruleString, bool caseSensitive) =>
+            string.Equals(value, ruleString, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
+    }
+}

@@ -1,20 +1,15 @@
-// Stand-in for the model members of Autodesk.Revit.DB.Document (Revit cannot be had here): its units, its creation
-// factory, its application and, for a family document, its family manager.
-using Autodesk.Revit.ApplicationServices;
-
+// Stand-in for the model members of Autodesk.Revit.DB.Document (Revit cannot be had here): its units, its parameter
+// bindings and, for a family document, its family manager.
 namespace Autodesk.Revit.DB
 {
     public partial class Document
     {
         private Units units = new Units(UnitSystem.Metric);
         private FamilyManager familyManager;
-        private Creation.Document create;
-
-        public Application Application { get; set; } = new Application();
-
-        public Creation.Document Create => create ?? (create = new Creation.Document(this));
 
         public FamilyManager FamilyManager => IsFamilyDocument ? familyManager ?? (familyManager = new FamilyManager(this)) : null;
+
+        public BindingMap ParameterBindings { get; } = new BindingMap();
 
         public Units GetUnits() => units;
 

@@ -151,4 +151,11 @@ namespace Autodesk.Revit.DB
 
         public SlabShapeEditor SlabShapeEditor { get; } = new SlabShapeEditor();
     }
+
+    public partial class FootPrintRoof : RoofBase
+    {
+        public FootPrintRoof(RoofType roofType) : base(roofType)
+        {
+        }
+    }
 }

@@ -10,6 +10,10 @@ namespace Autodesk.Revit.DB
     public enum SetComparisonResult
     {
         Overlap,
+        Disjoint,
+        Subset,
+        Superset,
+        Equal,
     }
 
     public enum BooleanOperationsType

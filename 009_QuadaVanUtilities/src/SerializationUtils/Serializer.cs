@@ -10,8 +10,12 @@ namespace QuadaVan.Utilities.SerializationUtils
     /// </summary>
     public static partial class Serializer
     {
+        /// <summary>
+        /// Writes the object as XML to the file, creating its folder when it is missing.
+        /// </summary>
         public static void SerializeXml(object oSerializationObject, string filePath)
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(filePath)));
             XmlSerializer serializer = new XmlSerializer(oSerializationObject.GetType());
             using (StreamWriter writer = new StreamWriter(filePath, false))
             {
@@ -28,7 +32,8 @@ namespace QuadaVan.Utilities.SerializationUtils
             try
             {
                 XmlSerializer serializer = new XmlSerializer(oSerializationClass);
-                using (XmlReader reader = XmlReader.Create(filePath))
+                using (StreamReader stream = new StreamReader(filePath))
+                using (XmlReader reader = XmlReader.Create(stream))
                 {
                     if (useCanDeserializeToCheck && !serializer.CanDeserialize(reader))
                     {

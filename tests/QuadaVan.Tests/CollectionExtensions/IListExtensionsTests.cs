@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using QuadaVan.CollectionExtensions;
@@ -18,6 +19,17 @@ namespace QuadaVan.Tests.CollectionExtensions
             list.SwapIndexes(0, 3);
             Assert.Equal(new[] { "d", "c", "a", "b" }, list);
             Assert.Equal(new[] { "b", "a", "c", "d" }, IListExtensions.Reverse(list).ToArray());
+        }
+
+        [Fact]
+        public void MovesStopAtTheEndsAndAMissingItemThrows()
+        {
+            var list = new List<int> { 1, 2, 3 };
+            list.MoveUp(3);
+            list.MoveDown(1);
+            Assert.Equal(new[] { 1, 2, 3 }, list);
+            Assert.Throws<ArgumentException>(() => list.MoveUp(4));
+            Assert.Throws<ArgumentException>(() => list.MoveDown(4));
         }
     }
 }

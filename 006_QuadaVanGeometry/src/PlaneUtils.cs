@@ -3,16 +3,12 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using getf = QuadaVan.Geometry.FaceUtils;
 using QuadaVan.Utilities;
-using QuadaVan.Utilities.Elements;
-using gt = QuadaVan.Geometry.Transform;
-using u = QuadaVan.Utilities.LinqExtensions;
 using u2 = QuadaVan.Utilities.CollectionUtils;
-using LinqExtensions = QuadaVan.Utilities.LinqExtensions;
 using p = QuadaVan.Geometry.ProjectionUtils;
 
 namespace QuadaVan.Geometry
 {
-    public class PlaneUtils
+    public static class PlaneUtils
     {
         public static double TRESHOLD = 0.017;
 
@@ -317,7 +313,7 @@ namespace QuadaVan.Geometry
         /// <param name="normal"></param>
         /// <param name="origin"></param>
         /// <returns></returns>
-        public static Plane NewPlane(XYZ normal, XYZ origin)
+        public static Plane NewPlane(this XYZ normal, XYZ origin)
         {
             try
             {
@@ -510,7 +506,7 @@ namespace QuadaVan.Geometry
         /// <param name="point"></param>
         /// <param name="p"></param>
         /// <returns></returns>
-        public static bool IsPointInFrontOfPlaneByNormal(XYZ point, Plane p, bool checkIfPointIsOnPlane = false)
+        public static bool IsPointInFrontOfPlaneByNormal(this XYZ point, Plane p, bool checkIfPointIsOnPlane = false)
         {
             bool result = true;
 
@@ -603,7 +599,7 @@ namespace QuadaVan.Geometry
         /// <param name="p"></param>
         /// <param name="onlyParallel">Only parallel is calculating if the mid point of the face lies on the plane this measurements is faster then the entire face</param>
         /// <returns></returns>
-        public static bool IsFaceOnPlane(Face face, Plane p, bool onlyParallel = false, double tollerance = 0.001)
+        public static bool IsFaceOnPlane(this Face face, Plane p, bool onlyParallel = false, double tollerance = 0.001)
         {
             try
             {
@@ -670,7 +666,7 @@ namespace QuadaVan.Geometry
             return false;
         }
 
-        public static bool IsCurveOnPlaneEntirely(Plane p, Curve c)
+        public static bool IsCurveOnPlaneEntirely(this Plane p, Curve c)
         {
             try
             {
@@ -693,7 +689,7 @@ namespace QuadaVan.Geometry
         /// <param name="p">Plane to check.</param>
         /// <param name="c">Curve to check.</param>
         /// <returns>A value indicating whether curve is infront of a plane.</returns>
-        public static bool IsCurveInFrontOfPlaneByAnyEndPoint(Plane p, Curve c, bool checkIfPointIsOnPlane = false)
+        public static bool IsCurveInFrontOfPlaneByAnyEndPoint(this Plane p, Curve c, bool checkIfPointIsOnPlane = false)
         {
             try
             {
@@ -803,7 +799,7 @@ namespace QuadaVan.Geometry
         /// <param name="p"></param>
         /// <param name="plane"></param>
         /// <returns></returns>
-        public static double GetDistanceToPlaneWithRegardOfPlaneNormal(XYZ p, Plane plane)
+        public static double GetDistanceToPlaneWithRegardOfPlaneNormal(this XYZ p, Plane plane)
         {
             //set positive
             var result = 1;

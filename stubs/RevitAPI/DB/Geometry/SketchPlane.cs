@@ -62,7 +62,7 @@ namespace Autodesk.Revit.DB
         public Plane GetPlane() => Plane.CreateByNormalAndOrigin(Normal, BubbleEnd);
     }
 
-    public partial class ModelCurve : Element
+    public partial class ModelCurve : CurveElement
     {
         /// <summary>Stand-in only: a model curve drawn on a sketch plane.</summary>
         public ModelCurve(Curve curve, SketchPlane sketchPlane = null)
@@ -70,8 +70,6 @@ namespace Autodesk.Revit.DB
             GeometryCurve = curve;
             SketchPlane = sketchPlane;
         }
-
-        public Curve GeometryCurve { get; set; }
 
         public SketchPlane SketchPlane { get; set; }
     }

@@ -1,16 +1,11 @@
-// Stand-in for the curve elements of Autodesk.Revit.DB (Revit cannot be had here): model curves and lines.
+// Stand-in for Autodesk.Revit.DB.CurveElement (Revit cannot be had here): the base of model curves and lines,
+// with the curve it draws.
 namespace Autodesk.Revit.DB
 {
     public partial class CurveElement : Element
     {
         public CurveElementType CurveElementType { get; protected set; } = CurveElementType.ModelCurve;
-    }
 
-    public partial class ModelCurve : CurveElement
-    {
-    }
-
-    public partial class ModelLine : ModelCurve
-    {
+        public Curve GeometryCurve { get; set; }
     }
 }

@@ -152,6 +152,9 @@ namespace Autodesk.Revit.DB
     public enum CutFailureReason
     {
 
+        CutAllowed,
+        ElementNotSolid,
+        SameElement,
     }
 
     public enum BuiltInParameter
@@ -246,6 +249,7 @@ namespace Autodesk.Revit.DB
         WALL_STRUCTURAL_SIGNIFICANT = -1100087,
         Y_OFFSET_VALUE = -1100088,
         Z_OFFSET_VALUE = -1100089,
+        FAMILY_CONTENT_PART_TYPE = -1300000,
     }
 
     public enum StorageType
@@ -331,6 +335,7 @@ namespace Autodesk.Revit.DB
     public enum UnitGroup
     {
 
+        Common,
     }
 
     public enum TransactionStatus
@@ -355,6 +360,8 @@ namespace Autodesk.Revit.DB
     public enum PartType
     {
 
+        Undefined,
+        Normal,
     }
 
     public enum UnitSystem

@@ -19,6 +19,18 @@ namespace Autodesk.Revit.DB
         public Level Level { get; }
 
         public string Number => get_Parameter(BuiltInParameter.ROOM_NUMBER).AsString();
+
+        /// <summary>Whether the point lies in the element's extent (its bounding box).</summary>
+        internal bool Contains(XYZ point)
+        {
+            var box = get_BoundingBox(null);
+            if (box == null || point == null)
+            {
+                return false;
+            }
+            var local = box.Transform.Inverse.OfPoint(point);
+            return new Outline(box.Min, box.Max).Contains(local, 1e-9);
+        }
     }
 
     public partial class Part : Element

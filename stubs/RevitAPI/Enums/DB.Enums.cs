@@ -250,6 +250,7 @@ namespace Autodesk.Revit.DB
         Y_OFFSET_VALUE = -1100088,
         Z_OFFSET_VALUE = -1100089,
         FAMILY_CONTENT_PART_TYPE = -1300000,
+        FLOOR_PARAM_IS_STRUCTURAL = -1300001,
     }
 
     public enum StorageType
@@ -336,6 +337,7 @@ namespace Autodesk.Revit.DB
     {
 
         Common,
+        HVAC,
     }
 
     public enum TransactionStatus

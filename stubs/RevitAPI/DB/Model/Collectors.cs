@@ -246,4 +246,58 @@ namespace Autodesk.Revit.DB
         public override bool Evaluate(string value, string ruleString, bool caseSensitive) =>
             string.Equals(value, ruleString, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
     }
+
+    public partial class BoundingBoxIntersectsFilter : ElementFilter
+    {
+        private readonly Outline outline;
+        private readonly double tolerance;
+
+        public BoundingBoxIntersectsFilter(Outline outline, bool inverted = false) : this(outline, 0, inverted)
+        {
+        }
+
+        public BoundingBoxIntersectsFilter(Outline outline, double tolerance, bool inverted = false) : base(inverted)
+        {
+            this.outline = outline;
+            this.tolerance = tolerance;
+        }
+
+        protected override bool Passes(Element element)
+        {
+            var box = element.get_BoundingBox(null);
+            return box != null && outline.Intersects(Outline.Of(box), tolerance);
+        }
+    }
+
+    public partial class BoundingBoxContainsPointFilter : ElementFilter
+    {
+        private readonly XYZ point;
+        private readonly double tolerance;
+
+        public BoundingBoxContainsPointFilter(XYZ point, double tolerance = 0, bool inverted = false) : base(inverted)
+        {
+            this.point = point;
+            this.tolerance = tolerance;
+        }
+
+        protected override bool Passes(Element element)
+        {
+            var box = element.get_BoundingBox(null);
+            return box != null && Outline.Of(box).Contains(point, tolerance);
+        }
+    }
+
+    public partial class Outline
+    {
+        /// <summary>The outline of the box in model coordinates.</summary>
+        internal static Outline Of(BoundingBoxXYZ box)
+        {
+            var outline = new Outline(box.Transform.OfPoint(box.Min), box.Transform.OfPoint(box.Min));
+            for (int i = 0; i < 8; i++)
+            {
+                outline.AddPoint(box.Transform.OfPoint(new XYZ((i & 1) == 0 ? box.Min.X : box.Max.X, (i & 2) == 0 ? box.Min.Y : box.Max.Y, (i & 4) == 0 ? box.Min.Z : box.Max.Z)));
+            }
+            return outline;
+        }
+    }
 }

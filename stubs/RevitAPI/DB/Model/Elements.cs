@@ -57,6 +57,7 @@ namespace Autodesk.Revit.DB
         private bool facingFlipped;
         private bool handFlipped;
         private IExtension extension;
+        internal readonly bool[] joinDisallowed = new bool[2];
 
         /// <summary>Stand-in only: an instance of the type; its type parameters are the symbol's parameters.</summary>
         public FamilyInstance(FamilySymbol symbol, StructuralType structuralType = StructuralType.NonStructural)

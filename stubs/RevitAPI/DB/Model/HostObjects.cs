@@ -1,5 +1,6 @@
 // Stand-in for the host elements of Autodesk.Revit.DB (Revit cannot be had here): walls, floors and roofs with
 // their types, whose compound structure is a list of layers of given width and function.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -7,9 +8,29 @@ namespace Autodesk.Revit.DB
 {
     public partial class HostObject : Element
     {
-        public HostObjAttributes HostType { get; protected set; }
+        private HostObjAttributes hostType;
+
+        protected HostObjAttributes HostType
+        {
+            get => hostType;
+            set => Document.Change(this, () => hostType, v => hostType = v, value);
+        }
 
         public override ElementId GetTypeId() => HostType?.Id ?? ElementId.InvalidElementId;
+
+        internal override void ChangeType(ElementType type) =>
+            HostType = type is HostObjAttributes attributes && attributes.GetType() == hostType?.GetType() ? attributes : throw new ArgumentException("The type is not of this host's kind.");
+
+        /// <summary>The family instances the host holds (doors, windows, openings).</summary>
+        public IList<ElementId> FindInserts(bool addRectOpenings, bool includeShadows, bool includeEmbeddedWalls, bool includeSharedEmbeddedInserts) =>
+            Document.Elements.OfType<FamilyInstance>().Where(i => i.Host == this).Select(i => i.Id).ToList();
+
+        /// <summary>The profile the host was created from, at the elevation of its top (floors and roofs).</summary>
+        internal IList<Curve> Profile { get; set; }
+
+        /// <summary>The planar faces of the host's solids whose normal satisfies the test.</summary>
+        internal IEnumerable<PlanarFace> PlanarFaces(Func<XYZ, bool> normal) =>
+            GeometryObjects.OfType<Solid>().SelectMany(s => s.Faces.Cast<Face>()).OfType<PlanarFace>().Where(f => normal(f.FaceNormal));
     }
 
     public partial class HostObjAttributes : ElementType
@@ -82,6 +103,21 @@ namespace Autodesk.Revit.DB
         public double Width => WallType?.Width ?? 0.0;
 
         public bool Flipped { get; set; }
+
+        /// <summary>Towards the exterior side: to the left of the location line seen from above, or to the right when flipped.</summary>
+        public XYZ Orientation
+        {
+            get
+            {
+                var curve = (Location as LocationCurve)?.Curve;
+                if (curve == null)
+                {
+                    return XYZ.BasisY;
+                }
+                var orientation = XYZ.BasisZ.CrossProduct(curve.GetEndPoint(1) - curve.GetEndPoint(0)).Normalize();
+                return Flipped ? orientation.Negate() : orientation;
+            }
+        }
     }
 
     public partial class CeilingAndFloor : HostObject
@@ -122,6 +158,37 @@ namespace Autodesk.Revit.DB
 
         /// <summary>The span direction symbols placed on the floor: the stand-in's model holds none.</summary>
         public ICollection<ElementId> GetSpanDirectionSymbolIds() => new List<ElementId>();
+
+        private PlanarFace FaceAbove(XYZ point, FloorFace floorFace, out XYZ projected)
+        {
+            projected = null;
+            foreach (var face in PlanarFaces(n => floorFace == FloorFace.Top ? n.Z > 1e-6 : n.Z < -1e-6))
+            {
+                var n = face.FaceNormal;
+                var z = face.Origin.Z - (n.X * (point.X - face.Origin.X) + n.Y * (point.Y - face.Origin.Y)) / n.Z;
+                var onPlane = new XYZ(point.X, point.Y, z);
+                if (face.Project(onPlane) != null)
+                {
+                    projected = onPlane;
+                    return face;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The point of the top or bottom face straight above or below the point; null outside the floor.</summary>
+        public XYZ GetVerticalProjectionPoint(XYZ point, FloorFace floorFace)
+        {
+            FaceAbove(point, floorFace, out var projected);
+            return projected;
+        }
+
+        /// <summary>The normal of the top or bottom face straight above or below the point, pointing out of the floor.</summary>
+        public XYZ GetNormalAtVerticalProjectionPoint(XYZ point, FloorFace floorFace) =>
+            FaceAbove(point, floorFace, out _)?.FaceNormal ?? throw new ArgumentException("The point does not project onto the floor.");
+
+        /// <summary>The analytical model of a floor made from a profile: the profile's curves.</summary>
+        public Structure.AnalyticalModel GetAnalyticalModel() => Profile == null ? null : new Structure.AnalyticalModel(Profile);
     }
 
     public partial class SlabShapeEditor
@@ -156,6 +223,16 @@ namespace Autodesk.Revit.DB
     {
         public FootPrintRoof(RoofType roofType) : base(roofType)
         {
+        }
+
+        /// <summary>The model curves of the footprint the roof was sketched with.</summary>
+        internal ModelCurveArray Footprint { get; set; } = new ModelCurveArray();
+
+        public ModelCurveArrArray GetProfiles()
+        {
+            var profiles = new ModelCurveArrArray();
+            profiles.Append(Footprint);
+            return profiles;
         }
     }
 }

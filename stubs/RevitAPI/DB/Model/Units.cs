@@ -40,6 +40,8 @@ namespace Autodesk.Revit.DB
             var (factor, offset) = FactorOf(displayUnitType);
             return value * factor + offset;
         }
+
+        public static UnitGroup GetUnitGroup(UnitType unitType) => unitType.ToString().StartsWith("UT_HVAC_") ? UnitGroup.HVAC : UnitGroup.Common;
     }
 
     public partial class FormatOptions
@@ -151,6 +153,13 @@ namespace Autodesk.Revit.DB
             value = UnitUtils.ConvertToInternalUnits(number, displayUnits);
             return true;
         }
+
+        /// <summary>The value, in internal units, as text in the display units of the unit type, rounded to their accuracy.</summary>
+        public static string Format(Units units, UnitType unitType, double value, bool maxAccuracy, bool forEditing)
+        {
+            var options = units.GetFormatOptions(unitType);
+            return maxAccuracy ? new FormatOptions(options.DisplayUnits, 1e-9).Format(value) : options.Format(value);
+        }
     }
 
     public static partial class LabelUtils
@@ -193,5 +202,7 @@ namespace Autodesk.Revit.DB
         public static string GetLabelFor(BuiltInParameterGroup group) => groupLabels.TryGetValue(group, out var label) ? label : Words(group.ToString(), "PG_");
 
         public static string GetLabelFor(UnitType unitType) => Words(unitType.ToString(), "UT_");
+
+        public static string GetLabelFor(ParameterType parameterType) => parameterType == ParameterType.YesNo ? "Yes/No" : Words(parameterType.ToString(), string.Empty);
     }
 }

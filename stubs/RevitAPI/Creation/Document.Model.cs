@@ -1,0 +1,126 @@
+// Stand-in for the element creation calls of Autodesk.Revit.Creation.Document (Revit cannot be had here): each adds
+// the new family instance, floor or roof to the in-memory model of the document, with its location and, for floors
+// and roofs, a solid of the thickness of its type.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.Creation
+{
+    public partial class Document
+    {
+        private T Add<T>(T element) where T : Element
+        {
+            if (!Owner.IsModifiable)
+            {
+                throw new InvalidOperationException("The document is not in a transaction.");
+            }
+            return Owner.Add(element);
+        }
+
+        private FamilyInstance NewInstance(FamilySymbol symbol, StructuralType structuralType, Location location, Element host, Level level, BuiltInParameter levelParameter)
+        {
+            if (symbol == null || !symbol.IsActive)
+            {
+                throw new ArgumentException("The symbol is not active.");
+            }
+            var instance = new FamilyInstance(symbol, structuralType) { Location = location, Host = host };
+            if (level != null)
+            {
+                instance.LevelId = level.Id;
+                instance.AddParameter(levelParameter, level.Id, LabelUtils.GetLabelFor(levelParameter));
+            }
+            return Add(instance);
+        }
+
+        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Level level, StructuralType structuralType) =>
+            NewInstance(symbol, structuralType, new LocationPoint(location), null, level, BuiltInParameter.FAMILY_LEVEL_PARAM);
+
+        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, StructuralType structuralType) =>
+            NewInstance(symbol, structuralType, new LocationPoint(location), null, null, BuiltInParameter.FAMILY_LEVEL_PARAM);
+
+        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, Level level, StructuralType structuralType) =>
+            NewInstance(symbol, structuralType, new LocationPoint(location), host, level, BuiltInParameter.FAMILY_LEVEL_PARAM);
+
+        /// <summary>A beam, brace or other curve-driven instance along the curve, referenced to the level.</summary>
+        public FamilyInstance NewFamilyInstance(Curve curve, FamilySymbol symbol, Level level, StructuralType structuralType) =>
+            NewInstance(symbol, structuralType, new LocationCurve(curve), null, level, BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM);
+
+        /// <summary>An instance on the face of the referenced element, at the point, its hand along the reference direction.</summary>
+        public FamilyInstance NewFamilyInstance(Reference reference, XYZ location, XYZ referenceDirection, FamilySymbol symbol) =>
+            NewInstance(symbol, StructuralType.NonStructural, new LocationPoint(location, Math.Atan2(referenceDirection.Y, referenceDirection.X)),
+                Owner.GetElement(reference), null, BuiltInParameter.FAMILY_LEVEL_PARAM);
+
+        public FamilyInstance NewFamilyInstance(Face face, XYZ location, XYZ referenceDirection, FamilySymbol symbol) =>
+            NewInstance(symbol, StructuralType.NonStructural, new LocationPoint(location, Math.Atan2(referenceDirection.Y, referenceDirection.X)),
+                face.Reference == null ? null : Owner.GetElement(face.Reference), null, BuiltInParameter.FAMILY_LEVEL_PARAM);
+
+        /// <summary>The profile's curves moved to the elevation.</summary>
+        private static List<Curve> AtElevation(CurveArray profile, double elevation) =>
+            profile.Cast<Curve>().Select(c => c.CreateTransformed(Transform.CreateTranslation(new XYZ(0, 0, elevation - c.GetEndPoint(0).Z)))).ToList();
+
+        /// <summary>The host's solid: the profile swept down (or up) by the thickness of its type.</summary>
+        private static void Extrude(HostObject host, List<Curve> profile, HostObjAttributes type, XYZ direction)
+        {
+            host.Profile = profile;
+            var thickness = type?.GetCompoundStructure()?.GetWidth() ?? 0;
+            if (thickness > 0)
+            {
+                host.GeometryObjects.Add(GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { CurveLoop.Create(profile) }, direction, thickness));
+            }
+        }
+
+        /// <summary>A floor of the type whose top lies on the level.</summary>
+        public Floor NewFloor(CurveArray profile, FloorType floorType, Level level, bool structural)
+        {
+            var floor = new Floor(floorType) { LevelId = level.Id };
+            floor.AddParameter(BuiltInParameter.FLOOR_PARAM_IS_STRUCTURAL, structural ? 1 : 0);
+            Extrude(floor, AtElevation(profile, level.Elevation), floorType, XYZ.BasisZ.Negate());
+            return Add(floor);
+        }
+
+        /// <summary>A floor of the default floor type on the level nearest to the profile.</summary>
+        public Floor NewFloor(CurveArray profile, bool structural)
+        {
+            var z = profile.Cast<Curve>().First().GetEndPoint(0).Z;
+            var level = Owner.Elements.OfType<Level>().OrderBy(l => Math.Abs(l.Elevation - z)).FirstOrDefault()
+                        ?? throw new InvalidOperationException("The document has no level.");
+            return NewFloor(profile, DefaultFloorType(), level, structural);
+        }
+
+        private FloorType DefaultFloorType() =>
+            Owner.Elements.OfType<FloorType>().FirstOrDefault(t => !t.IsFoundationSlab) ?? throw new InvalidOperationException("The document has no floor type.");
+
+        /// <summary>A floor of the default type on the level, sloped along the arrow by the slope (rise over run) when it is not zero.</summary>
+        public Floor NewSlab(CurveArray profile, Level level, Line slopedArrow, double slope, bool isStructural)
+        {
+            var floor = NewFloor(profile, DefaultFloorType(), level, isStructural);
+            if (slope != 0 && slopedArrow != null)
+            {
+                var run = new XYZ(slopedArrow.Direction.X, slopedArrow.Direction.Y, 0).Normalize();
+                var start = slopedArrow.GetEndPoint(0);
+                var tilt = Transform.CreateRotationAtPoint(XYZ.BasisZ.CrossProduct(run), Math.Atan(slope), new XYZ(start.X, start.Y, level.Elevation));
+                floor.TransformBy(tilt, 0);
+                floor.Profile = floor.Profile.Select(c => c.CreateTransformed(tilt)).ToList();
+            }
+            return floor;
+        }
+
+        /// <summary>A roof of the type on the level, its footprint sketched with model curves; the roof rises by its thickness.</summary>
+        public FootPrintRoof NewFootPrintRoof(CurveArray footPrint, Level level, RoofType roofType, out ModelCurveArray footPrintToModelCurvesMapping)
+        {
+            var curves = AtElevation(footPrint, level.Elevation);
+            var roof = new FootPrintRoof(roofType) { LevelId = level.Id };
+            Extrude(roof, curves, roofType, XYZ.BasisZ);
+            footPrintToModelCurvesMapping = new ModelCurveArray();
+            foreach (var curve in curves)
+            {
+                footPrintToModelCurvesMapping.Append(Add(new ModelCurve(curve)));
+            }
+            roof.Footprint = footPrintToModelCurvesMapping;
+            return Add(roof);
+        }
+    }
+}

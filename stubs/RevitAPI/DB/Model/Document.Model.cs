@@ -25,6 +25,8 @@ namespace Autodesk.Revit.DB
 
         public Room GetRoomAtPoint(XYZ point) => Elements.OfType<Room>().FirstOrDefault(r => r.Contains(point));
 
+        public Room GetRoomAtPoint(XYZ point, Phase phase) => GetRoomAtPoint(point);
+
         public Space GetSpaceAtPoint(XYZ point) => Elements.OfType<Space>().FirstOrDefault(s => s.Contains(point));
 
         public Space GetSpaceAtPoint(XYZ point, Phase phase) => GetSpaceAtPoint(point);

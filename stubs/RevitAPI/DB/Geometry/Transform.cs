@@ -31,9 +31,6 @@ namespace Autodesk.Revit.DB
 
         public static Transform Identity => new Transform(XYZ.Zero, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ);
 
-        public bool IsIdentity => Origin.IsAlmostEqualTo(XYZ.Zero) && BasisX.IsAlmostEqualTo(XYZ.BasisX)
-            && BasisY.IsAlmostEqualTo(XYZ.BasisY) && BasisZ.IsAlmostEqualTo(XYZ.BasisZ);
-
         public XYZ get_Basis(int index) => index == 0 ? BasisX : index == 1 ? BasisY : index == 2 ? BasisZ : throw new ArgumentOutOfRangeException(nameof(index));
 
         public void set_Basis(int index, XYZ basis)
@@ -65,18 +62,11 @@ namespace Autodesk.Revit.DB
             return rotation;
         }
 
-        public static Transform CreateReflection(Plane plane)
-        {
-            var n = plane.Normal;
-            XYZ Reflect(XYZ v) => v - n * (2 * v.DotProduct(n));
-            return new Transform(n * (2 * plane.Origin.DotProduct(n)), Reflect(XYZ.BasisX), Reflect(XYZ.BasisY), Reflect(XYZ.BasisZ));
-        }
-
         public XYZ OfPoint(XYZ point) => Origin + OfVector(point);
 
         public XYZ OfVector(XYZ vector) => BasisX * vector.X + BasisY * vector.Y + BasisZ * vector.Z;
 
-        public double Determinant => BasisX.TripleProduct(BasisY, BasisZ);
+        internal double Determinant => BasisX.TripleProduct(BasisY, BasisZ);
 
         /// <summary>The inverse map (the basis matrix inverted by its adjugate).</summary>
         public Transform Inverse
@@ -103,8 +93,5 @@ namespace Autodesk.Revit.DB
             new Transform(OfPoint(right.Origin), OfVector(right.BasisX), OfVector(right.BasisY), OfVector(right.BasisZ));
 
         public static Transform operator *(Transform left, Transform right) => left.Multiply(right);
-
-        public bool AlmostEqual(Transform right) => Origin.IsAlmostEqualTo(right.Origin) && BasisX.IsAlmostEqualTo(right.BasisX)
-            && BasisY.IsAlmostEqualTo(right.BasisY) && BasisZ.IsAlmostEqualTo(right.BasisZ);
     }
 }

@@ -39,17 +39,13 @@ namespace Autodesk.Revit.DB
 
         public XYZ Subtract(XYZ source) => this - source;
 
-        public XYZ Multiply(double value) => this * value;
-
-        public XYZ Divide(double value) => this / value;
-
         public XYZ Negate() => new XYZ(-X, -Y, -Z);
 
         public double DotProduct(XYZ source) => X * source.X + Y * source.Y + Z * source.Z;
 
         public XYZ CrossProduct(XYZ source) => new XYZ(Y * source.Z - Z * source.Y, Z * source.X - X * source.Z, X * source.Y - Y * source.X);
 
-        public double TripleProduct(XYZ middle, XYZ right) => DotProduct(middle.CrossProduct(right));
+        internal double TripleProduct(XYZ middle, XYZ right) => DotProduct(middle.CrossProduct(right));
 
         public double GetLength() => Math.Sqrt(DotProduct(this));
 
@@ -63,8 +59,6 @@ namespace Autodesk.Revit.DB
         }
 
         public bool IsZeroLength() => GetLength() < Tolerance;
-
-        public bool IsUnitLength() => Math.Abs(GetLength() - 1) < Tolerance;
 
         /// <summary>The angle between the two vectors, in [0, PI].</summary>
         public double AngleTo(XYZ source)

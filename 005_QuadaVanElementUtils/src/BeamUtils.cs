@@ -19,7 +19,7 @@ using QuadaVan.Utilities.Comparers;
 
 namespace QuadaVan.ElementUtils
 {
-	public class BeamUtils
+	public static class BeamUtils
 	{
 		public static List<string> beamHParameters = new List<string> { "h", "d", "H", "D" };
 		public static List<string> beamBParameters = new List<string> { "b", "bf", "B", "BF" };
@@ -1111,7 +1111,7 @@ namespace QuadaVan.ElementUtils
 		/// <param name="oFamilyInstance"></param>
 		/// <param name="Width"></param>
 		/// <param name="Height"></param>
-		public static void GetWidthAndHeight(FamilyInstance oFamilyInstance, ref double Width, ref double Height)
+		public static void GetWidthAndHeight(this FamilyInstance oFamilyInstance, ref double Width, ref double Height)
 		{
 			Parameter prWidth = oFamilyInstance.GetParameter(BuiltInParameter.FAMILY_ROUGH_WIDTH_PARAM);
 			Parameter prHeight = oFamilyInstance.GetParameter(BuiltInParameter.FAMILY_ROUGH_HEIGHT_PARAM);
@@ -1331,7 +1331,7 @@ namespace QuadaVan.ElementUtils
 		/// <param name="oLine"></param>
 		/// <param name="beam"></param>
 		/// <returns></returns>
-		public static bool CheckLocationLineColinearityWithBeamLocationLine(Line oLine, Element beam)
+		public static bool CheckLocationLineColinearityWithBeamLocationLine(this Line oLine, Element beam)
 		{
 			bool result = false;
 			try
@@ -1472,7 +1472,7 @@ namespace QuadaVan.ElementUtils
 			}
 			return 0;
 		}
-		public static double GetB(Element beam)
+		public static double GetB(this Element beam)
 		{
 			if (beam != null)
 			{
@@ -1481,7 +1481,7 @@ namespace QuadaVan.ElementUtils
 			}
 			return 0;
 		}
-		public static double GetH(Element beam)
+		public static double GetH(this Element beam)
 		{
 			if (beam != null)
 			{
@@ -2647,7 +2647,7 @@ namespace QuadaVan.ElementUtils
 		{
 			return element.GetParameterValueString( BuiltInParameter.ALL_MODEL_MARK);
 		}
-		public static double GetBeamD(Element oBeam)
+		public static double GetBeamD(this Element oBeam)
 		{
 			try
 			{
@@ -2785,7 +2785,7 @@ namespace QuadaVan.ElementUtils
 			return null;
 		}
 
-		public static XYZ GetVectorByZ(Element element)
+		public static XYZ GetVectorByZ(this Element element)
 		{
 			XYZ normal = null;
 			if (element is FamilyInstance)

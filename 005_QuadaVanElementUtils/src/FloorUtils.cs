@@ -6,28 +6,28 @@ using System.Text;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Selection;
 using QuadaVan.CollectionExtensions;
 using QuadaVan.ElementUtils.ElementFilters;
 using QuadaVan.Geometry;
 using QuadaVan.ElementUtils.GeometryUtils;
 using QuadaVan.Utilities;
 using QuadaVan.Utilities.Comparers;
-using QuadaVan.Utilities.WpfCollections;
 using Ac.Mui;
 #endregion
 
 namespace QuadaVan.ElementUtils
 {
-    public class FloorUtils
+    public static class FloorUtils
     {
 
         #region GetFloorThickness
-        public static double GetFloorThickness(Floor floor)
+        public static double GetFloorThickness(this Floor floor)
         {
             return GetFloorThickness(floor.FloorType);
         }
 
-        public static double GetFloorThickness(FloorType floor)
+        public static double GetFloorThickness(this FloorType floor)
         {
             double floorThickness = 0;
             if (floor != null)
@@ -275,7 +275,7 @@ namespace QuadaVan.ElementUtils
                         }
                         catch
                         {
-                            return GetFloorTypesDictionary(doc);
+                            return floorTypesDictionary;
                         }
                     }
                 }

@@ -9,9 +9,9 @@ using QuadaVan.Utilities;
 
 namespace QuadaVan.ElementUtils
 {
-    public class LevelUtils
+    public static class LevelUtils
     {
-        public static Level Level(Element element)
+        public static Level Level(this Element element)
         {
             Level level = null;
 
@@ -50,13 +50,13 @@ namespace QuadaVan.ElementUtils
             return null;
         }
 
-        public string GetLevelNameByRefLevel(Element element)
+        public static string GetLevelNameByRefLevel(Element element)
         {
             Level level = null;
             return GetLevelName(element, ref level);
         }
 
-        public static string GetLevelName(Element element, ref Level level, bool skipIfPhaseNull = false)
+        public static string GetLevelName(this Element element, ref Level level, bool skipIfPhaseNull = false)
         {
             string levelName = null;
             GetLevelAndLevelName(element, ref level, ref levelName, skipIfPhaseNull);
@@ -73,7 +73,7 @@ namespace QuadaVan.ElementUtils
 
         }
 
-        public static string GetLevelName(Element element)
+        public static string GetLevelName(this Element element)
         {
             Level level = null;
             string levelName = null;
@@ -164,7 +164,7 @@ namespace QuadaVan.ElementUtils
             }
         }
 
-        public static Level GetLevel(Element element)
+        public static Level GetLevel(this Element element)
         {
             Level level = null;
             string levelName = null;
@@ -401,13 +401,13 @@ namespace QuadaVan.ElementUtils
             return levels;
         }
 
-        public static Level GetLevelByElevation(double elevation, bool lookForNearest, Document document, bool takeBotom = false)
+        public static Level GetLevelByElevation(this double elevation, bool lookForNearest, Document document, bool takeBotom = false)
         {
             List<Level> levelsList = GetAllLevels(document);
             return GetLevelByElevation(elevation, lookForNearest, takeBotom, ref levelsList);
         }
 
-        public static Level GetLevelByElevation(double elevation, bool lookForNearest, bool takeBotom, ref List<Level> levelsList)
+        public static Level GetLevelByElevation(this double elevation, bool lookForNearest, bool takeBotom, ref List<Level> levelsList)
         {
             Level result = null;
 
@@ -474,7 +474,7 @@ namespace QuadaVan.ElementUtils
             return result;
         }
 
-        public static Level GetLevelByElevation(List<Level> levels, double elevation, string desiredLevelName = "")
+        public static Level GetLevelByElevation(this List<Level> levels, double elevation, string desiredLevelName = "")
         {
             try
             {
@@ -582,7 +582,7 @@ namespace QuadaVan.ElementUtils
             }
         }
 
-        public static Level GetLevelByElevation(double elevation, bool lookForNearest, Document document)
+        public static Level GetLevelByElevation(this double elevation, bool lookForNearest, Document document)
         {
             try
             {
@@ -741,7 +741,7 @@ namespace QuadaVan.ElementUtils
         /// <summary>
         /// Ищет первый уровень, который выше всех остальных те, которые выше
         /// </summary>
-        public static Level GetLevelAbove(Element element)
+        public static Level GetLevelAbove(this Element element)
         {
             Level level = null;
             try
@@ -761,7 +761,7 @@ namespace QuadaVan.ElementUtils
             return level;
         }
 
-        public static Level GetLevelAboveByBuiltInParameter(Element element)
+        public static Level GetLevelAboveByBuiltInParameter(this Element element)
         {
             Level level = null;
             try

@@ -7,7 +7,7 @@ namespace QuadaVan.ElementUtils
 {
     public static class ParameterCopier
     {
-        public static void CopyParametersFromConnectsToInsertedElement(Element connectTo, Element detail, BuiltInParameterGroup pg, bool copyTypeParametersAlso = true, bool regenerate = true)
+        public static void CopyParametersFromConnectsToInsertedElement(this Element connectTo, Element detail, BuiltInParameterGroup pg, bool copyTypeParametersAlso = true, bool regenerate = true)
         {
             try
             {

@@ -9,7 +9,7 @@ using QuadaVan.Revit.UnitUtilities;
 namespace QuadaVan.ElementUtils
 
 {
-    public class ParameterUtils
+    public static class ParameterUtils
     {
         private const int PhaseFilterParameterId = -1012110;
         private const int ViewDisciplineParameterId = -1005163;
@@ -41,7 +41,7 @@ namespace QuadaVan.ElementUtils
         /// verifica se il parametro è condiviso e/o aggiivo dopo la
         /// prima invocazione
         /// </summary>
-        public static bool IsVisible(DSY.Parameter p)
+        public static bool IsVisible(this DSY.Parameter p)
         {
             try
             {
@@ -520,7 +520,7 @@ namespace QuadaVan.ElementUtils
             }
             return false;
         }
-        public static DSY.Parameter GetParameter(DSY.Element element, DSY.BuiltInParameter oBuiltInParameter)
+        public static DSY.Parameter GetParameter(this DSY.Element element, DSY.BuiltInParameter oBuiltInParameter)
         {
             DSY.Parameter oParameter = null;
             try
@@ -535,7 +535,7 @@ namespace QuadaVan.ElementUtils
             }
             return oParameter;
         }
-        public static DSY.Parameter GetParameter(DSY.Element elem, string name
+        public static DSY.Parameter GetParameter(this DSY.Element elem, string name
                                                     , string alternativeName)
         {
             DSY.Parameter p = null;
@@ -568,7 +568,7 @@ namespace QuadaVan.ElementUtils
 
             return null;
         }
-        public static DSY.Parameter GetParameter(DSY.Element element, string parameterName)
+        public static DSY.Parameter GetParameter(this DSY.Element element, string parameterName)
         {
             if (element != null)
             {
@@ -580,7 +580,7 @@ namespace QuadaVan.ElementUtils
         /// Restituisce un parametro in base al nome
         /// Il tipo può essere localizzato o condiviso
         ///</summary>
-        public static DSY.Parameter GetParameterProjectOrShared(DSY.Element element, string parameterName, bool isShared)
+        public static DSY.Parameter GetParameterProjectOrShared(this DSY.Element element, string parameterName, bool isShared)
         {
             try
             {
@@ -603,7 +603,7 @@ namespace QuadaVan.ElementUtils
         /// Restituisce un parametro di istanza se non lo trova prende
         /// il tipo e cerca il parametro in esso
         /// </summary>
-        public static DSY.Parameter GetParameter_InstanceOrType(DSY.Element element, DSY.BuiltInParameter builtInParameter)
+        public static DSY.Parameter GetParameter_InstanceOrType(this DSY.Element element, DSY.BuiltInParameter builtInParameter)
         {
             try
             {
@@ -625,12 +625,12 @@ namespace QuadaVan.ElementUtils
             }
             return null;
         }
-        public static DSY.Parameter GetParameter_InstanceOrType(DSY.Element element, string parameterName)
+        public static DSY.Parameter GetParameter_InstanceOrType(this DSY.Element element, string parameterName)
         {
             bool isType = false;
             return GetParameter_InstanceOrType(element, parameterName, ref isType);
         }
-        public static DSY.Parameter GetParameter_InstanceOrType(DSY.Element element, string parameterName, ref bool isType)
+        public static DSY.Parameter GetParameter_InstanceOrType(this DSY.Element element, string parameterName, ref bool isType)
         {
             try
             {
@@ -658,7 +658,7 @@ namespace QuadaVan.ElementUtils
 
             return null;
         }
-        public static DSY.Parameter GetParameter_InstanceOrType(DSY.Element element, DSY.BuiltInParameter bic, ref bool isType)
+        public static DSY.Parameter GetParameter_InstanceOrType(this DSY.Element element, DSY.BuiltInParameter bic, ref bool isType)
         {
             try
             {
@@ -686,7 +686,7 @@ namespace QuadaVan.ElementUtils
 
             return null;
         }
-        public static object GetParameterValue(DSY.Element element, DSY.BuiltInParameter builtInParameter)
+        public static object GetParameterValue(this DSY.Element element, DSY.BuiltInParameter builtInParameter)
         {
             if (element != null && builtInParameter != DSY.BuiltInParameter.INVALID)
             {
@@ -699,7 +699,7 @@ namespace QuadaVan.ElementUtils
             }
             return null;
         }
-        public static object GetParameterValue(DSY.Element element, DSY.BuiltInParameter builtInParameter, out bool parameterExists)
+        public static object GetParameterValue(this DSY.Element element, DSY.BuiltInParameter builtInParameter, out bool parameterExists)
         {
             parameterExists = false;
             if (element != null && builtInParameter != DSY.BuiltInParameter.INVALID)
@@ -721,7 +721,7 @@ namespace QuadaVan.ElementUtils
         /// mentre i parametri che hanno un valore YesNo, come il parametro di un filtro
         /// Abilitato il valore api viene restituito come bool
         /// </summary>
-        public static object GetParameterValue(DSY.Parameter p)
+        public static object GetParameterValue(this DSY.Parameter p)
         {
             try
             {
@@ -757,12 +757,12 @@ namespace QuadaVan.ElementUtils
             return null;
         }
 
-        public static DSY.Element GetParameterValueAsElement(DSY.Element element, DSY.BuiltInParameter oBuiltInParameter)
+        public static DSY.Element GetParameterValueAsElement(this DSY.Element element, DSY.BuiltInParameter oBuiltInParameter)
         {
             DSY.Parameter oParameter = element.get_Parameter(oBuiltInParameter);
             return ParameterUtils.GetParameterValueAsElement(element.Document, oParameter);
         }
-        public static DSY.Element GetParameterValueAsElement(DSY.Document doc, DSY.Parameter p)
+        public static DSY.Element GetParameterValueAsElement(this DSY.Document doc, DSY.Parameter p)
         {
             if (p == null)
             {
@@ -777,7 +777,7 @@ namespace QuadaVan.ElementUtils
             return null;
         }
 
-        public static DSY.Element GetParameterValueAsElement(DSY.Element element, string parameterName)
+        public static DSY.Element GetParameterValueAsElement(this DSY.Element element, string parameterName)
         {
             DSY.Parameter oParameter = GetParameter(element, parameterName);
             return ParameterUtils.GetParameterValueAsElement(element.Document, oParameter);
@@ -786,7 +786,7 @@ namespace QuadaVan.ElementUtils
         /// Restituisce l'ID di un oggetto associato ad un paramentro di un elemento.
         /// E' il caso di nomi parametri del tipo "NomeParametro_ID"
         /// </summary>
-        public static DSY.ElementId GetParameterValueAsElementId(DSY.Element element, DSY.BuiltInParameter oBuiltInParameter)
+        public static DSY.ElementId GetParameterValueAsElementId(this DSY.Element element, DSY.BuiltInParameter oBuiltInParameter)
         {
             try
             {
@@ -813,7 +813,7 @@ namespace QuadaVan.ElementUtils
             return DSY.ElementId.InvalidElementId;
         }
         
-        public static int GetParameterValueAsInteger(DSY.Element element, string parameterName , int defaultValue)
+        public static int GetParameterValueAsInteger(this DSY.Element element, string parameterName , int defaultValue)
         {
             try
             {
@@ -827,7 +827,7 @@ namespace QuadaVan.ElementUtils
         ///<summary>
         /// Restituisce il valore del parametro come integer
         ///</summary>
-        public static int GetParameterValueAsInteger(DSY.Parameter p, int defaultValue)
+        public static int GetParameterValueAsInteger(this DSY.Parameter p, int defaultValue)
         {
             try
             {
@@ -849,7 +849,7 @@ namespace QuadaVan.ElementUtils
         /// Restituisce il valore del parametro come stringa
         /// se è nullo ritorna defaultValue
         ///</summary>
-        public static string GetParameterValueAsStringNotNullable(DSY.Parameter p, string defaultValue)
+        public static string GetParameterValueAsStringNotNullable(this DSY.Parameter p, string defaultValue)
         {
             try
             {
@@ -913,7 +913,7 @@ namespace QuadaVan.ElementUtils
             }
             return defaultValue;
         }
-        public static double GetParameterValueAsDoubleNotNullable(DSY.Element oElement, DSY.BuiltInParameter paramName)
+        public static double GetParameterValueAsDoubleNotNullable(this DSY.Element oElement, DSY.BuiltInParameter paramName)
         {
             try
             {
@@ -930,7 +930,7 @@ namespace QuadaVan.ElementUtils
             }
             return 0;
         }
-        public static int GetParameterValueAsInteger(DSY.Element element, DSY.BuiltInParameter builtInParameter, int defaultValue)
+        public static int GetParameterValueAsInteger(this DSY.Element element, DSY.BuiltInParameter builtInParameter, int defaultValue)
         {
             try
             {
@@ -941,7 +941,7 @@ namespace QuadaVan.ElementUtils
             }
             return defaultValue;
         }
-        public static bool GetParameterValueAsBooleanNotNullable(DSY.Element oElement, string name)
+        public static bool GetParameterValueAsBooleanNotNullable(this DSY.Element oElement, string name)
         {
             try
             {
@@ -975,7 +975,7 @@ namespace QuadaVan.ElementUtils
             }
             return false;
         }
-        public static bool GetParameterValueAsBooleanNotNullable(DSY.Element oElement, DSY.BuiltInParameter builtInParameter)
+        public static bool GetParameterValueAsBooleanNotNullable(this DSY.Element oElement, DSY.BuiltInParameter builtInParameter)
         {
             try
             {
@@ -1089,7 +1089,7 @@ namespace QuadaVan.ElementUtils
         /// in caso di errori (es. se il parametro non è
         /// presente nell'oggetto fornito
         /// </summary>
-        public static object GetParameterValue(DSY.Element element, string parameterName)
+        public static object GetParameterValue(this DSY.Element element, string parameterName)
         {
             try
             {
@@ -1107,7 +1107,7 @@ namespace QuadaVan.ElementUtils
             return null;
         }
 
-        public static object GetParameterValue(DSY.Element element, string parameterName, out bool parameterExists)
+        public static object GetParameterValue(this DSY.Element element, string parameterName, out bool parameterExists)
         {
             parameterExists = false;
             try
@@ -1197,7 +1197,7 @@ namespace QuadaVan.ElementUtils
             }
             return null;
         }
-        public static DSY.Parameter GetMultiLanguageParameter(DSY.Element element, string parameterTranslations)
+        public static DSY.Parameter GetMultiLanguageParameter(this DSY.Element element, string parameterTranslations)
         {
             try
             {
@@ -1219,7 +1219,7 @@ namespace QuadaVan.ElementUtils
                 return null;
             }
         }
-        public static DSY.Parameter GetMultiLanguageSharedParameter(DSY.Element element, string parameterTranslations)
+        public static DSY.Parameter GetMultiLanguageSharedParameter(this DSY.Element element, string parameterTranslations)
         {
             try
             {
@@ -1241,7 +1241,7 @@ namespace QuadaVan.ElementUtils
             }
             return null;
         }
-        public static DSY.FamilyParameter GetMultiLanguageParameter(DSY.FamilyManager familyManager, string parameterTranslations)
+        public static DSY.FamilyParameter GetMultiLanguageParameter(this DSY.FamilyManager familyManager, string parameterTranslations)
         {
             try
             {
@@ -1263,7 +1263,7 @@ namespace QuadaVan.ElementUtils
                 return null;
             }
         }
-        public static DSY.Parameter GetParameter(DSY.Element oBeam, List<string> parameterNames)
+        public static DSY.Parameter GetParameter(this DSY.Element oBeam, List<string> parameterNames)
         {
             try
             {
@@ -1306,7 +1306,7 @@ namespace QuadaVan.ElementUtils
         /// Imposta il valore di un parametro Revit associato ad un elemento
         /// a partire da una stringa
         /// </summary>
-        public static bool SetParameterValue(DSY.Parameter p, string value)
+        public static bool SetParameterValue(this DSY.Parameter p, string value)
         {
             try
             {
@@ -1324,7 +1324,7 @@ namespace QuadaVan.ElementUtils
         /// Imposta il valore di un parametro Revit associato ad un elemento
         /// a partire da un intero
         /// </summary>
-        public static bool SetParameterValue(DSY.Parameter p, int value)
+        public static bool SetParameterValue(this DSY.Parameter p, int value)
         {
             try
             {
@@ -1342,7 +1342,7 @@ namespace QuadaVan.ElementUtils
         /// Imposta il valore di un parametro Revit associato ad un elemento
         /// a partire da un'ID
         /// </summary>
-        public static bool SetParameterValue(DSY.Parameter p, DSY.ElementId value)
+        public static bool SetParameterValue(this DSY.Parameter p, DSY.ElementId value)
         {
             try
             {
@@ -1360,7 +1360,7 @@ namespace QuadaVan.ElementUtils
         /// Imposta il valore di un parametro Revit associato ad un elemento
         /// a partire da un doppio reale
         /// </summary>
-        public static bool SetParameterValue(DSY.Parameter p, double value)
+        public static bool SetParameterValue(this DSY.Parameter p, double value)
         {
             try
             {
@@ -1378,7 +1378,7 @@ namespace QuadaVan.ElementUtils
         /// Imposta il valore di un parametro Revit associato ad un elemento
         /// a partire da un oggetto dinamico
         /// </summary>
-        public static bool SetParameterValue(DSY.Parameter p, object value)
+        public static bool SetParameterValue(this DSY.Parameter p, object value)
         {
             try
             {
@@ -1496,35 +1496,35 @@ namespace QuadaVan.ElementUtils
         /// fornendo l'id dell'elemento e l'enumerazione
         /// riferita al nome del parametro
         /// </summary>
-        public static bool SetParameterValue(DSY.Element element, DSY.BuiltInParameter builtInParameter, string value)
+        public static bool SetParameterValue(this DSY.Element element, DSY.BuiltInParameter builtInParameter, string value)
         {
             DSY.Parameter p = element.get_Parameter(builtInParameter);
             return p != null && SetParameterValue(p, value);
         }
 
-        public static bool SetParameterValue(DSY.Element element, DSY.BuiltInParameter builtInParameter, double value)
+        public static bool SetParameterValue(this DSY.Element element, DSY.BuiltInParameter builtInParameter, double value)
         {
             DSY.Parameter p = element.get_Parameter(builtInParameter);
             return p != null && SetParameterValue(p, value);
         }
-        public static bool SetParameterValue(DSY.Element element, DSY.BuiltInParameter builtInParameter, bool value)
-        {
-            DSY.Parameter p = element.get_Parameter(builtInParameter);
-            return p != null && SetParameterValue(p, value);
-        }
-
-        public static bool SetParameterValue(DSY.Element element, DSY.BuiltInParameter builtInParameter, int value)
+        public static bool SetParameterValue(this DSY.Element element, DSY.BuiltInParameter builtInParameter, bool value)
         {
             DSY.Parameter p = element.get_Parameter(builtInParameter);
             return p != null && SetParameterValue(p, value);
         }
 
-        public static bool SetParameterValue(DSY.Element element, DSY.BuiltInParameter builtInParameter, DSY.ElementId value)
+        public static bool SetParameterValue(this DSY.Element element, DSY.BuiltInParameter builtInParameter, int value)
         {
             DSY.Parameter p = element.get_Parameter(builtInParameter);
             return p != null && SetParameterValue(p, value);
         }
-        public static bool SetParameterValue(DSY.Element element, string parameterName, string value)
+
+        public static bool SetParameterValue(this DSY.Element element, DSY.BuiltInParameter builtInParameter, DSY.ElementId value)
+        {
+            DSY.Parameter p = element.get_Parameter(builtInParameter);
+            return p != null && SetParameterValue(p, value);
+        }
+        public static bool SetParameterValue(this DSY.Element element, string parameterName, string value)
         {
             if (element == null)
             {
@@ -1534,17 +1534,17 @@ namespace QuadaVan.ElementUtils
             DSY.Parameter p = GetParameter(element, parameterName);
             return p != null && SetParameterValue(p, value);
         }
-        public static bool SetParameterValue(DSY.Element element, string parameterName, double value)
+        public static bool SetParameterValue(this DSY.Element element, string parameterName, double value)
         {
             DSY.Parameter p = GetParameter(element, parameterName);
             return p != null && SetParameterValue(p, value);
         }
-        public static bool SetParameterValue(DSY.Element element, string parameterName, int value)
+        public static bool SetParameterValue(this DSY.Element element, string parameterName, int value)
         {
             DSY.Parameter p = GetParameter(element, parameterName);
             return p != null && SetParameterValue(p, value);
         }
-        public static bool SetParameterValue(DSY.Element element, string parameterName, object value)
+        public static bool SetParameterValue(this DSY.Element element, string parameterName, object value)
         {
             DSY.Parameter p = GetParameter(element, parameterName);
             return p != null && SetParameterValue(p, value);
@@ -1553,7 +1553,7 @@ namespace QuadaVan.ElementUtils
         /// Imposta il valore di un parametro Revit di un tipo
         /// di famiglia a partire da un doubl
         /// </summary>
-        public static bool SetParameterValue(DSY.FamilyManager familyManager, string parameterName, double value)
+        public static bool SetParameterValue(this DSY.FamilyManager familyManager, string parameterName, double value)
         {
             DSY.FamilyParameter p = GetParameter(familyManager, parameterName);
             return p != null && Set(familyManager, p, value);
@@ -1562,7 +1562,7 @@ namespace QuadaVan.ElementUtils
         /// Imposta il valore di un parametro Revit di un tipo
         /// di famiglia a partire da una stringa
         /// </summary>
-        public static bool SetParameterValue(DSY.FamilyManager familyManager, string parameterName, string value)
+        public static bool SetParameterValue(this DSY.FamilyManager familyManager, string parameterName, string value)
         {
             DSY.FamilyParameter p = GetParameter(familyManager, parameterName);
             return p != null && Set(familyManager, p, value);
@@ -1572,7 +1572,7 @@ namespace QuadaVan.ElementUtils
         /// Imposta il valore di un parametro Revit di famiglia
         /// a partire da un oggetto dinamico
         /// </summary>
-        public static bool SetParameterValue(DSY.FamilyManager familyManager, string parameterName, object value)
+        public static bool SetParameterValue(this DSY.FamilyManager familyManager, string parameterName, object value)
         {
             if (value is double)
             {
@@ -1590,7 +1590,7 @@ namespace QuadaVan.ElementUtils
         /// dell'elemento e l'enumerazione
         /// riferita al nome del parametro
         /// </summary>
-        public static bool SetParameterValue(DSY.Element element, DSY.BuiltInParameter bic, object value)
+        public static bool SetParameterValue(this DSY.Element element, DSY.BuiltInParameter bic, object value)
         {
             DSY.Parameter p = element.get_Parameter(bic);
             return p != null && SetParameterValue(p, value);
@@ -1636,7 +1636,7 @@ namespace QuadaVan.ElementUtils
         /// se passo parameterValue.GetType() che non ho tentazioni
         /// restituisce un sistema non valido
         /// </summary>
-        public static bool SetParameterValue(DSY.Element element, string parameterName, object value, Type type)
+        public static bool SetParameterValue(this DSY.Element element, string parameterName, object value, Type type)
         {
             DSY.Parameter p = GetParameter(element, parameterName);
             if (p != null)
@@ -1702,7 +1702,7 @@ namespace QuadaVan.ElementUtils
         /// tipo di memorizzazione (int string
         /// id, double)
         /// </summary>
-        public static void SetParameterValue(DSY.Parameter parameterFrom,
+        public static void SetParameterValue(this DSY.Parameter parameterFrom,
                                                 DSY.Parameter parameterTo)
         {
             if (parameterTo == null || parameterFrom == null)
@@ -1908,7 +1908,7 @@ namespace QuadaVan.ElementUtils
             }
             return string.Empty;
         }
-        public static double GetParameterValueInstaceOrTypeDoubleNotNulable(DSY.Element _element, string ParameterName)
+        public static double GetParameterValueInstaceOrTypeDoubleNotNulable(this DSY.Element _element, string ParameterName)
         {
             double value = 0;
             try
@@ -1975,7 +1975,7 @@ namespace QuadaVan.ElementUtils
 
         }
 
-        public static string GetParameterValueString(DSY.Parameter p
+        public static string GetParameterValueString(this DSY.Parameter p
                                                       , bool returnApiValueAsString = false)
         {
             try
@@ -2043,7 +2043,7 @@ namespace QuadaVan.ElementUtils
             return "";
         }
 
-        public static string GetParameterValueString(DSY.Element element
+        public static string GetParameterValueString(this DSY.Element element
                                                         , string parameterName)
         {
             try
@@ -2087,7 +2087,7 @@ namespace QuadaVan.ElementUtils
             }
             return "";
         }
-        public static string GetParameterValueString(DSY.Element element, DSY.BuiltInParameter builtInParameter)
+        public static string GetParameterValueString(this DSY.Element element, DSY.BuiltInParameter builtInParameter)
         {
             try
             {
@@ -2147,7 +2147,7 @@ namespace QuadaVan.ElementUtils
         /// in caso di errori (es. se il parametro non è
         /// presente nell'oggetto fornito
         ///</summary>
-        public static double GetParameterValueAsDoubleNotNullable(DSY.Element oElement, string paramName)
+        public static double GetParameterValueAsDoubleNotNullable(this DSY.Element oElement, string paramName)
         {
             try
             {
@@ -2167,7 +2167,7 @@ namespace QuadaVan.ElementUtils
             }
             return 0;
         }
-        public static double GetParameterValueAsDoubleNotNullable(DSY.Parameter param)
+        public static double GetParameterValueAsDoubleNotNullable(this DSY.Parameter param)
         {
             try
             {
@@ -2189,7 +2189,7 @@ namespace QuadaVan.ElementUtils
             return 0;
         }
 
-        public static void SetParameterValues(DSY.Element element, Dictionary<string, object> parameters)
+        public static void SetParameterValues(this DSY.Element element, Dictionary<string, object> parameters)
         {
             foreach (KeyValuePair<string, object> pair in parameters)
             {
@@ -2324,7 +2324,7 @@ namespace QuadaVan.ElementUtils
         /// <summary> 
         /// Restituisce il parametro o nullo se non lo trova
         /// </summary>
-        public static DSY.Parameter GetParameter(DSY.Element element, DSY.Definition definition)
+        public static DSY.Parameter GetParameter(this DSY.Element element, DSY.Definition definition)
         {
             DSY.Parameter oParameter = null;
             try
@@ -2339,7 +2339,7 @@ namespace QuadaVan.ElementUtils
         /// <summary> 
         /// Restituisce il parametro o nullo se non lo trova
         /// </summary>
-        public static DSY.Parameter GetParameter(DSY.FamilySymbol element, DSY.Definition definition)
+        public static DSY.Parameter GetParameter(this DSY.FamilySymbol element, DSY.Definition definition)
         {
             DSY.Parameter oParameter = null;
             try
@@ -2354,7 +2354,7 @@ namespace QuadaVan.ElementUtils
         /// <summary>
         /// Restituisce il parametro o nullo se non lo trova
         /// </summary>
-        public static DSY.Parameter GetParameter(DSY.FamilyInstance element, DSY.Definition definition)
+        public static DSY.Parameter GetParameter(this DSY.FamilyInstance element, DSY.Definition definition)
         {
             DSY.Parameter oParameter = null;
             try
@@ -2370,7 +2370,7 @@ namespace QuadaVan.ElementUtils
         /// <summary> 
         /// Restituisce il parametro per nome o nullo se non lo trova
         /// </summary>
-        public static DSY.FamilyParameter GetParameter(DSY.FamilyManager familyManager, string name)
+        public static DSY.FamilyParameter GetParameter(this DSY.FamilyManager familyManager, string name)
         {
             DSY.FamilyParameter p = null;
             try
@@ -2385,7 +2385,7 @@ namespace QuadaVan.ElementUtils
         /// <summary> 
         /// Restituisce il parametro o nullo se non lo trova
         /// </summary>
-        public static DSY.FamilyParameter GetParameter(DSY.FamilyManager familyManager, DSY.BuiltInParameter builtInParameter)
+        public static DSY.FamilyParameter GetParameter(this DSY.FamilyManager familyManager, DSY.BuiltInParameter builtInParameter)
         {
             DSY.FamilyParameter p = null;
             try
@@ -2815,7 +2815,7 @@ namespace QuadaVan.ElementUtils
         ///  Verifica l'esistenza di un parametro all'interno
         /// di un oggetto
         /// </summary>
-        public static bool HasParameter(DSY.Element elem, string parameterName)
+        public static bool HasParameter(this DSY.Element elem, string parameterName)
         {
             try
             {
@@ -2838,7 +2838,7 @@ namespace QuadaVan.ElementUtils
         /// Verifica l'esistenza di un parametro all'interno
         /// di un oggetto
         /// </summary>
-        public static bool HasParameter(DSY.Element elem, DSY.BuiltInParameter bic)
+        public static bool HasParameter(this DSY.Element elem, DSY.BuiltInParameter bic)
         {
             try
             {
@@ -3053,7 +3053,7 @@ namespace QuadaVan.ElementUtils
             }
             return string.Empty;
         }
-        public static DSY.ParameterSet ParametersSet(DSY.Element e)
+        public static DSY.ParameterSet ParametersSet(this DSY.Element e)
         {
             try
             {

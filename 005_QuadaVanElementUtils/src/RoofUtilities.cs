@@ -10,8 +10,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 
 using QuadaVan.Geometry;
-using QuadaVan.Revit.ElementUtils;
-using QuadaVan.Revit.UIUtils;
 using QuadaVan.Revit.UnitUtilities;
 using QuadaVan.Utilities;
 using Ac.Mui;

@@ -1,0 +1,98 @@
+using System;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Mechanical;
+
+namespace QuadaVan.ElementUtils
+{
+    /// <summary>
+    /// An element's type, family and type names.
+    /// </summary>
+    public static class ElementInfoUtils
+    {
+        /// <summary>
+        /// The element's type as an element, looked up in the given document (the element's own when null).
+        /// </summary>
+        public static Element GetObjectTypeAsElement(this Element element, Document doc = null)
+        {
+            if (element == null)
+            {
+                return null;
+            }
+            return CollectorUtils.GetElement(doc ?? element.Document, element.GetTypeId());
+        }
+
+        public static Element GetElementType(Element element)
+        {
+            return GetObjectTypeAsElement(element);
+        }
+
+        public static string GetFamilyName(this Element element)
+        {
+            if (element is FamilyInstance instance)
+            {
+                return instance.Symbol?.FamilyName ?? string.Empty;
+            }
+            ElementType type = element as ElementType ?? GetObjectTypeAsElement(element) as ElementType;
+            return type?.FamilyName ?? string.Empty;
+        }
+
+        /// <summary>
+        /// "Family : Type" of the element; with <paramref name="withId"/> the element id follows.
+        /// </summary>
+        public static string GetFamilyAndTypeName(this Element element, bool withId = false)
+        {
+            if (element == null)
+            {
+                return string.Empty;
+            }
+            Element type = element is ElementType ? element : GetObjectTypeAsElement(element);
+            string name = GetFamilyName(element) + " : " + (type?.Name ?? element.Name);
+            return withId ? name + " [" + element.Id.IntegerValue + "]" : name;
+        }
+
+        public static void GetFamilyAndTypeInfo(Element element, ref string familyName, ref string typeName, ref string familyAndTypeName, ref Space space)
+        {
+            if (element == null)
+            {
+                return;
+            }
+            familyName = GetFamilyName(element);
+            typeName = GetObjectTypeAsElement(element)?.Name ?? element.Name;
+            familyAndTypeName = familyName + " : " + typeName;
+            if (element is FamilyInstance instance)
+            {
+                try
+                {
+                    space = instance.Space;
+                }
+                catch
+                {
+                }
+            }
+        }
+
+        /// <summary>
+        /// Changes the element's type; the element is looked up again afterwards.
+        /// </summary>
+        public static ElementId ChangeTypeId(ref Element element, ElementId typeId, out bool succeeded)
+        {
+            succeeded = false;
+            if (element == null || typeId == null)
+            {
+                return ElementId.InvalidElementId;
+            }
+            try
+            {
+                ElementId changedId = element.ChangeTypeId(typeId);
+                Document doc = element.Document;
+                element = doc.GetElement(changedId != null && changedId != ElementId.InvalidElementId ? changedId : element.Id);
+                succeeded = element != null && element.GetTypeId() == typeId;
+                return changedId;
+            }
+            catch (Exception)
+            {
+                return ElementId.InvalidElementId;
+            }
+        }
+    }
+}

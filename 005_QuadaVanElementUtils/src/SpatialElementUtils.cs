@@ -1,0 +1,52 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Architecture;
+
+namespace QuadaVan.ElementUtils
+{
+    /// <summary>
+    /// The room that holds an element, in the phase the element was created in.
+    /// </summary>
+    public static class SpatialElementUtils
+    {
+        public static Room GetRoom(Element element, bool searchByPoint, bool skipIfPhaseNull)
+        {
+            if (element == null)
+            {
+                return null;
+            }
+            if (element is Room room)
+            {
+                return room;
+            }
+            Document doc = element.Document;
+            Phase phase = doc.GetElement(element.CreatedPhaseId) as Phase;
+            if (phase == null && skipIfPhaseNull)
+            {
+                return null;
+            }
+            try
+            {
+                if (element is FamilyInstance instance)
+                {
+                    room = phase != null ? instance.get_Room(phase) : instance.Room;
+                    if (room != null)
+                    {
+                        return room;
+                    }
+                }
+                if (searchByPoint)
+                {
+                    XYZ point = element.GetSpacialPoint();
+                    if (point != null)
+                    {
+                        return phase != null ? doc.GetRoomAtPoint(point, phase) : doc.GetRoomAtPoint(point);
+                    }
+                }
+            }
+            catch
+            {
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System.Globalization;
+
+namespace QuadaVan.Utilities
+{
+    // Members of DoubleUtilities that part 005 calls and 006 does not.
+    public static partial class DoubleUtilities
+    {
+        /// <summary>
+        /// a is more than b, or equal within the tolerance of IsDoublesEqual.
+        /// </summary>
+        public static bool IsMoreOrEqual(this double a, double b)
+        {
+            return a > b || a.IsDoublesEqual(b);
+        }
+
+        /// <summary>
+        /// Parses the text with a point or a comma as decimal separator; the value is left as it was when the text is no number.
+        /// </summary>
+        public static bool TryParse(string s, ref double value)
+        {
+            if (string.IsNullOrWhiteSpace(s))
+            {
+                return false;
+            }
+            if (double.TryParse(s.Trim().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double parsed))
+            {
+                value = parsed;
+                return true;
+            }
+            return false;
+        }
+    }
+}

@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 
 namespace QuadaVan.Utilities
@@ -6,11 +7,11 @@ namespace QuadaVan.Utilities
     public static partial class DoubleUtilities
     {
         /// <summary>
-        /// a is more than b, or equal within the tolerance of IsDoublesEqual.
+        /// a is more than b, or equal within 0.0001.
         /// </summary>
         public static bool IsMoreOrEqual(this double a, double b)
         {
-            return a > b || a.IsDoublesEqual(b);
+            return a > b || Math.Abs(a - b) < 0.0001;
         }
 
         /// <summary>

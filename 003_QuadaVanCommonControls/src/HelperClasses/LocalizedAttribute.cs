@@ -7,10 +7,10 @@ namespace QuadaVan.CommonControls.HelperClasses
     {
         private string _defaultValue;
 
-        public LocalizedAttribute(string displayNameKey, string defaultValue)
+        public LocalizedAttribute(string displayNameKey, string defaultText)
             : base(displayNameKey)
         {
-            _defaultValue = defaultValue;
+            _defaultValue = defaultText;
         }
 
         public override string Description

@@ -1,9 +1,9 @@
 using QuadaVan.CommonControls.UI.RepositoriesUI.RepositoryPath.Model;
 using QuadaVan.CommonControls.UI.RepositoriesUI.RepositoryPath.ModelView;
 using QuadaVan.CommonControls.UI.RepositoriesUI.RepositoryPath.View;
-using QuadaVan.Repository.Repositories.Implementations.XMLRepositories.SingleItem;
 using QuadaVan.Repository.Repositories.Interfaces;
 using QuadaVan.Utilities;
+using AppDomainUtils = QuadaVan.Utilities.AppDomainUtils;
 
 namespace QuadaVan.CommonControls.Services
 {

@@ -5,6 +5,7 @@ using System.Windows;
 using QuadaVan.Common.Filtering.Implementations.CriteriaComparers;
 using QuadaVan.Common.Filtering.Interfaces;
 using QuadaVan.Revit.WPFStyles.Base;
+using BooleanComparers = QuadaVan.Common.Filtering.Implementations.CriteriaComparers.BooleanComparers;
 
 namespace QuadaVan.Common.Filtering.Model
 {

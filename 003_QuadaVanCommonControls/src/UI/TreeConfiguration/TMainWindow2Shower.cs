@@ -1,7 +1,6 @@
 using System.Windows;
 using QuadaVan.CommonControls.UI.TreeConfiguration.Classes;
 using QuadaVan.Repository.Configuration;
-using Prism.Mvvm;
 
 namespace QuadaVan.CommonControls.UI.TreeConfiguration
 {

@@ -1,5 +1,4 @@
 using QuadaVan.Common.Filtering.Model;
-using QuadaVan.Common.Filtering.UI.GenericFilteringWindow.FilterBy.Model;
 
 namespace QuadaVan.CommonControls.Filtering.Implementations.Persistance
 {

@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using QuadaVan.Common.Filtering.Implementations.CriteriaComparers;
 using QuadaVan.Common.Filtering.Implementations.FiltersBy;
 using QuadaVan.Common.Filtering.Interfaces;
-using QuadaVan.Utilities.UtilityMethods;
 
 using Autodesk.Revit.DB;
 

@@ -8,7 +8,7 @@ namespace QuadaVan.Common.Filtering.Implementations.CriteriaComparers.DoubleComp
     {
         public string Guid { get; set; } = "18FF6F51-10F5-4441-A6BB-EED93A8C0BB8";
 
-        public string Name { get; set; } = Ac.Mui.Localization.GetString("globalCaptionIsLess", "is less");
+        public string Name { get; set; } = Ac.Mui.Localization.GetString("globalCaptionSearchIsLessThan", "is less");
 
         public bool MeetsCriteria(Element e, IValueGeterAndSetter<Element, object> valueProvider, object criteriaToEvaluate)
         {

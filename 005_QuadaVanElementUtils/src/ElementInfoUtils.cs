@@ -32,8 +32,8 @@ namespace QuadaVan.ElementUtils
             {
                 return instance.Symbol?.FamilyName ?? string.Empty;
             }
-            ElementType type = element as ElementType ?? GetObjectTypeAsElement(element) as ElementType;
-            return type?.FamilyName ?? string.Empty;
+            Element type = element as ElementType ?? GetObjectTypeAsElement(element);
+            return (type as FamilySymbol)?.FamilyName ?? type?.Category?.Name ?? string.Empty;
         }
 
         /// <summary>
@@ -59,16 +59,7 @@ namespace QuadaVan.ElementUtils
             familyName = GetFamilyName(element);
             typeName = GetObjectTypeAsElement(element)?.Name ?? element.Name;
             familyAndTypeName = familyName + " : " + typeName;
-            if (element is FamilyInstance instance)
-            {
-                try
-                {
-                    space = instance.Space;
-                }
-                catch
-                {
-                }
-            }
+            space = element.GetSpace();
         }
 
         /// <summary>

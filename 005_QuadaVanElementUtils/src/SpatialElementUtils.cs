@@ -4,7 +4,7 @@ using Autodesk.Revit.DB.Architecture;
 namespace QuadaVan.ElementUtils
 {
     /// <summary>
-    /// The room that holds an element, in the phase the element was created in.
+    /// The room that holds an element (its spatial point), in the phase the element was created in.
     /// </summary>
     public static class SpatialElementUtils
     {
@@ -26,14 +26,6 @@ namespace QuadaVan.ElementUtils
             }
             try
             {
-                if (element is FamilyInstance instance)
-                {
-                    room = phase != null ? instance.get_Room(phase) : instance.Room;
-                    if (room != null)
-                    {
-                        return room;
-                    }
-                }
                 if (searchByPoint)
                 {
                     XYZ point = element.GetSpacialPoint();

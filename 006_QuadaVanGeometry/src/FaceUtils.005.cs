@@ -18,7 +18,7 @@ namespace QuadaVan.Geometry
                 return planarFace.FaceNormal;
             }
             BoundingBoxUV box = face.GetBoundingBox();
-            return face.ComputeNormal((box.Min + box.Max) / 2);
+            return face.ComputeNormal(new UV((box.Min.U + box.Max.U) / 2, (box.Min.V + box.Max.V) / 2));
         }
 
         public static XYZ GetNormal(this Face face, Autodesk.Revit.DB.Transform t)

@@ -246,6 +246,7 @@ namespace Autodesk.Revit.DB
         WALL_STRUCTURAL_SIGNIFICANT = -1100087,
         Y_OFFSET_VALUE = -1100088,
         Z_OFFSET_VALUE = -1100089,
+        FAMILY_CONTENT_PART_TYPE = -1400000,
     }
 
     public enum StorageType
@@ -331,6 +332,8 @@ namespace Autodesk.Revit.DB
     public enum UnitGroup
     {
 
+        Common,
+        HVAC,
     }
 
     public enum TransactionStatus
@@ -355,6 +358,7 @@ namespace Autodesk.Revit.DB
     public enum PartType
     {
 
+        Undefined,
     }
 
     public enum UnitSystem

@@ -36,6 +36,7 @@ namespace QuadaVan.Revit.UnitUtilities
             Units units = doc.GetUnits();
             if (fo != null)
             {
+                units = new Units(UnitSystem.Metric);
                 units.SetFormatOptions(ut, fo);
             }
             return UnitFormatUtils.Format(units, ut, value, false, forEditing);

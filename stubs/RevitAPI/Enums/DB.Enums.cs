@@ -152,6 +152,9 @@ namespace Autodesk.Revit.DB
     public enum CutFailureReason
     {
 
+        CutAllowed,
+        ElementNotSolid,
+        SameElement,
     }
 
     public enum BuiltInParameter
@@ -247,6 +250,7 @@ namespace Autodesk.Revit.DB
         Y_OFFSET_VALUE = -1100088,
         Z_OFFSET_VALUE = -1100089,
         FAMILY_CONTENT_PART_TYPE = -1400000,
+        FAMILY_CONTENT_PART_TYPE = -1300000,
     }
 
     public enum StorageType
@@ -359,6 +363,7 @@ namespace Autodesk.Revit.DB
     {
 
         Undefined,
+        Normal,
     }
 
     public enum UnitSystem

@@ -19,7 +19,7 @@ namespace QuadaVan.Geometry
                     && curve1.Intersect(curve2, out IntersectionResultArray results) == SetComparisonResult.Overlap
                     && results != null && results.Size > 0)
                 {
-                    return results.get_Item(0).XYZPoint;
+                    return results[0].XYZPoint;
                 }
             }
             catch { }

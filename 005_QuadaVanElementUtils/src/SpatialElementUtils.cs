@@ -4,7 +4,7 @@ using Autodesk.Revit.DB.Architecture;
 namespace QuadaVan.ElementUtils
 {
     /// <summary>
-    /// The room that holds an element (its spatial point), in the phase the element was created in.
+    /// The room that holds an element (its spatial point); none for an element without phase when asked.
     /// </summary>
     public static class SpatialElementUtils
     {
@@ -31,7 +31,7 @@ namespace QuadaVan.ElementUtils
                     XYZ point = element.GetSpacialPoint();
                     if (point != null)
                     {
-                        return phase != null ? doc.GetRoomAtPoint(point, phase) : doc.GetRoomAtPoint(point);
+                        return doc.GetRoomAtPoint(point);
                     }
                 }
             }

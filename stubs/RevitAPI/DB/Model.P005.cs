@@ -1,45 +1,8 @@
 // Stand-in for Autodesk.Revit.DB model members that part 005's utilities call (Revit cannot be had here).
 using System;
-using System.Collections.Generic;
-using System.Linq;
-using Autodesk.Revit.DB.Structure;
 
 namespace Autodesk.Revit.DB
 {
-    public partial class Element
-    {
-        /// <summary>The phase the element was created in; set by the host's model.</summary>
-        public ElementId CreatedPhaseId { get; set; } = ElementId.InvalidElementId;
-
-        /// <summary>The materials the element's parameters (and its type's) name.</summary>
-        public ICollection<ElementId> GetMaterialIds(bool returnPaintMaterials)
-        {
-            IEnumerable<Parameter> parameters = parameterList.Concat(Document?.GetElement(GetTypeId())?.parameterList ?? new List<Parameter>());
-            return parameters.Where(p => p.StorageType == StorageType.ElementId && Document.GetElement(p.AsElementId()) is Material)
-                .Select(p => p.AsElementId()).Distinct().ToList();
-        }
-    }
-
-    public partial class FamilyInstance
-    {
-        /// <summary>The instances nested in this one (whose SuperComponent it is).</summary>
-        public ICollection<ElementId> GetSubComponentIds() =>
-            Document.Elements.OfType<FamilyInstance>().Where(f => f.SuperComponent == this).Select(f => f.Id).ToList();
-    }
-
-    public partial class RevitLinkInstance
-    {
-        /// <summary>Stand-in only: the loaded document of the link, as the host sets it.</summary>
-        public Document LinkDocument { get; set; }
-
-        public Document GetLinkDocument() => LinkDocument;
-    }
-
-    public partial class ViewFamilyType
-    {
-        public ViewFamily ViewFamily { get; set; }
-    }
-
     /// <summary>Passes the elements whose bounding box holds the point, widened by the tolerance.</summary>
     public partial class BoundingBoxContainsPointFilter : ElementFilter
     {
@@ -66,11 +29,6 @@ namespace Autodesk.Revit.DB
     {
         public static UnitGroup GetUnitGroup(UnitType unitType) =>
             unitType.ToString().StartsWith("UT_HVAC", StringComparison.Ordinal) ? UnitGroup.HVAC : UnitGroup.Common;
-    }
-
-    public partial class Family
-    {
-        public StructuralMaterialType StructuralMaterialType { get; set; }
     }
 
     public static partial class LabelUtils

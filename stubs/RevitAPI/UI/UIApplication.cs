@@ -20,6 +20,10 @@ namespace Autodesk.Revit.UI
 
         public event EventHandler<IdlingEventArgs> Idling;
 
+        public event EventHandler<ViewActivatedEventArgs> ViewActivated;
+
+        public event EventHandler<ViewActivatingEventArgs> ViewActivating;
+
         /// <summary>Stand-in only: the host is idle; runs the pending external events, then raises Idling.</summary>
         public void Idle()
         {

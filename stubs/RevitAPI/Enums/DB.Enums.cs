@@ -131,6 +131,7 @@ namespace Autodesk.Revit.DB
     public enum ViewType
     {
         Legend,
+        DraftingView,
     }
 
     public enum ViewFamily

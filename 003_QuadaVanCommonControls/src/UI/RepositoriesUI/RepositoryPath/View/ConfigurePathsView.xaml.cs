@@ -1,5 +1,4 @@
 using System.Windows;
-using Ac.Mui;
 using QuadaVan.Common.UI;
 using QuadaVan.CommonControls.UI.RepositoriesUI.RepositoryPath.ModelView;
 
@@ -17,13 +16,13 @@ namespace QuadaVan.CommonControls.UI.RepositoriesUI.RepositoryPath.View
             InitializeComponent();
             _viewModel = viewModel;
             DataContext = viewModel;
-            Title = Localization.GetString("globalCaptionSelectWhereToStoreConfigurationFiles", "Select where to store configuration files.");
+            Title = Ac.Mui.Localization.GetString("globalCaptionSelectWhereToStoreConfigurationFiles", "Select where to store configuration files.");
             captionText.Text = Title;
-            personalRadio.Content = Localization.GetString("labelPersonalConfigurations", "Personal Configurations");
-            sharedRadio.Content = Localization.GetString("labelSharedCompanyConfigurations", "Shared Company Configurations");
-            browseButton.Content = Localization.GetString("buttonBrowse", "Browse...");
-            okButton.Content = Localization.GetString("buttonOK", "Ok");
-            cancelButton.Content = Localization.GetString("buttonCancel", "Cancel");
+            personalRadio.Content = Ac.Mui.Localization.GetString("labelPersonalConfigurations", "Personal Configurations");
+            sharedRadio.Content = Ac.Mui.Localization.GetString("labelSharedCompanyConfigurations", "Shared Company Configurations");
+            browseButton.Content = Ac.Mui.Localization.GetString("buttonBrowse", "Browse...");
+            okButton.Content = Ac.Mui.Localization.GetString("buttonOK", "Ok");
+            cancelButton.Content = Ac.Mui.Localization.GetString("buttonCancel", "Cancel");
             WindowHelpCommand.SetWindowHelpCommand(this, helpUrl);
             RevitOwnerWindowHandler.SetOwner(this);
         }

@@ -153,6 +153,9 @@ namespace Autodesk.Revit.DB
     public enum CutFailureReason
     {
 
+        CutAllowed,
+        ElementNotSolid,
+        SameElement,
     }
 
     public enum BuiltInParameter
@@ -248,6 +251,8 @@ namespace Autodesk.Revit.DB
         Y_OFFSET_VALUE = -1100088,
         Z_OFFSET_VALUE = -1100089,
         FAMILY_CONTENT_PART_TYPE = -1400000,
+        FAMILY_CONTENT_PART_TYPE = -1300000,
+        FLOOR_PARAM_IS_STRUCTURAL = -1300001,
     }
 
     public enum StorageType
@@ -360,6 +365,7 @@ namespace Autodesk.Revit.DB
     {
 
         Undefined,
+        Normal,
     }
 
     public enum UnitSystem

@@ -1,5 +1,5 @@
-// Stand-in for the model members of Autodesk.Revit.DB.Element (Revit cannot be had here): its level, phase, assembly,
-// materials and type, its bounding box from its geometry or location, and moving it with its geometry.
+// Stand-in for the model members of Autodesk.Revit.DB.Element (Revit cannot be had here): its level, phase, materials
+// and type, its bounding box from its geometry or location, and moving it with its geometry.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -15,10 +15,6 @@ namespace Autodesk.Revit.DB
             get => levelId;
             set => Document.Change(this, () => levelId, v => levelId = v, value);
         }
-
-        public ElementId AssemblyInstanceId { get; set; } = ElementId.InvalidElementId;
-
-        public ElementId GroupId { get; set; } = ElementId.InvalidElementId;
 
         public ElementId CreatedPhaseId { get; set; } = ElementId.InvalidElementId;
 

@@ -30,6 +30,8 @@ namespace Autodesk.Revit.DB
 
         public bool HasValue => value != null;
 
+        internal object Value => value;
+
         public bool IsShared => Definition is ExternalDefinition;
 
         public Guid GUID => (Definition as ExternalDefinition)?.GUID ?? throw new InvalidOperationException("The parameter is not shared.");

@@ -58,6 +58,10 @@ namespace Autodesk.Revit.DB
 
         public TransactionStatus GetStatus() => status;
 
+        private FailureHandlingOptions failureHandlingOptions = new FailureHandlingOptions();
+
+        public void SetFailureHandlingOptions(FailureHandlingOptions options) => failureHandlingOptions = options;
+
         public bool HasStarted() => status == TransactionStatus.Started;
 
         public bool HasEnded() => status == TransactionStatus.Committed || status == TransactionStatus.RolledBack;
@@ -91,5 +95,10 @@ namespace Autodesk.Revit.DB
         public bool HasStarted() => transaction.HasStarted();
 
         public void Dispose() => transaction.Dispose();
+    }
+
+    /// <summary>How the failures a transaction meets are handled when it ends (the stand-in's model raises no failures).</summary>
+    public partial class FailureHandlingOptions
+    {
     }
 }

@@ -332,6 +332,7 @@ namespace Autodesk.Revit.DB
     public enum DisplayUnit
     {
         METRIC,
+        IMPERIAL,
     }
 
     public enum UnitGroup

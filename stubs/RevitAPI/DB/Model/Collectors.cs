@@ -287,6 +287,23 @@ namespace Autodesk.Revit.DB
         }
     }
 
+    public partial class ElementIntersectsSolidFilter : ElementFilter
+    {
+        private readonly Solid solid;
+
+        public ElementIntersectsSolidFilter(Solid solid, bool inverted = false) : base(inverted)
+        {
+            this.solid = solid;
+        }
+
+        /// <summary>The stand-in's test: the bounding box of one of the element's solids meets the solid's.</summary>
+        protected override bool Passes(Element element)
+        {
+            var outline = Outline.Of(solid.GetBoundingBox());
+            return element.GeometryObjects.OfType<Solid>().Any(s => Outline.Of(s.GetBoundingBox()).Intersects(outline, 0));
+        }
+    }
+
     public partial class Outline
     {
         /// <summary>The outline of the box in model coordinates.</summary>

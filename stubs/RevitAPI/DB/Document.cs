@@ -40,6 +40,10 @@ namespace Autodesk.Revit.DB
         public T Add<T>(T element) where T : Element
         {
             element.Document = this;
+            if (element.Category != null)
+            {
+                element.Category = GetCategory((BuiltInCategory)element.Category.Id.IntegerValue, element.Category);
+            }
             if (element.Id == ElementId.InvalidElementId)
             {
                 element.Id = new ElementId(nextId++);
@@ -63,11 +67,12 @@ namespace Autodesk.Revit.DB
 
         public ICollection<ElementId> Delete(ICollection<ElementId> ids) => ids.ToList().SelectMany(Delete).ToList();
 
-        internal Category GetCategory(BuiltInCategory builtInCategory)
+        /// <summary>The document's one category object of that id (the proposed one when the document has none yet).</summary>
+        internal Category GetCategory(BuiltInCategory builtInCategory, Category proposed = null)
         {
             if (!categories.TryGetValue(builtInCategory, out var category))
             {
-                category = new Category(builtInCategory);
+                category = proposed ?? new Category(builtInCategory);
                 categories[builtInCategory] = category;
             }
             return category;

@@ -52,7 +52,7 @@ namespace Autodesk.Revit.DB
         public Category get_Item(BuiltInCategory categoryId) => document.GetCategory(categoryId);
 
         public IEnumerator<Category> GetEnumerator() => Enum.GetValues(typeof(BuiltInCategory)).Cast<BuiltInCategory>()
-            .Where(c => c != BuiltInCategory.INVALID).Select(document.GetCategory).ToList().GetEnumerator();
+            .Where(c => c != BuiltInCategory.INVALID).Select(c => document.GetCategory(c)).ToList().GetEnumerator();
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }

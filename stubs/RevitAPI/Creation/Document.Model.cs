@@ -61,10 +61,12 @@ namespace Autodesk.Revit.Creation
         private static List<Curve> AtElevation(CurveArray profile, double elevation) =>
             profile.Cast<Curve>().Select(c => c.CreateTransformed(Transform.CreateTranslation(new XYZ(0, 0, elevation - c.GetEndPoint(0).Z)))).ToList();
 
-        /// <summary>The host's solid: the profile swept down (or up) by the thickness of its type.</summary>
-        private static void Extrude(HostObject host, List<Curve> profile, HostObjAttributes type, XYZ direction)
+        /// <summary>The host's sketch (a model curve for each curve of the profile, deleted with it) and its solid:
+        /// the profile swept down (or up) by the thickness of its type.</summary>
+        private void Extrude(HostObject host, List<Curve> profile, HostObjAttributes type, XYZ direction)
         {
             host.Profile = profile;
+            host.dependents.AddRange(profile.Select(c => Add(new ModelCurve(c)).Id));
             var thickness = type?.GetCompoundStructure()?.GetWidth() ?? 0;
             if (thickness > 0)
             {
@@ -115,9 +117,9 @@ namespace Autodesk.Revit.Creation
             var roof = new FootPrintRoof(roofType) { LevelId = level.Id };
             Extrude(roof, curves, roofType, XYZ.BasisZ);
             footPrintToModelCurvesMapping = new ModelCurveArray();
-            foreach (var curve in curves)
+            foreach (var id in roof.dependents)
             {
-                footPrintToModelCurvesMapping.Append(Add(new ModelCurve(curve)));
+                footPrintToModelCurvesMapping.Append((ModelCurve)Owner.GetElement(id));
             }
             roof.Footprint = footPrintToModelCurvesMapping;
             return Add(roof);

@@ -53,6 +53,7 @@ namespace Autodesk.Revit.DB
             return element;
         }
 
+        /// <summary>Deletes the element with the elements that depend on it (its sketch, the instances it hosts); returns all their ids.</summary>
         public ICollection<ElementId> Delete(ElementId id)
         {
             var element = GetElement(id);
@@ -62,7 +63,13 @@ namespace Autodesk.Revit.DB
             }
             elements.Remove(id.IntegerValue);
             undoLog.Add(() => elements[id.IntegerValue] = element);
-            return new List<ElementId> { id };
+            var deleted = new List<ElementId> { id };
+            var dependents = element.dependents.Concat(elements.Values.OfType<FamilyInstance>().Where(i => i.Host == element).Select(i => i.Id)).ToList();
+            foreach (var dependent in dependents)
+            {
+                deleted.AddRange(Delete(dependent));
+            }
+            return deleted;
         }
 
         public ICollection<ElementId> Delete(ICollection<ElementId> ids) => ids.ToList().SelectMany(Delete).ToList();

@@ -9,6 +9,7 @@ namespace Autodesk.Revit.DB
     public partial class Element : IDisposable
     {
         internal readonly List<Parameter> parameterList = new List<Parameter>();
+        internal readonly List<ElementId> dependents = new List<ElementId>();
         private string name = string.Empty;
         private Location location;
 

@@ -40,6 +40,10 @@ namespace Autodesk.Revit.DB
         public T Add<T>(T element) where T : Element
         {
             element.Document = this;
+            if (element.Category != null)
+            {
+                element.Category = GetCategory((BuiltInCategory)element.Category.Id.IntegerValue, element.Category);
+            }
             if (element.Id == ElementId.InvalidElementId)
             {
                 element.Id = new ElementId(nextId++);
@@ -49,6 +53,7 @@ namespace Autodesk.Revit.DB
             return element;
         }
 
+        /// <summary>Deletes the element with the elements that depend on it (its sketch, the instances it hosts); returns all their ids.</summary>
         public ICollection<ElementId> Delete(ElementId id)
         {
             var element = GetElement(id);
@@ -58,16 +63,23 @@ namespace Autodesk.Revit.DB
             }
             elements.Remove(id.IntegerValue);
             undoLog.Add(() => elements[id.IntegerValue] = element);
-            return new List<ElementId> { id };
+            var deleted = new List<ElementId> { id };
+            var dependents = element.dependents.Concat(elements.Values.OfType<FamilyInstance>().Where(i => i.Host == element).Select(i => i.Id)).ToList();
+            foreach (var dependent in dependents)
+            {
+                deleted.AddRange(Delete(dependent));
+            }
+            return deleted;
         }
 
         public ICollection<ElementId> Delete(ICollection<ElementId> ids) => ids.ToList().SelectMany(Delete).ToList();
 
-        internal Category GetCategory(BuiltInCategory builtInCategory)
+        /// <summary>The document's one category object of that id (the proposed one when the document has none yet).</summary>
+        internal Category GetCategory(BuiltInCategory builtInCategory, Category proposed = null)
         {
             if (!categories.TryGetValue(builtInCategory, out var category))
             {
-                category = new Category(builtInCategory);
+                category = proposed ?? new Category(builtInCategory);
                 categories[builtInCategory] = category;
             }
             return category;

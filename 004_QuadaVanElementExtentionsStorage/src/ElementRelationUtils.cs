@@ -34,6 +34,14 @@ namespace QuadaVan.ElementExtentions
                 .Where(x => (x as FamilyInstance).Host?.Id == e.Id).ToList();
         }
 
+        /// <summary>
+        /// the element with its host (the extension form of ElementInfoCS.GetHostData)
+        /// </summary>
+        public static ElementInfoCS GetHostData(this Element e)
+        {
+            return ElementInfoCS.GetHostData(e);
+        }
+
         private static List<Element> GetElements(Element e, ICollection<ElementId> ids)
         {
             return ids.Select(id => e.Document.GetElement(id)).Where(x => x != null).ToList();

@@ -252,6 +252,7 @@ namespace Autodesk.Revit.DB
         Z_OFFSET_VALUE = -1100089,
         FAMILY_CONTENT_PART_TYPE = -1300000,
         FLOOR_PARAM_IS_STRUCTURAL = -1300001,
+        ALL_MODEL_TYPE_MARK = -1700000,
     }
 
     public enum StorageType

@@ -19,6 +19,7 @@ namespace Autodesk.Revit.DB.Structure
     {
         HorizontalBracing,
         VerticalBracing,
+        Undefined,
     }
 
     public enum AnalyticalCurveType

@@ -87,7 +87,7 @@ namespace Autodesk.Revit.DB
 
         public StructuralType StructuralType { get; }
 
-        public StructuralInstanceUsage StructuralUsage { get; set; }
+        public StructuralInstanceUsage StructuralUsage { get; set; } = StructuralInstanceUsage.Undefined;
 
         public StructuralMaterialType StructuralMaterialType { get; set; }
 

@@ -26,13 +26,48 @@ namespace Autodesk.Revit.Creation
             {
                 throw new ArgumentException("The symbol is not active.");
             }
+            var framing = structuralType == StructuralType.Beam || structuralType == StructuralType.Brace;
+            if (framing && location is LocationPoint point)
+            {
+                // a framing member placed by a point runs one foot along X from it
+                location = new LocationCurve(Line.CreateBound(point.Point, point.Point + XYZ.BasisX));
+            }
             var instance = new FamilyInstance(symbol, structuralType) { Location = location, Host = host };
             if (level != null)
             {
                 instance.LevelId = level.Id;
-                instance.AddParameter(levelParameter, level.Id, LabelUtils.GetLabelFor(levelParameter));
+                instance.AddParameter(location is LocationCurve ? BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM : levelParameter, level.Id);
+            }
+            var curve = (location as LocationCurve)?.Curve;
+            if (framing)
+            {
+                AddFramingParameters(instance, curve, level?.Elevation ?? 0);
+            }
+            else if (curve != null)
+            {
+                instance.AddParameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM, curve.GetEndPoint(0).Z - (level?.Elevation ?? 0));
             }
             return Add(instance);
+        }
+
+        /// <summary>The parameters of a structural framing member: its section centred and hung from the location line, the
+        /// elevations of its ends above the level (setting one moves that end), no rotation, offsets or extensions.</summary>
+        private static void AddFramingParameters(FamilyInstance instance, Curve curve, double levelElevation)
+        {
+            instance.AddParameter(BuiltInParameter.Y_JUSTIFICATION, 2);
+            instance.AddParameter(BuiltInParameter.Z_JUSTIFICATION, 0);
+            instance.AddParameter(BuiltInParameter.Y_OFFSET_VALUE, 0.0);
+            instance.AddParameter(BuiltInParameter.Z_OFFSET_VALUE, 0.0);
+            instance.AddParameter(BuiltInParameter.STRUCTURAL_BEND_DIR_ANGLE, 0.0).Definition.ParameterType = ParameterType.Angle;
+            instance.AddParameter(BuiltInParameter.START_EXTENSION, 0.0);
+            instance.AddParameter(BuiltInParameter.END_EXTENSION, 0.0);
+            for (int end = 0; end < 2; end++)
+            {
+                var index = end;
+                var elevation = instance.AddParameter(end == 0 ? BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION : BuiltInParameter.STRUCTURAL_BEAM_END1_ELEVATION,
+                    curve.GetEndPoint(end).Z - levelElevation);
+                elevation.Changed = value => instance.MoveEndTo(index, levelElevation + (double)value);
+            }
         }
 
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Level level, StructuralType structuralType) =>

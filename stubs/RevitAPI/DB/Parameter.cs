@@ -32,6 +32,9 @@ namespace Autodesk.Revit.DB
 
         internal object Value => value;
 
+        /// <summary>What the host does when the value is set (a beam's end elevation moves the end).</summary>
+        internal Action<object> Changed { get; set; }
+
         public bool IsShared => Definition is ExternalDefinition;
 
         public Guid GUID => (Definition as ExternalDefinition)?.GUID ?? throw new InvalidOperationException("The parameter is not shared.");
@@ -104,6 +107,7 @@ namespace Autodesk.Revit.DB
                 return false;
             }
             Document.Change(Element, () => value, v => value = v, newValue);
+            Changed?.Invoke(newValue);
             return true;
         }
 

@@ -114,6 +114,17 @@ namespace Autodesk.Revit.DB
 
         public void flipHand() => Document.Change(this, () => handFlipped, v => handFlipped = v, !handFlipped);
 
+        /// <summary>Moves an end of the location line to the elevation.</summary>
+        internal void MoveEndTo(int end, double elevation)
+        {
+            if (Location is LocationCurve locationCurve && locationCurve.Curve is Line line)
+            {
+                var points = new[] { line.GetEndPoint(0), line.GetEndPoint(1) };
+                points[end] = new XYZ(points[end].X, points[end].Y, elevation);
+                Location = new LocationCurve(Line.CreateBound(points[0], points[1]));
+            }
+        }
+
         /// <summary>Along the location curve, or turned by the rotation of the location point; negated when flipped.</summary>
         public XYZ HandOrientation
         {

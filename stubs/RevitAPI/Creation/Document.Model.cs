@@ -80,16 +80,8 @@ namespace Autodesk.Revit.Creation
             NewInstance(symbol, structuralType, new LocationPoint(location), host, level, BuiltInParameter.FAMILY_LEVEL_PARAM);
 
         /// <summary>A beam, brace or other curve-driven instance along the curve, referenced to the level.</summary>
-        public FamilyInstance NewFamilyInstance(Curve curve, FamilySymbol symbol, Level level, StructuralType structuralType)
-        {
-            var instance = NewInstance(symbol, structuralType, new LocationCurve(curve), null, level, BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM);
-            // a non-structural instance stands at an elevation above its level
-            if (structuralType == StructuralType.NonStructural)
-            {
-                instance.AddParameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM, 0.0);
-            }
-            return instance;
-        }
+        public FamilyInstance NewFamilyInstance(Curve curve, FamilySymbol symbol, Level level, StructuralType structuralType) =>
+            NewInstance(symbol, structuralType, new LocationCurve(curve), null, level, BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM);
 
         /// <summary>An instance on the face of the referenced element, at the point, its hand along the reference direction.</summary>
         public FamilyInstance NewFamilyInstance(Reference reference, XYZ location, XYZ referenceDirection, FamilySymbol symbol) =>

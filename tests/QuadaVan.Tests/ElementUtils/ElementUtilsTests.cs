@@ -4,6 +4,7 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI;
 using QuadaVan.ElementUtils;
 using QuadaVan.Geometry;
 using QuadaVan.Revit.UnitUtilities;
@@ -144,10 +145,14 @@ namespace QuadaVan.Tests.ElementUtils
             var ground = doc.Add(new Level("Ground", 0));
             doc.Add(new Level("First", 10));
             var symbol = Beam(doc).Symbol;
+            var beam = InTransaction(doc, () => BeamUtils.Insert(doc, Line.CreateBound(P(0, 0, 3), P(5, 0, 4)), symbol));
             var lintel = InTransaction(doc, () => BeamUtils.Insert(doc, Line.CreateBound(P(0, 0, 3), P(5, 0, 3)), symbol, true));
 
-            Assert.Equal(ground.Id, lintel.LevelId);
             Assert.True(symbol.IsActive);
+            Assert.Equal(StructuralType.Beam, beam.StructuralType);
+            Assert.Equal(ground.Id, beam.GetParameterValueAsElementId(BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM));
+            Assert.True(beam.GetLocationCurveCurve().GetEndPoint(1).IsAlmostEqualTo(P(5, 0, 4)));
+            Assert.Equal(ground.Id, lintel.LevelId);
             Assert.True(lintel.GetLocationCurveCurve().GetEndPoint(1).IsAlmostEqualTo(P(5, 0, 0)));
             Assert.Equal(3, lintel.GetParameterValueAsDoubleNotNullable(BuiltInParameter.INSTANCE_ELEVATION_PARAM), 9);
 
@@ -299,6 +304,27 @@ namespace QuadaVan.Tests.ElementUtils
         }
 
         [Fact]
+        public void E8_AFloorIsTakenFromTheSelectionOrPickedByItsTopFace()
+        {
+            var doc = new Document();
+            var level = doc.Add(new Level("Ground", 0));
+            var floor = InTransaction(doc, () => FloorUtils.NewFloor(doc, Rectangle(10, 6), level, FloorType(doc, 0.5), true));
+            var uiApp = new UIApplication(doc.Application);
+            var uiDoc = uiApp.ActiveUIDocument = new UIDocument(doc, uiApp);
+            var top = floor.GeometryObjects.OfType<Solid>().Single().Faces.OfType<PlanarFace>().Single(f => f.FaceNormal.Z > 0.5);
+            var wall = doc.Add(new Wall(doc.Add(new WallType("Wall"))));
+
+            // the pick on the wall is refused, the one on the floor's top face taken
+            uiDoc.Selection.PendingPicks.Enqueue(new Reference(wall));
+            uiDoc.Selection.PendingPicks.Enqueue(new Reference(floor, top, P(1, 1, 0)));
+            Assert.Same(floor, FloorUtils.GetSelectedOrPromptIncludingLinked(uiDoc).Single().Item1);
+            // the user cancels
+            Assert.Empty(FloorUtils.GetSelectedOrPromptIncludingLinked(uiDoc));
+            uiDoc.Selection.SetElementIds(new List<ElementId> { floor.Id, wall.Id });
+            Assert.Same(floor, FloorUtils.GetSelectedOrPromptIncludingLinked(uiDoc).Single().Item1);
+        }
+
+        [Fact]
         public void E9_TheRoofsVectorsFollowItsTopFace()
         {
             var doc = new Document();
@@ -312,6 +338,13 @@ namespace QuadaVan.Tests.ElementUtils
             Assert.NotNull(RoofUtilities.GetBottomToTopVector(roof));
             Assert.Null(RoofUtilities.FindSlopeArrowCurve(roof));
             Assert.False(RoofUtilities.IsRoofSlabShapeEdited(roof));
+
+            var uiApp = new UIApplication(doc.Application);
+            var uiDoc = uiApp.ActiveUIDocument = new UIDocument(doc, uiApp);
+            uiDoc.Selection.PendingPicks.Enqueue(new Reference(level));
+            uiDoc.Selection.PendingPicks.Enqueue(new Reference(roof));
+            Assert.Same(roof, RoofUtilities.GetSelectedOrPrompt(uiDoc).Single());
+            Assert.Equal(new[] { roof.Id }, uiDoc.Selection.GetElementIds());
         }
 
         [Fact]

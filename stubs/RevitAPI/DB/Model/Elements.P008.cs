@@ -147,6 +147,17 @@ namespace Autodesk.Revit.DB
     public partial class View3D : View
     {
     }
+
+    /// <summary>A field a schedule can show: the parameter it reads.</summary>
+    public partial class SchedulableField
+    {
+        public SchedulableField(ElementId parameterId)
+        {
+            ParameterId = parameterId;
+        }
+
+        public ElementId ParameterId { get; }
+    }
 }
 
 namespace Autodesk.Revit.Creation

@@ -10,10 +10,6 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<Category> categories = new List<Category>();
 
-        public int Size => categories.Count;
-
-        public bool IsEmpty => categories.Count == 0;
-
         public bool Insert(Category item)
         {
             if (Contains(item))
@@ -63,8 +59,6 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<KeyValuePair<Definition, Binding>> bindings = new List<KeyValuePair<Definition, Binding>>();
 
-        public int Size => bindings.Count;
-
         public bool Contains(Definition key) => bindings.Any(b => b.Key == key);
 
         public bool Insert(Definition key, Binding item)
@@ -76,8 +70,6 @@ namespace Autodesk.Revit.DB
             bindings.Add(new KeyValuePair<Definition, Binding>(key, item));
             return true;
         }
-
-        public Binding get_Item(Definition key) => bindings.FirstOrDefault(b => b.Key == key).Value;
 
         public DefinitionBindingMapIterator ForwardIterator() => new DefinitionBindingMapIterator(bindings.ToList());
     }
@@ -93,8 +85,6 @@ namespace Autodesk.Revit.DB
         }
 
         public bool MoveNext() => ++index < bindings.Count;
-
-        public void Reset() => index = -1;
 
         public Definition Key => index >= 0 && index < bindings.Count ? bindings[index].Key : null;
 

@@ -17,12 +17,6 @@ namespace Autodesk.Revit.DB
             this.document = document;
         }
 
-        public FilteredElementCollector(Document document, ICollection<ElementId> elementIds) : this(document)
-        {
-            var ids = new HashSet<ElementId>(elementIds);
-            conditions.Add(e => ids.Contains(e.Id));
-        }
-
         private FilteredElementCollector Where(Func<Element, bool> condition)
         {
             conditions.Add(condition);
@@ -32,8 +26,6 @@ namespace Autodesk.Revit.DB
         public FilteredElementCollector OfClass(Type type) => Where(type.IsInstanceOfType);
 
         public FilteredElementCollector OfCategory(BuiltInCategory category) => Where(e => e.Category?.Id.IntegerValue == (int)category);
-
-        public FilteredElementCollector OfCategoryId(ElementId categoryId) => Where(e => e.Category?.Id == categoryId);
 
         public FilteredElementCollector WhereElementIsElementType() => Where(e => e is ElementType);
 
@@ -53,10 +45,6 @@ namespace Autodesk.Revit.DB
 
         public Element FirstElement() => this.FirstOrDefault();
 
-        public ElementId FirstElementId() => FirstElement()?.Id ?? ElementId.InvalidElementId;
-
-        public int GetElementCount() => this.Count();
-
         public IEnumerator<Element> GetEnumerator() => document.Elements.Where(e => conditions.All(c => c(e))).ToList().GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -73,11 +61,9 @@ namespace Autodesk.Revit.DB
             Inverted = inverted;
         }
 
-        public bool Inverted { get; }
+        private bool Inverted { get; }
 
         public bool PassesFilter(Element element) => Passes(element) != Inverted;
-
-        public bool PassesFilter(Document document, ElementId id) => PassesFilter(document.GetElement(id));
 
         protected abstract bool Passes(Element element);
     }
@@ -204,21 +190,20 @@ namespace Autodesk.Revit.DB
         private readonly ParameterValueProvider valueProvider;
         private readonly FilterStringRuleEvaluator evaluator;
         private readonly bool caseSensitive;
+        private readonly string ruleString;
 
         public FilterStringRule(ParameterValueProvider valueProvider, FilterStringRuleEvaluator evaluator, string ruleString, bool caseSensitive)
         {
             this.valueProvider = valueProvider;
             this.evaluator = evaluator;
-            RuleString = ruleString;
+            this.ruleString = ruleString;
             this.caseSensitive = caseSensitive;
         }
-
-        public string RuleString { get; }
 
         public override bool ElementPasses(Element element)
         {
             var parameter = valueProvider.GetParameter(element);
-            return parameter != null && parameter.StorageType == StorageType.String && evaluator.Evaluate(parameter.AsString() ?? string.Empty, RuleString, caseSensitive);
+            return parameter != null && parameter.StorageType == StorageType.String && evaluator.Evaluate(parameter.AsString() ?? string.Empty, ruleString, caseSensitive);
         }
     }
 
@@ -230,8 +215,6 @@ namespace Autodesk.Revit.DB
         {
             this.innerRule = innerRule;
         }
-
-        public FilterRule GetInnerRule() => innerRule;
 
         public override bool ElementPasses(Element element) => !innerRule.ElementPasses(element);
     }

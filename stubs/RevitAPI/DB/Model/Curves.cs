@@ -16,12 +16,6 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<ModelCurveArray> loops = new List<ModelCurveArray>();
 
-        public int Size => loops.Count;
-
-        public bool IsEmpty => loops.Count == 0;
-
-        public ModelCurveArray this[int index] => loops[index];
-
         public void Append(ModelCurveArray item) => loops.Add(item);
 
         public IEnumerator<ModelCurveArray> GetEnumerator() => loops.GetEnumerator();

@@ -8,7 +8,7 @@ namespace Autodesk.Revit.DB
 {
     public partial class Document
     {
-        private Units units = new Units(UnitSystem.Metric);
+        private readonly Units units = new Units(UnitSystem.Metric);
         private FamilyManager familyManager;
 
         public FamilyManager FamilyManager => IsFamilyDocument ? familyManager ?? (familyManager = new FamilyManager(this)) : null;
@@ -16,8 +16,6 @@ namespace Autodesk.Revit.DB
         public BindingMap ParameterBindings { get; } = new BindingMap();
 
         public Units GetUnits() => units;
-
-        public void SetUnits(Units newUnits) => Change(this, () => units, v => units = v, newUnits);
 
         public bool IsReadOnly { get; set; }
 

@@ -149,7 +149,7 @@ namespace Autodesk.Revit.DB
 
         public StorageType StorageType { get; }
 
-        public bool IsInstance { get; }
+        internal bool IsInstance { get; }
 
         public DisplayUnitType DisplayUnitType => Definition.UnitType == UnitType.UT_Undefined
             ? throw new InvalidOperationException("The parameter does not represent a value with units.")

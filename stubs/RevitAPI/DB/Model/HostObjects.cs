@@ -51,12 +51,10 @@ namespace Autodesk.Revit.DB
             this.layers = layers.ToList();
         }
 
-        public static CompoundStructure CreateSimpleCompoundStructure(IList<CompoundStructureLayer> layers) => new CompoundStructure(layers);
-
         public IList<CompoundStructureLayer> GetLayers() => layers.ToList();
 
         /// <summary>The sum of the widths of the layers.</summary>
-        public double GetWidth() => layers.Sum(l => l.Width);
+        internal double GetWidth() => layers.Sum(l => l.Width);
     }
 
     public partial class CompoundStructureLayer

@@ -57,7 +57,13 @@ namespace Autodesk.Revit.DB
 
     public partial class BindingMap
     {
+        private readonly Document document;
         private readonly List<KeyValuePair<Definition, Binding>> bindings = new List<KeyValuePair<Definition, Binding>>();
+
+        internal BindingMap(Document document)
+        {
+            this.document = document;
+        }
 
         public bool Contains(Definition key) => bindings.Any(b => b.Key == key);
 
@@ -67,7 +73,9 @@ namespace Autodesk.Revit.DB
             {
                 return false;
             }
-            bindings.Add(new KeyValuePair<Definition, Binding>(key, item));
+            var binding = new KeyValuePair<Definition, Binding>(key, item);
+            bindings.Add(binding);
+            document.undoLog.Add(() => bindings.Remove(binding));
             return true;
         }
 

@@ -13,7 +13,9 @@ namespace Autodesk.Revit.DB
 
         public FamilyManager FamilyManager => IsFamilyDocument ? familyManager ?? (familyManager = new FamilyManager(this)) : null;
 
-        public BindingMap ParameterBindings { get; } = new BindingMap();
+        private BindingMap parameterBindings;
+
+        public BindingMap ParameterBindings => parameterBindings ?? (parameterBindings = new BindingMap(this));
 
         public Units GetUnits() => units;
 

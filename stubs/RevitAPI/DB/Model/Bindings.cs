@@ -10,10 +10,6 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<Category> categories = new List<Category>();
 
-        public int Size => categories.Count;
-
-        public bool IsEmpty => categories.Count == 0;
-
         public bool Insert(Category item)
         {
             if (Contains(item))
@@ -61,9 +57,13 @@ namespace Autodesk.Revit.DB
 
     public partial class BindingMap
     {
+        private readonly Document document;
         private readonly List<KeyValuePair<Definition, Binding>> bindings = new List<KeyValuePair<Definition, Binding>>();
 
-        public int Size => bindings.Count;
+        internal BindingMap(Document document)
+        {
+            this.document = document;
+        }
 
         public bool Contains(Definition key) => bindings.Any(b => b.Key == key);
 
@@ -73,11 +73,11 @@ namespace Autodesk.Revit.DB
             {
                 return false;
             }
-            bindings.Add(new KeyValuePair<Definition, Binding>(key, item));
+            var binding = new KeyValuePair<Definition, Binding>(key, item);
+            bindings.Add(binding);
+            document.undoLog.Add(() => bindings.Remove(binding));
             return true;
         }
-
-        public Binding get_Item(Definition key) => bindings.FirstOrDefault(b => b.Key == key).Value;
 
         public DefinitionBindingMapIterator ForwardIterator() => new DefinitionBindingMapIterator(bindings.ToList());
     }
@@ -93,8 +93,6 @@ namespace Autodesk.Revit.DB
         }
 
         public bool MoveNext() => ++index < bindings.Count;
-
-        public void Reset() => index = -1;
 
         public Definition Key => index >= 0 && index < bindings.Count ? bindings[index].Key : null;
 

@@ -6,6 +6,11 @@ using System.Text;
 
 namespace QuadaVan.VentmasterImporter.Service.DialogService
 {
+    public interface IDirectoryProvider
+    {
+        string GetUserDirectory();
+    }
+
     public class DirectoryProviderFactory
     {
         public IDirectoryProvider Construct()

@@ -2,6 +2,8 @@ using QuadaVan.VentmasterImporter.Model;
 using QuadaVan.VentmasterImporter.Service.DataService;
 using QuadaVan.VentmasterImporter.Service.ParameterService;
 using QuadaVan.VentmasterImporter.Utilities;
+using QuadaVan.ElementUtils;
+using QuadaVan.Revit.UnitUtilities;
 using Autodesk.Revit.DB;
 using System;
 using System.Collections.Generic;

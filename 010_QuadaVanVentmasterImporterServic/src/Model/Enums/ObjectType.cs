@@ -1,0 +1,10 @@
+namespace QuadaVan.VentmasterImporter.Model.Enums
+{
+    public enum ObjectType
+    {
+        AHU,
+        AhuSection,
+        AirConnection,
+        PipeConnection
+    }
+}

@@ -1,0 +1,9 @@
+namespace QuadaVan.VentmasterImporter.Model
+{
+    public enum ImporterType
+    {
+        Ventmaster,
+        DrateniaVentilation,
+        DalveRex
+    }
+}

@@ -21,16 +21,14 @@ namespace Autodesk.Revit.DB
 
         public FamilyType CurrentType { get; }
 
-        public IList<FamilyParameter> GetParameters() => parameters.ToList();
-
         public FamilyParameter get_Parameter(string name) => parameters.FirstOrDefault(p => p.Definition.Name == name);
 
         public FamilyParameter get_Parameter(BuiltInParameter builtInParameter) =>
-            parameters.FirstOrDefault(p => (p.Definition as InternalDefinition)?.BuiltInParameter == builtInParameter);
+            parameters.FirstOrDefault(p => (p.Definition as InternalDefinition)?.BuiltInParameter == builtInParameter && builtInParameter != BuiltInParameter.INVALID);
 
         public FamilyParameter AddParameter(ExternalDefinition definition, BuiltInParameterGroup parameterGroup, bool isInstance)
         {
-            if (parameters.Any(p => p.IsShared && p.GUID == definition.GUID))
+            if (parameters.Any(p => (p.Definition as ExternalDefinition)?.GUID == definition.GUID))
             {
                 throw new InvalidOperationException("The shared parameter " + definition.Name + " is already in the family.");
             }
@@ -42,11 +40,7 @@ namespace Autodesk.Revit.DB
 
         public void Set(FamilyParameter familyParameter, double value) => SetValue(familyParameter, StorageType.Double, value);
 
-        public void Set(FamilyParameter familyParameter, int value) => SetValue(familyParameter, StorageType.Integer, value);
-
         public void Set(FamilyParameter familyParameter, string value) => SetValue(familyParameter, StorageType.String, value);
-
-        public void Set(FamilyParameter familyParameter, ElementId value) => SetValue(familyParameter, StorageType.ElementId, value);
 
         public void SetValueString(FamilyParameter familyParameter, string value)
         {
@@ -56,7 +50,7 @@ namespace Autodesk.Revit.DB
                     Set(familyParameter, double.Parse(value.Trim().Split(' ')[0], CultureInfo.InvariantCulture));
                     break;
                 case StorageType.Integer:
-                    Set(familyParameter, int.Parse(value.Trim(), CultureInfo.InvariantCulture));
+                    SetValue(familyParameter, StorageType.Integer, int.Parse(value.Trim(), CultureInfo.InvariantCulture));
                     break;
                 default:
                     throw new InvalidOperationException("The parameter has no value string.");
@@ -123,8 +117,6 @@ namespace Autodesk.Revit.DB
         }
 
         public string Name { get; }
-
-        public bool HasValue(FamilyParameter familyParameter) => values.ContainsKey(familyParameter);
 
         public double? AsDouble(FamilyParameter familyParameter) => Value(familyParameter) as double?;
 

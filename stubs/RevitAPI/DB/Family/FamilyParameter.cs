@@ -23,15 +23,11 @@ namespace Autodesk.Revit.DB
 
         public bool IsInstance { get; }
 
-        public bool IsShared => Definition is ExternalDefinition;
-
         public Guid GUID => (Definition as ExternalDefinition)?.GUID ?? throw new InvalidOperationException("The parameter is not shared.");
 
         public DisplayUnitType DisplayUnitType { get; set; } = DisplayUnitType.DUT_MILLIMETERS;
 
         public StorageType StorageType => StorageTypeOf(ParameterKind);
-
-        public ParameterSet AssociatedParameters => new ParameterSet(associated);
 
         internal static StorageType StorageTypeOf(ParameterType parameterType)
         {

@@ -66,10 +66,6 @@ namespace Autodesk.Revit.DB
             this.file = file;
         }
 
-        public int Size => groups.Count;
-
-        public bool IsEmpty => groups.Count == 0;
-
         public DefinitionGroup get_Item(string name) => groups.FirstOrDefault(g => g.Name == name);
 
         public DefinitionGroup Create(string name)
@@ -120,21 +116,13 @@ namespace Autodesk.Revit.DB
             this.group = group;
         }
 
-        public int Size => definitions.Count;
-
-        public Definition get_Item(string name) => definitions.FirstOrDefault(d => d.Name == name);
-
         public Definition Create(ExternalDefinitionCreationOptions options)
         {
             if (string.IsNullOrWhiteSpace(options.Name) || file.Groups.SelectMany(g => g.Definitions).Any(d => d.Name == options.Name))
             {
                 throw new ArgumentException("The name " + options.Name + " is empty or already in the file.");
             }
-            var definition = Add(new ExternalDefinition(options.Name, options.GUID == Guid.Empty ? Guid.NewGuid() : options.GUID)
-            {
-                dataType = options.Type,
-                Visible = options.Visible,
-            });
+            var definition = Add(new ExternalDefinition(options.Name, Guid.NewGuid()) { dataType = options.Type });
             file.Write();
             return definition;
         }
@@ -162,9 +150,5 @@ namespace Autodesk.Revit.DB
         public string Name { get; set; }
 
         public ParameterType Type { get; set; }
-
-        public Guid GUID { get; set; } = Guid.Empty;
-
-        public bool Visible { get; set; } = true;
     }
 }

@@ -36,7 +36,7 @@ namespace Autodesk.Revit.DB
                 {
                     group.Definitions.Add(new ExternalDefinition(fields[2], new Guid(fields[1]))
                     {
-                        dataType = (ParameterType)Enum.Parse(typeof(ParameterType), fields[3]),
+                        ParameterType = (ParameterType)Enum.Parse(typeof(ParameterType), fields[3]),
                         Visible = fields[5] == "1",
                     });
                 }
@@ -51,7 +51,7 @@ namespace Autodesk.Revit.DB
             lines.AddRange(groups.Select((g, i) => "GROUP\t" + (i + 1) + "\t" + g.Name));
             lines.Add("*PARAM\tGUID\tNAME\tDATATYPE\tGROUP\tVISIBLE");
             lines.AddRange(groups.SelectMany((g, i) => g.Definitions.OfType<ExternalDefinition>().Select(d =>
-                "PARAM\t" + d.GUID + "\t" + d.Name + "\t" + d.dataType + "\t" + (i + 1) + "\t" + (d.Visible ? 1 : 0))));
+                "PARAM\t" + d.GUID + "\t" + d.Name + "\t" + d.ParameterType + "\t" + (i + 1) + "\t" + (d.Visible ? 1 : 0))));
             File.WriteAllLines(Filename, lines);
         }
     }
@@ -122,7 +122,7 @@ namespace Autodesk.Revit.DB
             {
                 throw new ArgumentException("The name " + options.Name + " is empty or already in the file.");
             }
-            var definition = Add(new ExternalDefinition(options.Name, Guid.NewGuid()) { dataType = options.Type });
+            var definition = Add(new ExternalDefinition(options.Name, Guid.NewGuid()) { ParameterType = options.Type });
             file.Write();
             return definition;
         }

@@ -1,13 +1,9 @@
 // Stand-in for Autodesk.Revit.DB.ExternalDefinition (Revit cannot be had here): a shared parameter's definition
-// knows the group of the shared-parameter file it was read from or created in, and its data type.
+// knows the group of the shared-parameter file it was read from or created in.
 namespace Autodesk.Revit.DB
 {
     public partial class ExternalDefinition
     {
-        internal ParameterType dataType;
-
         public DefinitionGroup OwnerGroup { get; internal set; }
-
-        public bool Visible { get; internal set; } = true;
     }
 }

@@ -114,7 +114,7 @@ namespace QuadaVan.Tests.VentmasterImporter
             Assert.Equal(new[] { "Heating Flow", "Heating Pressure Drop" }, groups.get_Item("PG_MECHANICAL_AIRFLOW").Definitions.Select(d => d.Name));
             var diameter = (ExternalDefinition)groups.get_Item("PG_GEOMETRY").Definitions.Single();
             var fm = doc.FamilyManager;
-            Assert.Equal(diameter.GUID, fm.get_Parameter("Heating Diameter").GUID);
+            Assert.Equal(diameter.GUID, ((ExternalDefinition)fm.get_Parameter("Heating Diameter").Definition).GUID);
             var connector = ahu.PipeConnections[0].Connector;
             Near(new[] { 28 * Mm, 12, 0.5, 1, 4, 0 }, new[] { BuiltInParameter.CONNECTOR_DIAMETER, BuiltInParameter.RBS_FLOW_CONNECTOR_PRESSURE_DROP_PARAM, BuiltInParameter.RBS_CSTY_FLOW_PARAM,
                 BuiltInParameter.RBS_PIPE_FLOW_DIRECTION_PARAM, BuiltInParameter.RBS_PIPE_SYSTEM_TYPE_PARAM, BuiltInParameter.RBS_PIPE_FLOW_CONNECTION_ENABLE_PARAM }.Select(p => Value(connector, p)));
@@ -123,7 +123,7 @@ namespace QuadaVan.Tests.VentmasterImporter
             var again = AhuMapperService.Service.MapToAhu(Export(connections: Pipe("Heating", FlowDirection.In)));
             var otherDoc = Family(again);
             again.MapToFamily(otherDoc);
-            Assert.Equal(diameter.GUID, otherDoc.FamilyManager.get_Parameter("Heating Diameter").GUID);
+            Assert.Equal(diameter.GUID, ((ExternalDefinition)otherDoc.FamilyManager.get_Parameter("Heating Diameter").Definition).GUID);
             Assert.Equal(3, otherDoc.Application.OpenSharedParameterFile().Groups.SelectMany(g => g.Definitions).Count());
             File.Delete(file);
         }

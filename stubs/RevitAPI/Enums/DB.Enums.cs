@@ -131,6 +131,7 @@ namespace Autodesk.Revit.DB
     public enum ViewType
     {
         Legend,
+        DraftingView,
     }
 
     public enum ViewFamily
@@ -152,6 +153,9 @@ namespace Autodesk.Revit.DB
     public enum CutFailureReason
     {
 
+        CutAllowed,
+        ElementNotSolid,
+        SameElement,
     }
 
     public enum BuiltInParameter
@@ -246,7 +250,8 @@ namespace Autodesk.Revit.DB
         WALL_STRUCTURAL_SIGNIFICANT = -1100087,
         Y_OFFSET_VALUE = -1100088,
         Z_OFFSET_VALUE = -1100089,
-        FAMILY_CONTENT_PART_TYPE = -1400000,
+        FAMILY_CONTENT_PART_TYPE = -1300000,
+        FLOOR_PARAM_IS_STRUCTURAL = -1300001,
     }
 
     public enum StorageType
@@ -359,6 +364,7 @@ namespace Autodesk.Revit.DB
     {
 
         Undefined,
+        Normal,
     }
 
     public enum UnitSystem

@@ -1,4 +1,6 @@
+using System.Linq;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 
 namespace QuadaVan.ElementExtentions
 {
@@ -33,6 +35,40 @@ namespace QuadaVan.ElementExtentions
                 parameter = element.get_Parameter(info.BuiltinParam);
             }
             return parameter ?? (string.IsNullOrEmpty(info.Name) ? null : element.LookupParameter(info.Name));
+        }
+
+        /// <summary>
+        /// the definition of the parameter's name in the shared parameter file, created (in the group of the
+        /// parameter's group label, by its storage type) when the file has none; null without a file
+        /// </summary>
+        public Definition CreateSharedParameterDefinition(UIApplication uiApp, bool createIfMissing = true)
+        {
+            DefinitionFile file = uiApp.Application.OpenSharedParameterFile();
+            if (file == null || string.IsNullOrWhiteSpace(Name))
+            {
+                return null;
+            }
+            Definition definition = file.Groups.SelectMany(g => g.Definitions).FirstOrDefault(d => d.Name == Name);
+            if (definition != null || !createIfMissing)
+            {
+                return definition;
+            }
+            string groupName = string.IsNullOrWhiteSpace(Group) ? "QuadaVan" : Group;
+            DefinitionGroup group = file.Groups.get_Item(groupName) ?? file.Groups.Create(groupName);
+            return group.Definitions.Create(new ExternalDefinitionCreationOptions(Name, GetParameterType(StorageType)));
+        }
+
+        private static ParameterType GetParameterType(StorageType storageType)
+        {
+            switch (storageType)
+            {
+                case StorageType.Integer:
+                    return ParameterType.Integer;
+                case StorageType.Double:
+                    return ParameterType.Number;
+                default:
+                    return ParameterType.Text;
+            }
         }
 
         public static string GetParameterInfoName(ParameterInfo info)

@@ -58,7 +58,8 @@ namespace QuadaVan.ElementExtentions.StorageClasses.CNC.DataClasses.Connections
 
         /// <summary>
         /// commands that the connection gives the member: the member that ends at the connection
-        /// (at a corner the one forced to the roof notch) fits into the other one
+        /// (at a corner the one forced to the roof notch) fits into the other one; a plate notched at its end
+        /// into another plate leaves that one its dimple only. The frame's directions are already in forceRoofNotch.
         /// </summary>
         public static IEnumerable<CncCommand> GetCncCommandsFromConnection(this CncConnectionType type, bool forceRoofNotch,
             CNCElement member, CNCElement connected, XYZ leftDirection, XYZ upDirection)
@@ -86,7 +87,10 @@ namespace QuadaVan.ElementExtentions.StorageClasses.CNC.DataClasses.Connections
                     ret.AddRange(isEnding ? new[] { CncCommand.Swage, CncCommand.End_Truss } : new[] { CncCommand.Notch });
                     break;
                 case CncConnectionType.PLATE_END_TO_MIDDLE_NOTCH:
-                    ret.AddRange(isEnding ? new[] { CncCommand.Lip_Cut, CncCommand.Notch, CncCommand.End_Truss } : new[] { CncCommand.Notch });
+                    if (isEnding)
+                    {
+                        ret.AddRange(new[] { CncCommand.Lip_Cut, CncCommand.Notch, CncCommand.End_Truss });
+                    }
                     break;
             }
             return ret;

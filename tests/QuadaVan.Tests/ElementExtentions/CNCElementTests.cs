@@ -131,6 +131,17 @@ namespace QuadaVan.Tests.ElementExtentions
         }
 
         [Fact]
+        public void StudLyingAcrossTheFrameIsSwagedWhereItMeetsTheStudNotAtItsEnd()
+        {
+            var stud = Member(XYZ.Zero, new XYZ(0, 8, 0));
+            var nog = Member(new XYZ(-4, 4, 0), new XYZ(0, 4, 0));
+            var nogMember = new CNCElement(nog, (nog.Location as LocationCurve).Curve, CNCElementType.Stud);
+
+            Assert.Equal(new List<(double, string)> { (4.1, "DIMPLE"), (4.1, "SWAGE") },
+                Codes(nogMember, Connected(stud, CNCElementType.Stud, new XYZ(0, 4, 0), CncConnectionType.STUD_WITH_STUD), 4.1, 4.2, new XYZ(-4.1, 4, 0), new XYZ(0.1, 4, 0)));
+        }
+
+        [Fact]
         public void SlopedStudCutsTheLipsAlongItsWholeCrossingInToolLengths()
         {
             var plate = Member(XYZ.Zero, new XYZ(10, 0, 0), null, new Dictionary<string, object> { ["tf"] = 0.01 });

@@ -10,15 +10,5 @@ namespace QuadaVan.ElementExtentions.StorageClasses
         public Element oElement;
 
         public DocumentInfo DocInfo;
-
-        public ElementAndDocumentInformation()
-        {
-        }
-
-        public ElementAndDocumentInformation(Element element, DocumentInfo docInfo)
-        {
-            oElement = element;
-            DocInfo = docInfo;
-        }
     }
 }

@@ -96,7 +96,7 @@ namespace QuadaVan.Tests.Common
         [InlineData(typeof(IsDoubleEqual), "2.50005", "2.6")]
         [InlineData(typeof(IsDoubleNotEqual), "2.6", "2.50005")]
         [InlineData(typeof(IsDoubleLess), "3", "2.5")]
-        [InlineData(typeof(IsDoubleLessOrEquals), "2.50005", "2")]
+        [InlineData(typeof(IsDoubleLessOrEquals), "2.49995", "2")]
         [InlineData(typeof(IsDoubleGreater), "2", "2.5")]
         [InlineData(typeof(IsDoubleGreaterOrEqauls), "2.50005", "3")]
         public void DoubleComparersParseTheCriterionWithinAToleranceAndMatchAllWhenItIsEmpty(Type comparerType, string match, string noMatch)

@@ -40,6 +40,11 @@ namespace QuadaVan.Tests.Common
 
             Assert.Equal("M1", new StringByParamValueProvider(new ParameterByBuiltInProvider(BuiltInParameter.ALL_MODEL_MARK)).Provide(beam));
             Assert.Null(new ParameterByParameterNameProvider("Missing").Provide(beam));
+
+            var symbol = _doc.Add(new FamilySymbol(_doc.Add(new Family()), "80x200"));
+            symbol.AddParameter("Width", 0.26);
+            var instance = _doc.Add(new FamilyInstance(symbol));
+            Assert.Equal(0.26, new DoubleByParamValueProvider(new ParameterByTypeParameterNameProvider("Width")).Provide(instance));
         }
 
         [Fact]

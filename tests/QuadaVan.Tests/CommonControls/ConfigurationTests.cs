@@ -17,6 +17,8 @@ using Xunit;
 
 namespace QuadaVan.Tests.CommonControls
 {
+    // The application data folder is the temporary one of the Utilities tests (TempAppData).
+    [Collection("Utilities")]
     public class ConfigurationTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "QuadaVanTests-" + Guid.NewGuid());

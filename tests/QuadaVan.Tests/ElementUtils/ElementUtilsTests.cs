@@ -208,6 +208,22 @@ namespace QuadaVan.Tests.ElementUtils
         }
 
         [Fact]
+        public void E4_FamilyParametersAreSetAndPassedToTheAssociatedElementParameters()
+        {
+            var doc = new Document { IsFamilyDocument = true };
+            var fm = doc.FamilyManager;
+            var width = ParameterUtils.AddParameter(fm, "Width", BuiltInParameterGroup.PG_GEOMETRY, ParameterType.Length, false);
+            var depth = doc.Add(new Element()).AddParameter("Depth", 0.0);
+
+            ParameterUtils.AssociateFamilyParameter(fm, "Width", depth);
+            Assert.True(fm.SetParameterValue("Width", (object)2.5));
+            Assert.Equal(2.5, fm.CurrentType.AsDouble(width));
+            Assert.Equal(2.5, depth.AsDouble(), 9);
+            Assert.False(fm.SetParameterValue("Width", "wide"));
+            Assert.False(fm.SetParameterValue("Missing", 1.0));
+        }
+
+        [Fact]
         public void E5_HostParametersAreCopiedToTheInsertedDetail()
         {
             var doc = new Document();

@@ -315,7 +315,8 @@ namespace QuadaVan.Tests.ElementUtils
             Assert.Equal(0, FloorUtils.GetFloorOrigin(floor).Z, 9);
             Assert.True(FloorUtils.GetFloorSpanDirection(floor).IsAlmostEqualTo(XYZ.BasisX));
             Assert.True(FloorUtils.GetFloorStartToEndDirection(floor).IsAlmostEqualTo(XYZ.BasisY.Negate()));
-            Assert.Equal(4, FloorUtils.GetFloorBoundaryCurves(floor).Count);
+            Assert.Equal(4, InTransaction(doc, () => FloorUtils.GetFloorBoundaryCurves(floor)).Count);
+            Assert.Same(floor, doc.GetElement(floor.Id));
             Assert.Single(FloorUtils.GetFloorTypesDictionary(doc));
         }
 

@@ -2,6 +2,7 @@ using System;
 using Autodesk.Revit.UI;
 using QuadaVan.Revit.Extentions.Utilities;
 using QuadaVan.Utilities;
+using AppDomainUtils = QuadaVan.Utilities.AppDomainUtils;
 
 namespace QuadaVan.Revit.Extentions.CommandExecuteExtentions
 {

@@ -11,6 +11,7 @@ using Autodesk.Revit.DB;
 using QuadaVan.Revit.Extentions.Common;
 using QuadaVan.Revit.Extentions.MEP.Common;
 using Autodesk.Revit.DB.Plumbing;
+using QuadaVan.CommonControls.HelperClasses;
 
 namespace QuadaVan.Revit.Extentions.CutOpening
 {
@@ -491,7 +492,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening
                 
                 try
                 {
-                    if (item.ToString() == input || EnumHelper.GetDescription(item) == input)
+                    if (item.ToString() == input || EnumLocalizationExt.GetDescription(item) == input)
                     {
                         theEnum = (T)Convert.ChangeType(item, typeof(T));
                         return true;

@@ -1,4 +1,5 @@
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands.OrientationForm;
+using QuadaVan.CommonControls.HelperClasses;
 
 namespace QuadaVan.Revit.Extentions.CutOpening
 {

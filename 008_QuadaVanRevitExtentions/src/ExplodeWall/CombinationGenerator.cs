@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using QuadaVan.Revit.Extentions.ElementsCreator;
-using QuadaVan.Revit.Extentions.ElementInfo;
-using QuadaVan.Revit.Extentions.WallsCreator;
 using Autodesk.Revit.DB;
 
 namespace QuadaVan.Revit.Extentions.ExplodeWall

@@ -5,6 +5,9 @@ using System.Data;
 using System.Windows;
 using System.Windows.Forms;
 using Ac.Mui;
+using QuadaVan.Revit.Extentions.Forms;
+using Localization = Ac.Mui.Localization;
+using AppDomainUtils = QuadaVan.Utilities.AppDomainUtils;
 
 namespace QuadaVan.Revit.Extentions.ExplodeWall
 {

@@ -3,7 +3,6 @@ using Autodesk.Revit.UI;
 
 using MyDraw = System.Drawing;
 
-using QuadaVan.Utilities.Utils;
 
 namespace QuadaVan.Revit.Extentions.Forms
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Autodesk.Revit.DB;
 
-using DBG = QuadaVan.Utilities.Debug;
 
 namespace QuadaVan.Revit.Extentions.InsertElements
 {

@@ -9,6 +9,7 @@ using QuadaVan.ElementUtils;
 using QuadaVan.Revit.Extentions.Common.Controls.DataReader;
 using ConfigAppDomain = QuadaVan.Utilities.AppDomainUtils.ConfigAppDomain;
 using RDS = QuadaVan.Revit.Extentions.Common.Controls.DataSerializations;
+using RevitUnitUtils = QuadaVan.ElementUtils.RevitUnitUtils;
 
 #endregion Using
 

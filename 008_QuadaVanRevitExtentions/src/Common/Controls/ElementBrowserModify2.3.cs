@@ -3,7 +3,6 @@ using QuadaVan.ElementUtils;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands;
 using QuadaVan.Revit.Extentions.CalculateValue;
-using QuadaVan.Revit.Extentions.Common.Forms;
 using QuadaVan.Revit.Extentions.Forms;
 using QuadaVan.Revit.Extentions.Utilities;
 using System;

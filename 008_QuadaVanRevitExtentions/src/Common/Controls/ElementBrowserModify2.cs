@@ -19,6 +19,7 @@ using QuadaVan.Revit.Extentions.Common.Enums;
 using QuadaVan.Revit.Extentions.Common.Openings;
 using QuadaVan.Utilities;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers;
+using AppDomainUtils = QuadaVan.Utilities.AppDomainUtils;
 
 #endregion
 

@@ -5,7 +5,6 @@ using Autodesk.Revit.UI;
 using QuadaVan.ElementExtentions;
 using QuadaVan.ElementExtentions.StorageClasses;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers;
-using GENERIC = QuadaVan.Utilities.Utilities;
 
 namespace QuadaVan.Revit.Extentions.Common.Interfaces
 {

@@ -7,7 +7,6 @@ using QuadaVan.ElementExtentions;
 using QuadaVan.ElementExtentions.StorageClasses;
 using QuadaVan.Revit.Extentions.Common.Controls;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers;
-using GENERIC = QuadaVan.Utilities.Utilities;
 
 namespace QuadaVan.Revit.Extentions.Common.Interfaces
 {

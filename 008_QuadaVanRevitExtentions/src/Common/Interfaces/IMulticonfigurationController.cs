@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 
-using GENERIC = QuadaVan.Utilities.Utilities;
 
 namespace QuadaVan.Revit.Extentions.Common.Interfaces
 {

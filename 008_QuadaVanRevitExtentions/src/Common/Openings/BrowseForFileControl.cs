@@ -8,7 +8,6 @@ using QuadaVan.Common.Excecutors.AppDomainBasedStatic;
 using QuadaVan.Utilities;
 using QuadaVan.Common.Excecutors;
 using QuadaVan.Revit.Extentions.Common.Controls;
-using QuadaVan.Revit.Extentions.Common.Dtos;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers.ModifyModlessFormControls;
 

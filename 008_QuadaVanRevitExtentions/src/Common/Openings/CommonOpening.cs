@@ -22,7 +22,6 @@ using QuadaVan.ElementUtils;
 using QuadaVan.ElementExtentions;
 using QuadaVan.Utilities;
 using QuadaVan.Revit.Extentions.Utilities;
-using QuadaVan.Revit.Extentions.ElementExtentions;
 using QuadaVan.Revit.Extentions.Forms;
 using QuadaVan.Revit.UnitUtilities;
 using Ac.Mui;

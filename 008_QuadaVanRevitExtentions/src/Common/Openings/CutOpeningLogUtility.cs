@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Ac.Mui;
 
 using QuadaVan.Revit.Extentions.Utilities;
-using QuadaVan.Revit.Extentions.Common.Utilities.FormUtils;
 using Autodesk.Revit.DB;
 using QuadaVan.Utilities;
 using QuadaVan.Utilities.AppDomainUtils;
@@ -138,7 +137,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
 		{
 			try
 			{
-				if (excludeReason != ExcludeReason.EXCLUDED_NONE)
+				if (excludeReason != ExcludeReason.NotExcluded)
 				{
 					try
 					{
@@ -159,7 +158,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
 		{
 			try
 			{
-				if (excludeReason != ExcludeReason.EXCLUDED_NONE)
+				if (excludeReason != ExcludeReason.NotExcluded)
 				{
 					try
 					{

@@ -8,6 +8,9 @@ using QuadaVan.Utilities;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using QuadaVan.Revit.Extentions.Utilities;
 using QuadaVan.ElementExtentions;
+using QuadaVan.Utilities.SerializationUtils;
+using SerializationUtils = QuadaVan.Utilities.SerializationUtils;
+using ExtensibleStorageUtils = QuadaVan.ElementUtils.ExtensibleStorageUtils;
 
 namespace QuadaVan.Revit.Extentions.Common.Openings
 {

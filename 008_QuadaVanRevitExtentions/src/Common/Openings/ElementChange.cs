@@ -1,4 +1,3 @@
-using QuadaVan.Revit.Private;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands.OrientationForm;
 
 namespace QuadaVan.Revit.Extentions.Common.Openings

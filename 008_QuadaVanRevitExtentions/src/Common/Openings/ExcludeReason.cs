@@ -1,5 +1,5 @@
-using QuadaVan.Revit.Private;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands.OrientationForm;
+using QuadaVan.CommonControls.HelperClasses;
 
 namespace QuadaVan.Revit.Extentions.Common.Openings
 {

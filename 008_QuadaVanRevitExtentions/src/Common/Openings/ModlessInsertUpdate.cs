@@ -14,7 +14,6 @@ using QuadaVan.Revit.Extentions.Common.Controls;
 using QuadaVan.Revit.Extentions.Utilities;
 using QuadaVan.Repository;
 using Ac.Products.Licence;
-using CheckLicense;
 using Ac.Mui;
 using System.Windows.Forms.Integration;
 using System.Windows;
@@ -29,6 +28,9 @@ using QuadaVan.Revit.Extentions.Common.Controls.Modify3;
 using Ac.Products;
 using QuadaVan.Utilities;
 using Color = System.Drawing.Color;
+using QuadaVan.Revit.Extentions.Common.Controls.Modify3.DataControllers;
+using QuadaVan.Revit.Extentions.Forms;
+using Localization = Ac.Mui.Localization;
 
 namespace QuadaVan.Revit.Extentions.Common.Openings
 {

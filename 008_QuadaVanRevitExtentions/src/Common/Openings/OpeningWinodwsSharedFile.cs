@@ -92,7 +92,6 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                                  */
                                 double widthOfWindowInMetric = 1;
                                 double heightOfWindowInMetric = 1;
-                                var hasGoodBuiltinParamsWinW =
                                     CommonOpening.GetDimensions(linkedWindow, ref widthOfWindowInMetric,
                                         ref heightOfWindowInMetric, linkedWindow.Document, false);
                                 var hasGoodFamilyInstanceHeightWidth =
@@ -536,7 +535,6 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                                 double widthOfWindowInMetric = 1;
                                 double heightOfWindowInMetric = 1;
 
-                                var hasGoodBuiltinParamsWinW =
                                     CommonOpening.GetDimensions(linkedWindow, ref widthOfWindowInMetric,
                                         ref heightOfWindowInMetric, linkedWindow.Document, false);
 
@@ -652,7 +650,6 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                             double widthOfWindowInMetric = 1;
                             double heightOfWindowInMetric = 1;
 
-                            var hasGoodBuiltinParamsWinW =
                                 CommonOpening.GetDimensions(linkedWindow, ref widthOfWindowInMetric,
                                     ref heightOfWindowInMetric, linkedWindow.Document, false);
 

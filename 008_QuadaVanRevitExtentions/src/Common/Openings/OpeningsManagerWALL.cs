@@ -12,19 +12,16 @@ using System.Xml;
 using QuadaVan.ElementUtils;
 using QuadaVan.Geometry;
 using System.Collections.Generic;
-using QuadaVan.Revit.Extentions.Common.Converter;
 using System.Data;
 using QuadaVan.Revit.UnitUtilities;
-using Ac.Gui.Utilities;
 using QuadaVan.Revit.Extentions.Common.Controls;
 using System.Text;
-using Ac.Gui.Utilities.Logging;
 using QuadaVan.GlobalConstants;
 using QuadaVan.Revit.Extentions;
-using QuadaVan.CommonControls.Utilities;
 using System.Linq;
 using System.Windows.Interop;
 using System.Windows.Controls;
+using Localization = Ac.Mui.Localization;
 
 
 namespace QuadaVan.Revit.Extentions.Common.Openings

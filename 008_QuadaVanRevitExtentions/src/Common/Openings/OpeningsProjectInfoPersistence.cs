@@ -95,9 +95,9 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
             if (view == null)
                 return;
             if (view.Count == 0)
-                _dataTable.Rows.Add(new object[] { openingUID, "" , QuadaVan.Revit.Extentions.Utilities.Serializer.SerializeXml(openingInfo)});
+                _dataTable.Rows.Add(new object[] { openingUID, "" , QuadaVan.Utilities.SerializationUtils.Serializer.SerializeXml(openingInfo)});
             else if (view.Count == 1)
-                view[0][_openings_FieldName] = QuadaVan.Revit.Extentions.Utilities.Serializer.SerializeXml(openingInfo);
+                view[0][_openings_FieldName] = QuadaVan.Utilities.SerializationUtils.Serializer.SerializeXml(openingInfo);
 
         }
         
@@ -392,9 +392,9 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                 if (view == null)
                     return;
                 if (view.Count == 0)
-                    _dataTable.Rows.Add(new object[] { cutOutUID, "", null , QuadaVan.Revit.Extentions.Utilities.Serializer.SerializeXml(cut) });
+                    _dataTable.Rows.Add(new object[] { cutOutUID, "", null , QuadaVan.Utilities.SerializationUtils.Serializer.SerializeXml(cut) });
                 else if (view.Count == 1)
-                    view[0][_cutOut_FieldName] = QuadaVan.Revit.Extentions.Utilities.Serializer.SerializeXml(cut);
+                    view[0][_cutOut_FieldName] = QuadaVan.Utilities.SerializationUtils.Serializer.SerializeXml(cut);
             }
             catch {
             }

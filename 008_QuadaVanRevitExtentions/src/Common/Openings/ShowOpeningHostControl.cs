@@ -3,6 +3,7 @@ using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers.ModifyModles
 using QuadaVan.Utilities;
 using System;
 using System.Windows.Forms;
+using QuadaVan.Revit.Extentions.Common.Controls.Modify2.DataConntrollers;
 
 namespace QuadaVan.Revit.Extentions.Common.Openings
 {

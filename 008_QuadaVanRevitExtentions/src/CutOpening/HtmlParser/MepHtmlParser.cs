@@ -13,6 +13,7 @@ using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
 using QuadaVan.Revit.Extentions.CutOpening.PersistenceData;
 using QuadaVan.Revit.Extentions.Utilities;
 using QuadaVan.Utilities;
+using AppDomainUtils = QuadaVan.Utilities.AppDomainUtils;
 
 namespace QuadaVan.Revit.Extentions.CutOpening.HtmlParser
 {

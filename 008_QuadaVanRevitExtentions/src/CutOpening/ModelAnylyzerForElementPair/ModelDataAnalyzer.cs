@@ -20,7 +20,6 @@ using QuadaVan.ElementUtils;
 using QuadaVan.ElementUtils.StorageClasses;
 using QuadaVan.MepUtils;
 using QuadaVan.Utilities;
-using QuadaVan.Utilities.OutputUtils;
 
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
@@ -32,8 +31,7 @@ using Instance = Autodesk.Revit.DB.Instance;
 using Document = Autodesk.Revit.DB.Document;
 using QuadaVan.Revit.Extentions.Common.Openings;
 using QuadaVan.Revit.Extentions.Utilities;
-using QuadaVan.CollectionExtensions.Generic;
-using QuadaVan.CollectionExtensions.Lists;
+using QuadaVan.Revit.Extentions.InsertElements.InsertElements;
 
 namespace QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
 {
@@ -575,7 +573,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
                   }
                 }
 
-                if (!GlobalParametersOpenings.PRO && elementPair.ExcludeCategory == ExcludeCategory.NotExcluded && !elementPair.FullIntersect)
+                if (!GlobalParametersOpenings.PRO && elementPair.ExcludeCategory == ExcludeCategory.None && !elementPair.FullIntersect)
                 {
                   elementPair.ExcludeCategory = ExcludeCategory.NotSupportedIntersectionFree;
                   elementPair.ExcludeReason = ExcludeReason.NotFullIntersection;
@@ -849,7 +847,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
 
         bool checkedLocationLine = false;
 
-        List<XYZ> intersectionList = FindIntersection.FindIntersectionsMethod(cuttingElementLine, hostElement, ref cylindricFaces, DocManager.UiApp);
+        List<XYZ> intersectionList = IntersectionUtils.FindIntersectionsMethod(cuttingElementLine, hostElement, ref cylindricFaces, DocManager.UiApp);
 
         if (!GlobalParametersOpenings.predefinedColumnCategoriesToCut().Contains(hostElement.Category.Id.IntegerValue) && intersectionList != null && intersectionList.Count == 1)
         {
@@ -858,7 +856,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
             LineUtils.LengthenLine(ref startPoint, ref endPoint, 100, 100);
             cuttingElementLine = LineUtils.NewLine(startPoint, endPoint, true);
 
-            intersectionList = FindIntersection.FindIntersectionsMethod(cuttingElementLine, hostElement, ref cylindricFaces, DocManager.UiApp);
+            intersectionList = IntersectionUtils.FindIntersectionsMethod(cuttingElementLine, hostElement, ref cylindricFaces, DocManager.UiApp);
 
             if (intersectionList != null && intersectionList.Count == 2)
             {
@@ -958,7 +956,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
               return false;
             }
 
-            List<XYZ> currentIntersectionList = FindIntersection.FindIntersectionsMethod(cuttingElementLine, hostElement, ref cylindricFaces, DocManager.UiApp);
+            List<XYZ> currentIntersectionList = IntersectionUtils.FindIntersectionsMethod(cuttingElementLine, hostElement, ref cylindricFaces, DocManager.UiApp);
 
             if (currentIntersectionList == null || (currentIntersectionList != null && (currentIntersectionList.Count == 0 || currentIntersectionList.Count == 1)))
             {
@@ -1084,7 +1082,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
         }
         else
         {
-          intersectionPoints = FindIntersection.FindIntersectionsMethod(cuttingElementLine, host, ref cylindricFaces, DocManager.UiApp);
+          intersectionPoints = IntersectionUtils.FindIntersectionsMethod(cuttingElementLine, host, ref cylindricFaces, DocManager.UiApp);
 
           if (intersectionPoints == null || (intersectionPoints != null && (intersectionPoints.Count == 0 || intersectionPoints.Count == 1)))
           {

@@ -122,7 +122,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
 
             var entity = new Entity(GetOrCreateSchema());
 
-            entity.Set<string>(FieldName, Utilities.Serializer.SerializeXml(this));
+            entity.Set<string>(FieldName, QuadaVan.Utilities.SerializationUtils.Serializer.SerializeXml(this));
 
             dataStorage.SetEntity(entity);
 

@@ -4,6 +4,7 @@ using QuadaVan.Utilities;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
 using System.Xml.Serialization;
+using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
 
 namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
 {
@@ -79,7 +80,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                     {
                         double? height = null, width = null;
                         double? outerDiameter = null;
-                        var cId = cuttingElement.Category.Id.IntegerValue;
+                        var cId = cuttingElement.Category.Id;
 
                         if (cId == (int)BuiltInCategory.OST_StructuralFraming)
                         {

@@ -706,7 +706,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                         faceNormal = (sideFace as PlanarFace).FaceNormal;
                     }
 
-                    FamilySymbol oOpeningFamilySymbol = Interfaces.CutDocumentManager.GetOpeningSymbolByOpeningShape(
+                    FamilySymbol oOpeningFamilySymbol = ModelAnylyzerForElementPair.CutDocumentManager.GetOpeningSymbolByOpeningShape(
                         uiApp.ActiveUIDocument.Document, CurrentElementForm);
 
                     if (oOpeningFamilySymbol == null)

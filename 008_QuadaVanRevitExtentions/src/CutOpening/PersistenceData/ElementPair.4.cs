@@ -7,11 +7,9 @@ using QuadaVan.ElementUtils.StorageClasses;
 using QuadaVan.Geometry;
 using QuadaVan.Revit.Extentions.CutOpening.Interfaces;
 using QuadaVan.Revit.Extentions.Common.Openings;
-using QuadaVan.Revit.Extentions.Visibility;
 using QuadaVan.Utilities;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Revit.Extentions.Openings;
 using Element = Autodesk.Revit.DB.Element;
 using Face = Autodesk.Revit.DB.Face;
 using Line = Autodesk.Revit.DB.Line;
@@ -21,9 +19,10 @@ using QuadaVan.Revit.Extentions.Utilities;
 using QuadaVan.Revit.Extentions.CutOpening;
 using QuadaVan.Revit.Extentions.InsertElements.InsertElements;
 using System.Xml.Serialization;
-using QuadaVan.Revit.Extentions.Openings.Utilities;
 using QuadaVan.CollectionExtensions;
 using QuadaVan.Repository;
+using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
+using QuadaVan.CommonControls.HelperClasses;
 
 namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
 {
@@ -869,13 +868,13 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
             {
                 if ((CuttingElement != null) && (CuttingElement.ElementCategory != ElementCategory.None))
                 {
-                    return CuttingElement.ElementCategory.GetMultilanguageString();
+                    return CuttingElement.ElementCategory.GetDescription();
                 }
                 else if (!string.IsNullOrWhiteSpace(_cuttingElementCategoryName))
                 {
                     return _cuttingElementCategoryName;
                 }
-                return ElementCategory.None.GetMultilanguageString();
+                return ElementCategory.None.GetDescription();
             }
             set
             {

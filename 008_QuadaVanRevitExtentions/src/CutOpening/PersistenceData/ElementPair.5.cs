@@ -9,10 +9,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
     using System.Linq;
     using System.Xml.Serialization;
 
-    using QuadaVan.Revit.CommonSettings.ConfigHost;
-    using QuadaVan.Revit.CommonSettings.ConfigCutting;
 
-    using QuadaVan.Revit.Extentions.Adapters.Appdomain;
     using QuadaVan.Revit.Extentions.Common.Openings;
     using QuadaVan.Revit.Extentions.CutOpening.Interfaces;
     using QuadaVan.Revit.Extentions.CutOpening.HelperClasses;
@@ -27,6 +24,8 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
     using QuadaVan.Revit.UnitUtilities;
     using QuadaVan.Revit.Extentions.Utilities;
     using QuadaVan.Common;
+    using QuadaVan.CommonControls.HelperClasses;
+    using AppDomainUtils = QuadaVan.Utilities.AppDomainUtils;
 
     #endregion
 
@@ -71,7 +70,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
         {
             get
             {
-                return ExcludeReason.GetMultilanguageString();
+                return ExcludeReason.GetDescription();
             }
         }
 

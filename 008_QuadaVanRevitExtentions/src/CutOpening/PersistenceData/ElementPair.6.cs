@@ -15,6 +15,8 @@ using QuadaVan.Revit.Extentions.MappingUtilities.Persistance;
 using QuadaVan.Revit.Extentions.Utilities;
 using QuadaVan.Utilities;
 using Ac.Mui;
+using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
+using QuadaVan.CommonControls.HelperClasses;
 
 namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
 {

@@ -16,6 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DuctAccesoryUtils = QuadaVan.Revit.Extentions.MEP.DuctAccesories.Utilities;
+using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
 
 namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
 {

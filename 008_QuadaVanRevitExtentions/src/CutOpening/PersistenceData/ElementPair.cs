@@ -13,7 +13,6 @@ using QuadaVan.Revit.Extentions.CutOpening.HelperClasses;
 using QuadaVan.Revit.Extentions.CutOpening.Interfaces;
 using QuadaVan.Revit.Extentions.Common;
 using QuadaVan.Revit.Extentions.Common.Openings;
-using QuadaVan.Revit.Extentions.RevitStructure;
 using QuadaVan.Revit.Extentions.Utilities;
 using QuadaVan.Revit.UnitUtilities;
 using QuadaVan.MepUtils;
@@ -22,10 +21,10 @@ using QuadaVan.Geometry;
 using QuadaVan.Utilities;
 using QuadaVan.Revit.Extentions.CutOpening.PersistenceData;
 using System.Windows.Forms;
-using AcContextMenu.XmlHandler;
 using Ac.Revit.CutOpeningPro.OpeningUtils;
 using AcElementExtentions = QuadaVan.ElementExtentions;
 using System.Data;
+using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
 
 namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
 {
@@ -120,7 +119,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                 ElementChangeType systemNameChange = ElementChangeType.None;
                 ElementChangeType systemTypeNameChange = ElementChangeType.None;
                 this.CheckForMepSystemChange(ref systemClassificationChange, ref systemNameChange, ref systemTypeNameChange, !undo);
-                ElementChangeType openingSymbolChange = (FamilyAndType != ElementInfoUtils.GetFamilyAndTypeName(oElement, true)) ? ElementChangeType.ChangeOpeningSymbol : ElementChangeType.None;
+                ElementChangeType openingSymbolChange = (FamilyAndType != ElementInfoUtils.GetFamilyAndTypeName(oElement, true)) ? ElementChangeType.ChangedOpeningType : ElementChangeType.None;
 
                 OpeningShape openingForm = CurrentElementForm;
                 if (CheckForm(ref openingForm) != ElementChangeType.None || openingSymbolChange != ElementChangeType.None)
@@ -294,9 +293,9 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                 {
                     if (subPair.CuttingElement.oElement != null)
                     {
-                        systemClassificationChange = subPair.CuttingElement.SystemClassification != QuadaVan.MepUtils.MepSystemUtils.GetSystemClassification(subPair.CuttingElement.oElement) ? ElementChangeType.MepSystemClassificationChange : ElementChangeType.None;
-                        systemNameChange = subPair.CuttingElement.SystemName != QuadaVan.MepUtils.MepSystemUtils.GetSystemName(subPair.CuttingElement.oElement) ? ElementChangeType.MepSystemNameChange : ElementChangeType.None;
-                        systemTypeNameChange = subPair.CuttingElement.SystemTypeName != QuadaVan.MepUtils.MepSystemUtils.GetSystemTypeName(subPair.CuttingElement.oElement) ? ElementChangeType.MepSystemTypeNameChange : ElementChangeType.None;
+                        systemClassificationChange = subPair.CuttingElement.SystemClassification != QuadaVan.MepUtils.MepSystemUtils.GetSystemClassification(subPair.CuttingElement.oElement) ? ElementChangeType.ChangedSystemClassification : ElementChangeType.None;
+                        systemNameChange = subPair.CuttingElement.SystemName != QuadaVan.MepUtils.MepSystemUtils.GetSystemName(subPair.CuttingElement.oElement) ? ElementChangeType.ChangedSystemName : ElementChangeType.None;
+                        systemTypeNameChange = subPair.CuttingElement.SystemTypeName != QuadaVan.MepUtils.MepSystemUtils.GetSystemTypeName(subPair.CuttingElement.oElement) ? ElementChangeType.ChangedSystemType : ElementChangeType.None;
                     }
 
                     if (!update)
@@ -327,9 +326,9 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
             {
                 if (CuttingElement.oElement != null)
                 {
-                    systemClassificationChange = CuttingElement.SystemClassification != QuadaVan.MepUtils.MepSystemUtils.GetSystemClassification(CuttingElement.oElement) ? ElementChangeType.MepSystemClassificationChange : ElementChangeType.None;
-                    systemNameChange = CuttingElement.SystemName != QuadaVan.MepUtils.MepSystemUtils.GetSystemName(CuttingElement.oElement) ? ElementChangeType.MepSystemNameChange : ElementChangeType.None;
-                    systemTypeNameChange = CuttingElement.SystemTypeName != QuadaVan.MepUtils.MepSystemUtils.GetSystemTypeName(CuttingElement.oElement) ? ElementChangeType.MepSystemTypeNameChange : ElementChangeType.None;
+                    systemClassificationChange = CuttingElement.SystemClassification != QuadaVan.MepUtils.MepSystemUtils.GetSystemClassification(CuttingElement.oElement) ? ElementChangeType.ChangedSystemClassification : ElementChangeType.None;
+                    systemNameChange = CuttingElement.SystemName != QuadaVan.MepUtils.MepSystemUtils.GetSystemName(CuttingElement.oElement) ? ElementChangeType.ChangedSystemName : ElementChangeType.None;
+                    systemTypeNameChange = CuttingElement.SystemTypeName != QuadaVan.MepUtils.MepSystemUtils.GetSystemTypeName(CuttingElement.oElement) ? ElementChangeType.ChangedSystemType : ElementChangeType.None;
                 }
 
                 if (update)
@@ -381,7 +380,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                         }
                     }
 
-                    ElementChangeType openingSymbolchange = (!string.IsNullOrWhiteSpace(FamilyAndType) && FamilyAndType != ElementInfoUtils.GetFamilyAndTypeName(oElement, true)) ? ElementChangeType.ChangeOpeningSymbol : ElementChangeType.None;
+                    ElementChangeType openingSymbolchange = (!string.IsNullOrWhiteSpace(FamilyAndType) && FamilyAndType != ElementInfoUtils.GetFamilyAndTypeName(oElement, true)) ? ElementChangeType.ChangedOpeningType : ElementChangeType.None;
 
                     ElementChangeType systemClassificationChange = ElementChangeType.None;
                     ElementChangeType systemNameChange = ElementChangeType.None;

@@ -10,6 +10,8 @@ using QuadaVan.ElementUtils.ExtensibleStorageUtils;
 using QuadaVan.Utilities;
 using QuadaVan.Revit.Extentions.Utilities;
 using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
+using QuadaVan.Utilities.SerializationUtils;
+using AppDomainUtils = QuadaVan.Utilities.AppDomainUtils;
 
 namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
 {

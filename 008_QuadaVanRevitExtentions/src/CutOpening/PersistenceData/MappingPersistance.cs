@@ -90,7 +90,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
 
             var entity = new Entity(GetOrCreateSchema());
 
-            entity.Set(FieldName, QuadaVan.Revit.Extentions.Utilities.Serializer.SerializeXml(dampersMapingInfo));
+            entity.Set(FieldName, QuadaVan.Utilities.SerializationUtils.Serializer.SerializeXml(dampersMapingInfo));
             dataStorage.SetEntity(entity);
         }
 

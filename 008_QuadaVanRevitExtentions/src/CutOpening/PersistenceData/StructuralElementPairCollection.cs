@@ -1,7 +1,6 @@
 using QuadaVan.ElementUtils.ExtensibleStorageUtils;
 using QuadaVan.ElementUtils.PersistanceUtils;
 using QuadaVan.Revit.Extentions.Common.Openings;
-using QuadaVan.Revit.Extentions.Extentions;
 using QuadaVan.Utilities;
 using QuadaVan.Utilities.SerializationUtils;
 using Autodesk.Revit.DB;
@@ -165,7 +164,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
 
             var entity = new Entity(GetOrCreateSchema());
 
-            entity.Set(FieldName, QuadaVan.Revit.Extentions.Utilities.Serializer.SerializeXml(this));
+            entity.Set(FieldName, QuadaVan.Utilities.SerializationUtils.Serializer.SerializeXml(this));
             dataStorage.SetEntity(entity);
         }
 

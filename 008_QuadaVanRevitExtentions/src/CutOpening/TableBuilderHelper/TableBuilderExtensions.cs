@@ -5,10 +5,8 @@ using System.Linq;
 using System.Windows.Forms;
 using QuadaVan.ElementExtentions;
 using QuadaVan.ElementUtils;
-using QuadaVan.MepUtils.HTMLConnectors.Common.Buildings;
 using QuadaVan.Revit.Extentions.BIDGUI.Utils;
 using QuadaVan.Revit.Extentions.Common.Openings;
-using QuadaVan.Revit.Extentions.Common.Structures.CastInSituConcreteStructures;
 using QuadaVan.Revit.Extentions.CutOpening.PersistenceData;
 using QuadaVan.Revit.UnitUtilities;
 using QuadaVan.Utilities;
@@ -18,6 +16,7 @@ using Autodesk.Revit.DB.Architecture;
 
 using QuadaVan.Revit.Extentions.Common.Enums;
 using UnitType = Autodesk.Revit.DB.UnitType;
+using QuadaVan.CommonControls.HelperClasses;
 
 namespace QuadaVan.Revit.Extentions.CutOpening.TableBuilderHelper
 {

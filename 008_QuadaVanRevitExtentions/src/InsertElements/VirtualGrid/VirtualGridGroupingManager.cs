@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Electrical;
 using QuadaVan.Revit.Extentions.InsertElements.Grouping;
-using QuadaVan.Revit.Extentions.InsertElements.VirtualGrid.Grouping;
 using System.Collections.Generic;
 
 namespace QuadaVan.Revit.Extentions.InsertElements.VirtualGrid

@@ -4,6 +4,7 @@ using QuadaVan.ElementExtentions;
 using QuadaVan.Revit.Extentions.Common.Controls.DataSerializations;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers;
 using QuadaVan.Utilities;
+using AppDomainUtils = QuadaVan.Utilities.AppDomainUtils;
 
 namespace QuadaVan.Revit.Extentions.MappingUtilities.Controllers
 {

@@ -6,6 +6,7 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 using QuadaVan.ElementUtils.ExtensibleStorageUtils;
 using QuadaVan.Revit.Extentions.Common.Persistence;
 using QuadaVan.Revit.Extentions.Utilities;
+using QuadaVan.Utilities.SerializationUtils;
 
 namespace QuadaVan.Revit.Extentions.MappingUtilities.Persistance
 {

@@ -18,6 +18,7 @@ using TreeViewTag = QuadaVan.Revit.Extentions.Common.Controls.Modify3.Classes.Tr
 using Point = System.Drawing.Point;
 using System.Drawing;
 using System.ComponentModel;
+using QuadaVan.Revit.Extentions.Common.Controls.Modify3.DataControllers;
 
 #endregion // Namespaces
 

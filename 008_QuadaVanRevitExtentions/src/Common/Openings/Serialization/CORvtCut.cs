@@ -10,8 +10,6 @@ using QuadaVan.Repository;
 using QuadaVan.Revit.Extentions.Common.Openings;
 using QuadaVan.Revit.Extentions.InsertElements;
 using QuadaVan.Revit.Extentions.MEP.Common;
-using QuadaVan.Revit.Extentions.SteelFramings.Functions.GetSteelFramingData;
-using QuadaVan.Revit.Extentions.Utils;
 using QuadaVan.Utilities;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
@@ -19,6 +17,7 @@ using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using QuadaVan.Revit.Extentions.CutOpening;
 using QuadaVan.Revit.UnitUtilities;
+using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
 
 namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
 {
@@ -720,19 +719,19 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
 
                 if (!oOD.HasValue)
                 {
-                    oOD = ParameterUtils.GetParameterValue(oElementPair.Main.oElement,
+                    oOD = ParameterUtils.GetParameterValueAsDoubleNullable(oElementPair.Main.oElement,
                         BuiltInParameter.RBS_CONDUIT_OUTER_DIAM_PARAM);
-                    oID = ParameterUtils.GetParameterValue(oElementPair.Main.oElement,
+                    oID = ParameterUtils.GetParameterValueAsDoubleNullable(oElementPair.Main.oElement,
                         BuiltInParameter.RBS_CONDUIT_DIAMETER_PARAM);
                     if (!oOD.HasValue & !oID.HasValue && oElementPair.Main.oElement is CableTray)
                     {
-                        oOD = ParameterUtils.GetParameterValue(oElementPair.Main.oElement,
+                        oOD = ParameterUtils.GetParameterValueAsDoubleNullable(oElementPair.Main.oElement,
                             BuiltInParameter.RBS_CABLETRAY_HEIGHT_PARAM);
-                        oID = ParameterUtils.GetParameterValue(oElementPair.Main.oElement,
+                        oID = ParameterUtils.GetParameterValueAsDoubleNullable(oElementPair.Main.oElement,
                             BuiltInParameter.RBS_CABLETRAY_WIDTH_PARAM);
                     }
 
-                    oH = ParameterUtils.GetParameterValue(oElementPair.Main.oElement,
+                    oH = ParameterUtils.GetParameterValueAsDoubleNullable(oElementPair.Main.oElement,
                         BuiltInParameter.CURVE_ELEM_LENGTH);
                     if (oOD != null && oID != null && oH != null)
                     {
@@ -824,11 +823,11 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
 
                 if (!oOD.HasValue)
                 {
-                    oOD = ParameterUtils.GetParameterValue(oElementPair.Main.oElement,
+                    oOD = ParameterUtils.GetParameterValueAsDoubleNullable(oElementPair.Main.oElement,
                         BuiltInParameter.RBS_CONDUIT_OUTER_DIAM_PARAM);
-                    var oID = ParameterUtils.GetParameterValue(oElementPair.Main.oElement,
+                    var oID = ParameterUtils.GetParameterValueAsDoubleNullable(oElementPair.Main.oElement,
                         BuiltInParameter.RBS_CONDUIT_DIAMETER_PARAM);
-                    var oH = ParameterUtils.GetParameterValue(oElementPair.Main.oElement,
+                    var oH = ParameterUtils.GetParameterValueAsDoubleNullable(oElementPair.Main.oElement,
                         BuiltInParameter.CURVE_ELEM_LENGTH);
                     if (oOD != null && oID != null && oH != null)
                     {
@@ -900,7 +899,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
                 }
 
                 var isAlreadyAdded = false;
-                List<XYZ> points = FindIntersection.FindIntersectionsMethod(oLine, oHost, ref faces,
+                List<XYZ> points = IntersectionUtils.FindIntersectionsMethod(oLine, oHost, ref faces,
                     this.CutDocumentsManager.uiApp);
                 if (!GlobalParametersOpenings.predefinedColumnCategoriesToCut().Contains(oHost.Category.Id.IntegerValue))
                 {
@@ -910,7 +909,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
                         {
                             LineUtils.LengthenLine(ref ptX, ref ptY, 100, 100);
                             oLine = LineUtils.NewLine(ptX, ptY, true);
-                            points = FindIntersection.FindIntersectionsMethod(oLine, oHost, ref faces,
+                            points = IntersectionUtils.FindIntersectionsMethod(oLine, oHost, ref faces,
                                 this.CutDocumentsManager.uiApp);
                             if (points != null && points.Count == 2)
                             {
@@ -1006,7 +1005,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
                             return false;
                         }
 
-                        List<XYZ> points2 = FindIntersection.FindIntersectionsMethod(oLine, oHost, ref faces,
+                        List<XYZ> points2 = IntersectionUtils.FindIntersectionsMethod(oLine, oHost, ref faces,
                             this.CutDocumentsManager.uiApp);
                         if (!GlobalParametersOpenings.LIGHT)
                         {
@@ -1146,7 +1145,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
                 oElementPair.Main.LocationLine.Z1);
             Line oLineF = LineUtils.NewLine(ptX, ptY, true);
             List<Face> oFaces = null;
-            var points = FindIntersection.FindIntersectionsMethod(oLineF, oHostElement, ref oFaces,
+            var points = IntersectionUtils.FindIntersectionsMethod(oLineF, oHostElement, ref oFaces,
                 this.CutDocumentsManager.uiApp);
 
             if (!GlobalParametersOpenings.LIGHT)
@@ -1175,7 +1174,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
             XYZ ptY = new XYZ(oElementPair.Main.LocationLine.X1, oElementPair.Main.LocationLine.Y1,
                 oElementPair.Main.LocationLine.Z1);
             Line oLine = LineUtils.NewLine(ptX, ptY, true);
-            var points = FindIntersection.FindIntersectionsMethod(oLine, oHostElement, ref oFaces,
+            var points = IntersectionUtils.FindIntersectionsMethod(oLine, oHostElement, ref oFaces,
                 this.CutDocumentsManager.uiApp);
             if (!GlobalParametersOpenings.LIGHT)
             {

@@ -6,7 +6,6 @@ using QuadaVan.Geometry;
 using QuadaVan.Revit.Extentions.Common.StorageClasses;
 using System;
 using QuadaVan.Revit.UnitUtilities;
-using QuadaVan.Revit.Extentions.Common.Constants;
 using QuadaVan.Revit.Extentions.Common.Openings.Serialization;
 
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using QuadaVan.Utilities.Windows;
 using QuadaVan.Utilities.SerializationUtils;
 using QuadaVan.Revit.Extentions.Common.Openings;
 using QuadaVan.Revit.Extentions.Common.Openings.Serialization;
@@ -320,7 +319,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
             {
                 if (cutOutsToClone != null)
                 {
-                    string cutOutsAsXml = QuadaVan.Revit.Extentions.Utilities.Serializer.SerializeXml(cutOutsToClone);
+                    string cutOutsAsXml = QuadaVan.Utilities.SerializationUtils.Serializer.SerializeXml(cutOutsToClone);
                     return QuadaVan.Utilities.SerializationUtils.Serializer.DeserializeXml(cutOutsAsXml, typeof(PelreLia_CutOuts)) as PelreLia_CutOuts;
                 }
             }
@@ -518,7 +517,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
                         }
                         else
                         {
-                            string base64 = QuadaVan.Revit.Extentions.Utilities.Serializer.SerializeXml(this);
+                            string base64 = QuadaVan.Utilities.SerializationUtils.Serializer.SerializeXml(this);
                             p.Set(base64);
                         }
                     }

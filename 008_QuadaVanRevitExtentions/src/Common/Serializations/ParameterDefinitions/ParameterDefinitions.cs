@@ -12,10 +12,11 @@ using QuadaVan.ElementUtils;
 using QuadaVan.Revit.UnitUtilities;
 using QuadaVan.Revit.Extentions.Common.Normatives;
 using QuadaVan.Revit.Extentions.Common.Controls.DataReader;
-using QuadaVan.Revit.Extentions.Common.Controls.DataReaderData;
+using static QuadaVan.Revit.Extentions.Common.Controls.DataReaderData;
 using QuadaVan.Revit.Extentions.Utilities;
 using Definition = QuadaVan.Revit.Extentions.Utilities.SharedParameters.Definition;
 using QuadaVan.Revit.Extentions.Export;
+using QuadaVan.Revit.Extentions.Forms;
 
 namespace QuadaVan.Revit.Extentions.Common.Serializations.ParameterDefinitions
 {

@@ -4,6 +4,7 @@ using QuadaVan.Repository.Data.Xml.Interfaces;
 using QuadaVan.Repository.Repositories.Implementations;
 using QuadaVan.Repository.Repositories.Interfaces;
 using QuadaVan.Utilities;
+using AppDomainUtils = QuadaVan.Utilities.AppDomainUtils;
 
 namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData.StructuralOpeningsConfig
 {

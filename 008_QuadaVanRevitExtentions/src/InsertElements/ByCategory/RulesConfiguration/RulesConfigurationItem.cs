@@ -11,6 +11,8 @@ using QuadaVan.Revit.Extentions.InsertElements.InsertElements;
 using QuadaVan.Revit.UnitUtilities;
 using QuadaVan.Utilities;
 using QuadaVan.CollectionExtensions;
+using AppDomainUtils = QuadaVan.Utilities.AppDomainUtils;
+using SerializationUtils = QuadaVan.Utilities.SerializationUtils;
 
 
 

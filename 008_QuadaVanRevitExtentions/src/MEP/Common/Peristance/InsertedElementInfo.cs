@@ -11,7 +11,7 @@ using QuadaVan.ElementUtils.StorageClasses;
 using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Mechanical;
-using QuadaVan.Revit.Extentions.Utilities.ParametersString;
+using QuadaVan.Utilities.SerializationUtils;
 
 namespace QuadaVan.Revit.Extentions.MEP.Common.Peristance
 {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using QuadaVan.Revit.Extentions.InsertElements.ByCategory.RulesConfiguration;
-using QuadaVan.ElementUtils.DocUtils;
 
 namespace QuadaVan.Revit.Extentions.MEP.Common.Peristance
 {

@@ -18,6 +18,8 @@ using QuadaVan.Revit.Extentions.CutOpening;
 using QuadaVan.Revit.Extentions.ExplodeWall;
 using QuadaVan.Revit.Extentions.Common.Openings;
 using QuadaVan.Utilities.Comparers;
+using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
+using ModelAnylyzerForElementPair = QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
 #endregion
 
 namespace Ac.Revit.CutOpeningPro.OpeningUtils
@@ -528,7 +530,7 @@ namespace Ac.Revit.CutOpeningPro.OpeningUtils
                                 var rightBottomPointJoinedFixed = IntersectionUtils.GetCurvesIntersectionPoint(lX, lX2);
                                 PointsToBBox.Add(leftTopPointJoinedFixed);
                                 PointsToBBox.Add(rightBottomPointJoinedFixed);
-                                var Face = new List<Face>();
+                                var faces = new List<Face>();
                                 var LookingFace = joinedPair.CuttingElement.LocationLine.GetGeometryLine();
                                 var openingVector = newOpening.FacingOrientation;
 

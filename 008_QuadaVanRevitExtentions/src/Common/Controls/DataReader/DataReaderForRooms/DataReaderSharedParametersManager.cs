@@ -7,7 +7,6 @@ using Autodesk.Revit.DB;
 using QuadaVan.Revit.Extentions.Utilities;
 using Ac.Mui;
 using QuadaVan.Utilities.AppDomainUtils;
-using QuadaVan.Revit.Extentions.DataReader.GetData4Rooms;
 
 namespace QuadaVan.Revit.Extentions.Common.Controls.DataReader.DataReaderForRooms
 {

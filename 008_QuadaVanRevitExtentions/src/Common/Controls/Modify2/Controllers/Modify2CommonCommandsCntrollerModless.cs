@@ -6,13 +6,7 @@ using QuadaVan.Revit.Extentions.Utilities;
 using QuadaVan.GlobalConstants;
 using QuadaVan.Utilities;
 using Ac.Mui;
-using QuadaVan.Revit.Extentions.Common.Commands;
-using QuadaVan.Revit.Extentions.Common.Controls.MultiColumnCombo.Managers;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.DataConntrollers;
-using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Factories;
-using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Interfaces;
-using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Properties;
-using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Views;
 
 namespace QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers
 {

@@ -3,7 +3,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using QuadaVan.Revit.Extentions.Utilities;
 using QuadaVan.Utilities;
-using QuadaVan.Utilities.Monitoring;
 using System.Windows.Forms;
 using QuadaVan.ElementUtils;
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using QuadaVan.Utilities.AppDomainUtils;
-using QuadaVan.Revit.Extentions.Common.Controls.MultiColumnCombo.Managers;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify3.Classes;
 using QuadaVan.Utilities;
 using QuadaVan.Revit.Extentions.Common.EventHandlers;

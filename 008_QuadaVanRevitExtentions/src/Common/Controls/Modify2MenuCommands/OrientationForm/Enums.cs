@@ -1,4 +1,5 @@
 using Autodesk.Revit.DB;
+using QuadaVan.CommonControls.HelperClasses;
 
 namespace QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands.OrientationForm
 {

@@ -13,12 +13,7 @@ using QuadaVan.ElementExtentions;
 using QuadaVan.ElementUtils;
 using QuadaVan.GlobalConstants;
 
-using QuadaVan.Revit.Extentions.Common.Commands;
-using QuadaVan.Revit.Extentions.Common.Controls.MultiColumnCombo.Managers;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.DataConntrollers;
-using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Factories;
-using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Views;
-using QuadaVan.Revit.Extentions.Common.Model;
 using QuadaVan.Revit.Extentions.Common.Openings;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify3.Classes;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify3.Interfaces;

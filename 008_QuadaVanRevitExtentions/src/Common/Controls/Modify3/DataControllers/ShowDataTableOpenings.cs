@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using QuadaVan.Revit.Extentions.Common.Openings;
 using QuadaVan.ElementExtentions;
-using QuadaVan.Revit.Extentions.Common.Controls.MultiColumnCombo.Managers;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify3.Classes;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify3.Interfaces;
 using QuadaVan.Revit.Extentions.Utilities;

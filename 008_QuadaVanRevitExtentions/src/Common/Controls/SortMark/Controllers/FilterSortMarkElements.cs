@@ -8,16 +8,12 @@ using QuadaVan.Common.Filtering.Interfaces;
 using QuadaVan.Common.Filtering.Implementations;
 using QuadaVan.Common.ValueConverter.Implementations;
 using QuadaVan.Common.Filtering.Model;
-using QuadaVan.Common.Filtering.Implementations.Filters.CategoryFilters;
 using QuadaVan.Common.Filtering.Implementations.Filters.ElementFilters;
 using QuadaVan.Common.Filtering.Implementations.Filters.ParameterFilters;
 using QuadaVan.Common.Filtering.Implementations.CriteriaComparers;
 using QuadaVan.Common.ValueProviders.Implementations.ParameterValues;
 
 using QuadaVan.Utilities;
-using QuadaVan.Common.Filtering.Implementations.Filters.CurveFilters;
-using QuadaVan.Common.Filtering.Implementations.Filters.CurveLoopFilters;
-using QuadaVan.Common.Filtering.Implementations.Filters.PointFilters;
 using QuadaVan.Repository.Data.Factory.Interfaces;
 using QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.Config;
 using QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.Controllers;

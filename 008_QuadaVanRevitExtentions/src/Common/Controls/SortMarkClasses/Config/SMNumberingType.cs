@@ -1,4 +1,3 @@
-using QuadaVan.Serializations;
 using System;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands.OrientationForm;
 

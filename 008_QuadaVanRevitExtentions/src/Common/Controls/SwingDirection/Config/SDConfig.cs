@@ -1,5 +1,6 @@
 using QuadaVan.Utilities;
 using System;
+using AppDomainUtils = QuadaVan.Utilities.AppDomainUtils;
 
 namespace QuadaVan.Revit.Extentions.Common.Controls.SwingDirection.Config
 {

@@ -241,6 +241,7 @@ namespace Autodesk.Revit.DB
         WALL_STRUCTURAL_SIGNIFICANT = -1100087,
         Y_OFFSET_VALUE = -1100088,
         Z_OFFSET_VALUE = -1100089,
+        RBS_PIPE_INNER_DIAM_PARAM = -1900000,
     }
 
     public enum StorageType

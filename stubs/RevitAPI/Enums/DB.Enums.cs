@@ -242,6 +242,8 @@ namespace Autodesk.Revit.DB
         Y_OFFSET_VALUE = -1100088,
         Z_OFFSET_VALUE = -1100089,
         RBS_PIPE_INNER_DIAM_PARAM = -1900000,
+        RBS_SYSTEM_NAME_PARAM = -1900001,
+        RBS_SYSTEM_CLASSIFICATION_PARAM = -1900002,
     }
 
     public enum StorageType

@@ -69,15 +69,9 @@ namespace QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
         /// Category ids of the elements openings are cut into: walls, floors, roofs and ceilings, and beams and
         /// columns when they are included.
         /// </summary>
-        public List<int> HostCategories
+        public HashSet<int> HostCategories
         {
-            get
-            {
-                var categories = new List<int>(GlobalParametersOpenings.PredefinedHostCategoriesToCutList);
-                if (GlobalParametersOpenings.IncludeBeamsAndColumns)
-                    categories.AddRange(GlobalParametersOpenings.predefinedAdditionalCategoriesCuttingforLIGHT);
-                return categories;
-            }
+            get { return GlobalParametersOpenings.PredefinedHostCategoriesToCut(); }
         }
 
         /// <summary>

@@ -6,15 +6,10 @@ using QuadaVan.Revit.UnitUtilities;
 namespace QuadaVan.Revit.Extentions.Utilities
 {
     /// <summary>
-    /// Options of the family-type picker, and the default names of new opening types.
+    /// Options of the family-type picker (none beyond the defaults yet), and the default names of new opening types.
     /// </summary>
     public class CategoryBrowserController
     {
-        /// <summary>
-        /// Only types that can be placed (whose family is not in-place) are offered.
-        /// </summary>
-        public bool OnlyLoadableFamilies { get; set; } = true;
-
         /// <summary>
         /// Default name of an opening type for a window: the given size, or where it is zero the window type's
         /// width and height.

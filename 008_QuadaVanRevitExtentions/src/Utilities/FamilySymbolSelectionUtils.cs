@@ -13,10 +13,7 @@ namespace QuadaVan.Revit.Extentions.Utilities
     {
         public static FamilySymbol PromptUserToSelectFamilySymbolOpening(UIApplication uiApp, BuiltInCategory builtInCategory, string formsCaption, CategoryBrowserController options)
         {
-            IEnumerable<FamilySymbol> symbols = GetSymbols(uiApp.ActiveUIDocument.Document, builtInCategory);
-            if (options != null && options.OnlyLoadableFamilies)
-                symbols = symbols.Where(x => x.Family == null || !x.Family.IsInPlace);
-            return Prompt(symbols.ToList(), formsCaption);
+            return Prompt(GetSymbols(uiApp.ActiveUIDocument.Document, builtInCategory).ToList(), formsCaption);
         }
 
         public static FamilySymbol PromptUserToSelectFamilySymbol(UIApplication uiApp, BuiltInCategory builtInCategory, string formsCaption)

@@ -16,11 +16,6 @@ namespace QuadaVan.Revit.Extentions.Utilities
             _name = name;
         }
 
-        public TimeSpan Elapsed
-        {
-            get { return _stopwatch.Elapsed; }
-        }
-
         public void Dispose()
         {
             _stopwatch.Stop();

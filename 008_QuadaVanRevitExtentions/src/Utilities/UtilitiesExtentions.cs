@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Resources;
-using Autodesk.Revit.DB;
 
 namespace QuadaVan.Revit.Extentions.Utilities
 {
@@ -54,25 +53,6 @@ namespace QuadaVan.Revit.Extentions.Utilities
                 view.RowFilter = "[" + columnName + "] = " + Convert.ToString(value, CultureInfo.InvariantCulture);
             }
             return view;
-        }
-
-        /// <summary>
-        /// The definition bound in the document under that name, with the categories it is bound to; null (and no
-        /// categories) when none is.
-        /// </summary>
-        public static Autodesk.Revit.DB.Definition GetParametersDefinition(this BindingMap bindings, string name, ref CategorySet categories)
-        {
-            DefinitionBindingMapIterator iterator = bindings.ForwardIterator();
-            while (iterator.MoveNext())
-            {
-                if (iterator.Key != null && iterator.Key.Name == name)
-                {
-                    categories = (iterator.Current as ElementBinding)?.Categories ?? new CategorySet();
-                    return iterator.Key;
-                }
-            }
-            categories = null;
-            return null;
         }
     }
 }

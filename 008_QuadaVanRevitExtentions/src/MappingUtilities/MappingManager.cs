@@ -6,7 +6,6 @@ using Autodesk.Revit.UI;
 using QuadaVan.Revit.Extentions.MappingUtilities.Controllers;
 using QuadaVan.Revit.Extentions.MappingUtilities.Forms;
 using QuadaVan.Revit.Extentions.MappingUtilities.Persistance;
-using QuadaVan.Revit.Extentions.ElementProperties;
 using QuadaVan.ElementExtentions;
 using System.IO;
 

@@ -14,8 +14,8 @@ namespace QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses
     /// </summary>
     public static partial class InstaceTextParametersGetter
     {
-        public const string ColumnName_ParameterName = "Parameter Name";
-        public const string ColumnName_Parameter = "Parameter";
+        private const string ColumnName_ParameterName = "Parameter Name";
+        private const string ColumnName_Parameter = "Parameter";
 
         /// <summary>
         /// A visible, writable instance parameter of the type chosen by the user; empty when cancelled or none.
@@ -68,7 +68,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses
         /// Rows (name, parameter) of the matching parameters of the first placed element of the category, by name,
         /// those starting with the key first.
         /// </summary>
-        public static DataTable GetParametersTable(Document document, Category category, string key, ParameterType parameterType, bool includeReadOnly, bool includeTypeParameters)
+        private static DataTable GetParametersTable(Document document, Category category, string key, ParameterType parameterType, bool includeReadOnly, bool includeTypeParameters)
         {
             var table = new DataTable();
             table.Columns.Add(ColumnName_ParameterName, typeof(string));

@@ -124,11 +124,11 @@ namespace QuadaVan.Revit.Extentions.Utilities
 
                 foreach (Definition definition in definitions.Values)
                 {
-                    Autodesk.Revit.DB.Definition bound = GetBoundDefinition(document, definition.Name);
+                    Autodesk.Revit.DB.Definition bound = GetBoundDefinition(document, definition.Name, out Binding boundBinding);
                     if (bound != null)
                     {
                         _existingParametersNamesList.Add(definition.Name);
-                        if (updateExistingBindings && document.ParameterBindings.get_Item(bound) is ElementBinding binding)
+                        if (updateExistingBindings && boundBinding is ElementBinding binding)
                         {
                             foreach (Category category in definition.Categories)
                                 binding.Categories.Insert(category);
@@ -176,7 +176,7 @@ namespace QuadaVan.Revit.Extentions.Utilities
         /// </summary>
         public static void CreateSharedParameter(Document document, Autodesk.Revit.DB.Definition definition, bool instance, List<Category> categories)
         {
-            if (definition == null || GetBoundDefinition(document, definition.Name) != null)
+            if (definition == null || GetBoundDefinition(document, definition.Name, out _) != null)
                 return;
             var categorySet = new CategorySet();
             foreach (Category category in categories)
@@ -191,14 +191,18 @@ namespace QuadaVan.Revit.Extentions.Utilities
             document.ParameterBindings.Insert(definition, binding);
         }
 
-        private static Autodesk.Revit.DB.Definition GetBoundDefinition(Document document, string name)
+        private static Autodesk.Revit.DB.Definition GetBoundDefinition(Document document, string name, out Binding binding)
         {
             DefinitionBindingMapIterator iterator = document.ParameterBindings.ForwardIterator();
             while (iterator.MoveNext())
             {
                 if (iterator.Key != null && iterator.Key.Name == name)
+                {
+                    binding = iterator.Current as Binding;
                     return iterator.Key;
+                }
             }
+            binding = null;
             return null;
         }
     }

@@ -73,7 +73,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses
             var table = new DataTable();
             table.Columns.Add(ColumnName_ParameterName, typeof(string));
             table.Columns.Add(ColumnName_Parameter, typeof(object));
-            Element element = new FilteredElementCollector(document).OfCategoryId(category.Id).WhereElementIsNotElementType().FirstElement();
+            Element element = new FilteredElementCollector(document).OfCategory((BuiltInCategory)category.Id.IntegerValue).WhereElementIsNotElementType().FirstElement();
             if (element == null)
                 return table;
 

@@ -1,5 +1,4 @@
 using Autodesk.Revit.DB;
-using QuadaVan.Geometry;
 
 namespace Ac.Revit.CutOpeningPro.OpeningUtils
 {
@@ -11,13 +10,14 @@ namespace Ac.Revit.CutOpeningPro.OpeningUtils
         public HostOpening(FamilyInstance opening)
         {
             Opening = opening;
-            OpeningOutline = BoundingBoxUtils.GetOutline(BoundingBoxUtils.GetBoundingBox(opening, null));
+            BoundingBoxXYZ box = opening.get_BoundingBox(null);
+            OpeningOutline = box == null ? null : new Outline(box.Min, box.Max);
         }
 
         public FamilyInstance Opening { get; }
 
         /// <summary>
-        /// Outline of the opening's bounding box in model coordinates.
+        /// Outline of the opening's bounding box in model coordinates; null when it has no geometry.
         /// </summary>
         public Outline OpeningOutline { get; }
     }

@@ -6,7 +6,7 @@ using Autodesk.Revit.UI;
 
 using QuadaVan.ElementExtentions;
 using QuadaVan.ElementUtils;
-using QuadaVan.ElementUtils.StorageClasses;
+using QuadaVan.ElementExtentions.StorageClasses;
 using QuadaVan.Revit.Extentions.Common.Openings;
 using QuadaVan.Revit.Extentions.CutOpening.PersistenceData;
 using QuadaVan.Revit.Extentions.IFC;
@@ -60,6 +60,9 @@ namespace QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
             get { return _allDocuments; }
         }
 
+        /// <summary>
+        /// The linked models, each with its link instance.
+        /// </summary>
         public IEnumerable<DocumentInfo> AllDocumentsInfo
         {
             get { return _allDocumentsInfo; }
@@ -115,14 +118,12 @@ namespace QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
         }
 
         /// <summary>
-        /// The information of the document of that title, else that of the project (or, when the project has none,
-        /// the first).
+        /// The information of the linked document of that title; else that of the project (without link instance).
         /// </summary>
         public DocumentInfo GetDocumentInfoByTitleOrDefault(string title)
         {
             return _allDocumentsInfo.FirstOrDefault(x => IsSameTitle(x.DocTitle, title))
-                ?? _allDocumentsInfo.FirstOrDefault(x => x.Doc == CurrentProjectDocument)
-                ?? _allDocumentsInfo.FirstOrDefault();
+                ?? new DocumentInfo { Doc = CurrentProjectDocument, DocTitle = CurrentProjectDocument.Title };
         }
 
         private static bool IsSameTitle(string title1, string title2)

@@ -8,7 +8,7 @@ namespace QuadaVan.ElementUtils
     /// <summary>
     /// Null-safe element look-up in a document, its types and categories, and across linked documents.
     /// </summary>
-    public static class CollectorUtils
+    public static partial class CollectorUtils
     {
         public static Element GetElement(Document doc, ElementId id)
         {

@@ -8,7 +8,7 @@ namespace QuadaVan.ElementUtils
     /// <summary>
     /// The documents of a project (the document and its loaded links) and deleting elements.
     /// </summary>
-    public static class DocumentUtils
+    public static partial class DocumentUtils
     {
         /// <summary>
         /// The document followed by the documents of its loaded links (each once).

@@ -26,10 +26,10 @@ namespace QuadaVan.ElementUtils.CreateElementUtils
             return doc.Create.NewFamilyInstance(location, symbol, type);
         }
 
-        public static FamilyInstance NewFamilyInstance(Document doc, XYZ location, FamilySymbol symbol, Element host, Level level, StructuralType type)
+        public static FamilyInstance NewFamilyInstance(Document doc, XYZ location, FamilySymbol familySymbol, Element host, Level level, StructuralType structuralType)
         {
-            Activate(symbol);
-            return doc.Create.NewFamilyInstance(location, symbol, host, level, type);
+            Activate(familySymbol);
+            return doc.Create.NewFamilyInstance(location, familySymbol, host, level, structuralType);
         }
 
         public static FamilyInstance NewFamilyInstance(Document doc, Reference face, XYZ location, XYZ referenceDirection, FamilySymbol symbol)

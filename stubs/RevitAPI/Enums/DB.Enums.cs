@@ -256,6 +256,7 @@ namespace Autodesk.Revit.DB
         RBS_PIPE_INNER_DIAM_PARAM = -1900000,
         RBS_SYSTEM_NAME_PARAM = -1900001,
         RBS_SYSTEM_CLASSIFICATION_PARAM = -1900002,
+        FAMILY_HOSTING_BEHAVIOR = -2200000,
     }
 
     public enum StorageType

@@ -1,0 +1,17 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+namespace QuadaVan.ElementUtils
+{
+    // Members of CollectorUtils that part 008 calls.
+    public static partial class CollectorUtils
+    {
+        /// <summary>
+        /// The element of that id in the active document.
+        /// </summary>
+        public static Element GetElement(UIApplication uiApp, int id)
+        {
+            return GetElement(uiApp, new ElementId(id));
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+namespace QuadaVan.ElementUtils
+{
+    // Members of DocumentUtils that part 008 calls.
+    public static partial class DocumentUtils
+    {
+        /// <summary>
+        /// True when the element belongs to another document than the one the UI document shows (it comes from a link).
+        /// </summary>
+        public static bool IsElementLinked(this Element element, UIDocument uiDoc)
+        {
+            return IsElementLinked(element, uiDoc?.Document);
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Autodesk.Revit.DB;
+
+namespace QuadaVan.Geometry
+{
+    // Members of PointUtils that part 008 calls and 006 and 007 do not.
+    public static partial class PointUtils
+    {
+        /// <summary>
+        /// The point of the line nearest to the point (the line taken unbound); null when there is no line.
+        /// </summary>
+        public static XYZ GetNearestPoint(Line line, XYZ point)
+        {
+            if (line == null || point == null)
+            {
+                return null;
+            }
+            return line.Origin + line.Direction * (point - line.Origin).DotProduct(line.Direction);
+        }
+
+        public static bool EqualsXYZ(this XYZ a, XYZ b)
+        {
+            return a != null && b != null && a.IsTwoPointsEqualByDoubleComparison(b);
+        }
+    }
+}

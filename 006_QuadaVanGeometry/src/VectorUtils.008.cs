@@ -1,0 +1,25 @@
+using Autodesk.Revit.DB;
+using QuadaVan.Utilities;
+
+namespace QuadaVan.Geometry
+{
+    // Members of VectorUtils that part 008 calls and 006 and 007 do not.
+    public static partial class VectorUtils
+    {
+        /// <summary>
+        /// The up-slope direction of a face at the point: the project's Z laid onto the plane of the normal
+        /// (the project's Y for a level face, the facing of an instance that is not turned).
+        /// </summary>
+        public static XYZ GetSlopeVector(XYZ point, XYZ faceNormal)
+        {
+            XYZ normal = faceNormal.Normalize();
+            XYZ slope = XYZ.BasisZ - normal * normal.DotProduct(XYZ.BasisZ);
+            return slope.GetLength().IsDoublesEqual(0) ? XYZ.BasisY : slope.Normalize();
+        }
+
+        public static bool IsVertical(this XYZ vector)
+        {
+            return vector != null && vector.X.IsDoublesEqual(0) && vector.Y.IsDoublesEqual(0) && !vector.Z.IsDoublesEqual(0);
+        }
+    }
+}

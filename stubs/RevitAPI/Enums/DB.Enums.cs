@@ -131,6 +131,7 @@ namespace Autodesk.Revit.DB
     public enum ViewType
     {
         Legend,
+        DraftingView,
     }
 
     public enum ViewFamily
@@ -152,6 +153,9 @@ namespace Autodesk.Revit.DB
     public enum CutFailureReason
     {
 
+        CutAllowed,
+        ElementNotSolid,
+        SameElement,
     }
 
     public enum BuiltInParameter
@@ -249,6 +253,9 @@ namespace Autodesk.Revit.DB
         RBS_PIPE_INNER_DIAM_PARAM = -1900000,
         RBS_SYSTEM_NAME_PARAM = -1900001,
         RBS_SYSTEM_CLASSIFICATION_PARAM = -1900002,
+        FAMILY_CONTENT_PART_TYPE = -1300000,
+        FLOOR_PARAM_IS_STRUCTURAL = -1300001,
+        ALL_MODEL_TYPE_MARK = -1700000,
     }
 
     public enum StorageType
@@ -329,11 +336,14 @@ namespace Autodesk.Revit.DB
     public enum DisplayUnit
     {
         METRIC,
+        IMPERIAL,
     }
 
     public enum UnitGroup
     {
 
+        Common,
+        HVAC,
     }
 
     public enum TransactionStatus
@@ -358,6 +368,8 @@ namespace Autodesk.Revit.DB
     public enum PartType
     {
 
+        Undefined,
+        Normal,
     }
 
     public enum UnitSystem

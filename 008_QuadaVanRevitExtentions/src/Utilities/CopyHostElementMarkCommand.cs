@@ -42,8 +42,9 @@ namespace QuadaVan.Revit.Extentions.Utilities
             if (elements.Count == 0)
                 return false;
 
-            commonCategory = elements[0].Category;
-            if (!useAllCategories && elements.Any(x => x.Category == null || commonCategory == null || x.Category.Id != commonCategory.Id))
+            Category category = elements[0].Category;
+            commonCategory = category;
+            if (!useAllCategories && elements.Any(x => x.Category == null || category == null || x.Category.Id != category.Id))
                 return false;
 
             bool oneColumn = dg.SelectedRows.Count == 0 && DgvUtils.IsSelectedCellsOnSameColumn(dg.SelectedCells);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Autodesk.Revit.DB;
 using QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.Config;
 using QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.Controllers;
@@ -88,6 +90,41 @@ namespace QuadaVan.Tests.RevitExtentions
             Assert.Single(parameters);
             Assert.True(copy == config.PredefinedParameters.ParameterSortMarkNumber);
             Assert.True(config.IsConfigurableParameter(config.PredefinedParameters.ParameterFunction));
+        }
+
+        private static Element Element(Document document, double x, string group, string size)
+        {
+            Element element = document.Add(new Element());
+            element.Category = document.Settings.Categories.get_Item(BuiltInCategory.OST_GenericModel);
+            element.Location = new LocationPoint(new XYZ(x, 0, 0));
+            element.AddParameter("Comments", group);
+            element.AddParameter("Size", size);
+            element.AddParameter("Mark", "");
+            return element;
+        }
+
+        private static SMParameter Text(string name) => new SMParameter(UnitType.UT_Undefined, SMParameter.ParameterType.Parameter,
+            SMParameter.ParameterSource.Instance, SMParameter.ParameterStorageType.String, SMParameter.ParameterStorageType.String, name, name, false);
+
+        [Fact]
+        public void R9_ElementsAreGroupedSortedNumberedAndMarked()
+        {
+            var document = new Document();
+            Element e1 = Element(document, 3, "A", "10");
+            Element e2 = Element(document, 1, "A", "20");
+            Element e3 = Element(document, 2, "B", "10");
+            Element e4 = Element(document, 4, "A", "10");
+            var config = new SMConfig("Generic Models");
+            config.ParamsGroupBy.Add(Text("Comments"));
+            config.ParamsNumberBy.Add(Text("Size"));
+            config.ParamsSortBy.Add(config.PredefinedParameters.ParameterPositionX);
+            config.PredefinedParameters.ParameterSortMark.InternalName = "Mark";
+            config.Mark[0].Prefix = "M-";
+
+            SMNumbering.SortMarkElements(new List<Element> { e1, e2, e3, e4 }, config, out List<Element> sorted);
+
+            Assert.Equal(new[] { "M-1", "M-2", "M-1", "M-2" }, new[] { e2, e1, e3, e4 }.Select(x => x.LookupParameter("Mark").AsString()));
+            Assert.Equal(new[] { e2, e3, e1, e4 }, sorted);
         }
     }
 }

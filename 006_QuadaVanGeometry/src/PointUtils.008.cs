@@ -17,6 +17,14 @@ namespace QuadaVan.Geometry
             return line.Origin + line.Direction * (point - line.Origin).DotProduct(line.Direction);
         }
 
+        /// <summary>
+        /// The point moved by the distance along the direction.
+        /// </summary>
+        public static XYZ OffsetPoint(this XYZ point, double distance, XYZ direction)
+        {
+            return point + direction.Normalize() * distance;
+        }
+
         public static bool EqualsXYZ(this XYZ a, XYZ b)
         {
             return a != null && b != null && a.IsTwoPointsEqualByDoubleComparison(b);

@@ -30,6 +30,15 @@ namespace QuadaVan.Geometry
         }
 
         /// <summary>
+        /// True when the other outline lies within the outline (with the tolerance).
+        /// </summary>
+        public static bool ContainsOtherOutline(this Outline outline, Outline other, double tolerance)
+        {
+            return outline != null && other != null
+                && outline.Contains(other.MinimumPoint, tolerance) && outline.Contains(other.MaximumPoint, tolerance);
+        }
+
+        /// <summary>
         /// Grows the outline so that it also holds itself moved by the distance along the direction.
         /// </summary>
         public static void ExpandOutline(ref Outline outline, XYZ direction, double distance)

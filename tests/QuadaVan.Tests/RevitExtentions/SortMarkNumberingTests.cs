@@ -126,5 +126,26 @@ namespace QuadaVan.Tests.RevitExtentions
             Assert.Equal(new[] { "M-1", "M-2", "M-1", "M-2" }, new[] { e2, e1, e3, e4 }.Select(x => x.LookupParameter("Mark").AsString()));
             Assert.Equal(new[] { e2, e3, e1, e4 }, sorted);
         }
+
+        [Fact]
+        public void R9_NonCompactRenumberingKeepsTheNumbersKeptOnTheElements()
+        {
+            var document = new Document();
+            Element e1 = Element(document, 1, "A", "20");
+            Element e2 = Element(document, 2, "A", "10");
+            Element e3 = Element(document, 3, "A", "10");
+            var config = new SMConfig("Generic Models");
+            config.ParamsGroupBy.Add(Text("Comments"));
+            config.ParamsNumberBy.Add(Text("Size"));
+            config.ParamsSortBy.Add(config.PredefinedParameters.ParameterPositionX);
+            config.PredefinedParameters.ParameterSortMark.InternalName = "Mark";
+            SMNumbering.SortMarkElements(new List<Element> { e1, e2, e3 }, config, out _);
+
+            e1.LookupParameter("Size").Set("10");
+            config.NonCompactSorting = true;
+            SMNumbering.SortMarkElements(new List<Element> { e1, e2, e3 }, config, out _);
+
+            Assert.Equal(new[] { "2", "2", "2" }, new[] { e1, e2, e3 }.Select(x => x.LookupParameter("Mark").AsString()));
+        }
     }
 }

@@ -11,7 +11,7 @@ using Autodesk.Revit.DB.Mechanical;
 namespace QuadaVan.ElementUtils
 {
 
-    public static class CalculatedParams
+    public static partial class CalculatedParams
     {
         public static object GetCalculatedParameter(this Element e, string Name, bool defaultToNative = false)
         {

@@ -11,7 +11,7 @@ using System.Linq;
 
 namespace QuadaVan.GeometryAnalyzer.Analyzers
 {
-    public class BaseProfileManager
+    public static class BaseProfileManager
     {
         public static bool OPTIMIZATION_REPLACE_REGENERATE_WITH_ROLLBACK = false;
 
@@ -259,7 +259,7 @@ namespace QuadaVan.GeometryAnalyzer.Analyzers
           return list;
         }
 
-        public static CurveArray CalculateProfileFromFace(Face face)
+        public static CurveArray CalculateProfileFromFace(this Face face)
         {
           CurveArray profile = new CurveArray();
           try
@@ -278,7 +278,7 @@ namespace QuadaVan.GeometryAnalyzer.Analyzers
           return profile;
         }
 
-        public static List<List<Curve>> CalculateInnerLoopsFromFace(Face face)
+        public static List<List<Curve>> CalculateInnerLoopsFromFace(this Face face)
         {
           List<List<Curve>> curveList = new List<List<Curve>>();
           try

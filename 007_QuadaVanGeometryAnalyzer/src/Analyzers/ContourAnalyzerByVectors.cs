@@ -985,7 +985,7 @@ namespace QuadaVan.GeometryAnalyzer.Analyzers
             }
 
             if (P != null)
-                P = linkedTransfom.OfPoint(P.Origin).NewPlane(linkedTransfom.OfVector(P.Normal));
+                P = linkedTransfom.OfVector(P.Normal).NewPlane(linkedTransfom.OfPoint(P.Origin));
         }
         /// <summary>
         /// Rotate all Curves to make consistent contour working with booleans easily. 

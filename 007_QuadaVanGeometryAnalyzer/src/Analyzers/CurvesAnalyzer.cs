@@ -8,10 +8,7 @@ using QuadaVan.Utilities;
 using QuadaVan.ElementExtentions;
 using QuadaVan.Geometry.DataClasses;
 using QuadaVan.Geometry;
-using QuadaVan.Geometry.Bars.Filament;
 using QuadaVan.Revit.UnitUtilities;
-using QuadaVan.Revit.ExtensionMethods;
-using QuadaVan.Geometry.Bars;
 using QuadaVan.Geometry.Comparers;
 using Autodesk.Revit.UI;
 

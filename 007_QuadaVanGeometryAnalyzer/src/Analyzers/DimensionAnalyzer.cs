@@ -4,18 +4,10 @@ using QuadaVan.GeometryAnalyzer.ValueObjects;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
-using QuadaVan.ElementUtils.Query;
 using Autodesk.Revit.UI;
-using QuadaVan.GeometryAnalyzer.RevitElements;
-using QuadaVan.ElementUtils.UpdateElement.Finisher;
-using QuadaVan.Repository.Core.Settings;
-using QuadaVan.Revit.ExtensionMethods.RevitElementQuery;
 using QuadaVan.Utilities;
-using QuadaVan.Geometry.Handler;
 using QuadaVan.Geometry.Comparers;
 using Autodesk.Revit.DB.Analysis;
-using QuadaVan.Revit.ExtensionMethods;
-using QuadaVan.GeometryAnalyzer.RevitFinisherQuery;
 
 namespace QuadaVan.GeometryAnalyzer.Analyzers
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using QuadaVan.ElementExtentions;
-using QuadaVan.Geometry.Bars.Filament;
 using QuadaVan.Geometry.DataClasses;
 using QuadaVan.Geometry;
 using QuadaVan.GeometryAnalyzer.ValueObjects;

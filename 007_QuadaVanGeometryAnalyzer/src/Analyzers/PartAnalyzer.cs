@@ -14,7 +14,7 @@ namespace QuadaVan.GeometryAnalyzer.Analyzers
         public static ProfileCurveModel GetPartProfileCurveModel(Part part, FrameVectorBase fv)
         {
             Face face = QuadaVan.ElementUtils.PartUtilities.PartUtilities.GetPartFrontFace(fv.Normal, part);
-            return face.GetFaceProfileModel(fv.LeftToRight, fv.BottomToTop);
+            return (face as PlanarFace).GetFaceProfileModel(fv.LeftToRight, fv.BottomToTop);
         }
 
         public static List<Curve> GetPartProfile(Part part, FrameVectorBase fv)

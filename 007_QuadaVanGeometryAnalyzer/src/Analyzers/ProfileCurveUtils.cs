@@ -13,7 +13,7 @@ namespace QuadaVan.GeometryAnalyzer.Analyzers
 {
     public static class ProfileCurveUtils
     {
-        public static ProfileCurveModel GetFaceProfileModel(PlanarFace face, XYZ leftDir, XYZ topDir, bool fixTopBottomDirections = true)
+        public static ProfileCurveModel GetFaceProfileModel(this PlanarFace face, XYZ leftDir, XYZ topDir, bool fixTopBottomDirections = true)
         {
             CurveArray faceProfile;
             return GetFaceProfileModel(face, leftDir, topDir, out faceProfile, fixTopBottomDirections);
@@ -43,7 +43,7 @@ namespace QuadaVan.GeometryAnalyzer.Analyzers
             return pcm;
         }
 
-        public static List<List<Curve>> CalculateDoorVirtualClosedLoops(ProfileCurveModel partProfileModel, XYZ bottomToTopDirection = null)
+        public static List<List<Curve>> CalculateDoorVirtualClosedLoops(this ProfileCurveModel partProfileModel, XYZ bottomToTopDirection = null)
         {
             if (partProfileModel != null)
             {
@@ -437,7 +437,7 @@ namespace QuadaVan.GeometryAnalyzer.Analyzers
             return unclosedLoop;
         }
 
-        public static Line CalculateLeftToRightLineByFaceOriginAndCurves(List<Curve> contour, PositionVectors pv)
+        public static Line CalculateLeftToRightLineByFaceOriginAndCurves(this List<Curve> contour, PositionVectors pv)
         {
             Line resultLine = null;
 
@@ -595,7 +595,7 @@ namespace QuadaVan.GeometryAnalyzer.Analyzers
             return null;
         }
 
-        public static List<Curve> OrderedAndReversedCurves(List<Curve> sideToReorder, List<Curve> primarySideFrom, List<Curve> secondarySideFrom)
+        public static List<Curve> OrderedAndReversedCurves(this List<Curve> sideToReorder, List<Curve> primarySideFrom, List<Curve> secondarySideFrom)
         {
             List<Curve> reorderedSide = sideToReorder.Select(x => x).ToList();
 

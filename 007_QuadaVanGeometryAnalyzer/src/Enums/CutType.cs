@@ -83,5 +83,7 @@ namespace QuadaVan.GeometryAnalyzer.Enums
         ProfileCotour                   = 28,
         DrillByDetail                   = 29,
         ProfileOpening                  = 30,
+        RoundMortise                    = 31,
+        RectangularMortise              = 32,
     }
 }

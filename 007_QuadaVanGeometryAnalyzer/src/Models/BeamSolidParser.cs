@@ -461,7 +461,7 @@ namespace QuadaVan.GeometryAnalyzer.Models
                 if (oBoundingFaces.BackFaces != null && oBoundingFaces.BackFaces.Any(x => x.N.IsAlmostEqualTo(n)))
                     position = CutPosition.TableSide;
 
-                if (position != CutPosition.Unknown)
+                if (position != CutPosition.None)
                     return GetBoundingPlaneByPosition(position);
             }
             return null;

@@ -4,7 +4,6 @@ using Autodesk.Revit.DB;
 using QuadaVan.GeometryAnalyzer.Enums;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using QuadaVan.GeometryAnalyzer.ValueObjects;
-using QuadaVan.CollectionExtensions.Extensions;
 using QuadaVan.Geometry;
 using QuadaVan.Utilities;
 

@@ -1,10 +1,8 @@
-using QuadaVan.Common.Agregators;
 using QuadaVan.ElementExtentions;
 using QuadaVan.ElementUtils;
 using QuadaVan.Geometry;
 using QuadaVan.Utilities;
 using QuadaVan.GeometryAnalyzer.ValueObjects;
-using QuadaVan.GeometryAnalyzer.Container;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Microsoft.VisualBasic;

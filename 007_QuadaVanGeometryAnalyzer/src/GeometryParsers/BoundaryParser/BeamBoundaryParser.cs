@@ -1,7 +1,6 @@
 using QuadaVan.ElementUtils.StorageClasses;
 using QuadaVan.Geometry;
 using QuadaVan.GeometryAnalyzer.Models;
-using QuadaVan.GeometryAnalyzer.Tools;
 using QuadaVan.GeometryAnalyzer.ValueObjects;
 using QuadaVan.Utilities;
 using Autodesk.Revit.DB;

@@ -2,6 +2,7 @@ using QuadaVan.ElementUtils;
 using QuadaVan.Geometry;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using QuadaVan.GeometryAnalyzer.Models;
+using QuadaVan.GeometryAnalyzer.Enums;
 using Autodesk.Revit.DB;
 using System;
 using System.Collections.Generic;

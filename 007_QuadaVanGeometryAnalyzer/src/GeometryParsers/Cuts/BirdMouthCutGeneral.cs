@@ -1,7 +1,6 @@
 using Autodesk.Revit.DB;
 using QuadaVan.Geometry;
 using QuadaVan.GeometryAnalyzer.Enums;
-using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamClassifiers;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using QuadaVan.GeometryAnalyzer.Models;

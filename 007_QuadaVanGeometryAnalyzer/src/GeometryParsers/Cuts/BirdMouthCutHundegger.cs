@@ -2,13 +2,9 @@ using Autodesk.Revit.DB;
 using QuadaVan.Geometry;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
-using QuadaVan.GeometryAnalyzer.Models.CutTypes;
-using QuadaVan.GeometryAnalyzer.Models.Hundegger_Format;
 using QuadaVan.GeometryAnalyzer.Models;
-using QuadaVan.GeometryAnalyzer.Utilities;
 using QuadaVan.Utilities;
 using System.Collections.Generic;
-using QuadaVan.GeometryAnalyzer.CutParameters.Hundegger.Curve_Help_Classes;
 using QuadaVan.GeometryAnalyzer.Enums;
 
 namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts

@@ -26,7 +26,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                 Plane cutSide2Plane = null;
 
                 //Определяем плоскости по сторонам в зависимости от позиции среза (привязываясь к первой)
-                CutParsingHelperUtils.GetCutSidePlanes(currentCutPos, BeamData.BP, out cutSide1Plane, out cutSide2Plane);
+                CutParsingHelperUtils.GetCutSidePlanes(currentCutPos, BeamData.BP, ref cutSide1Plane, ref cutSide2Plane);
                 //Если все грани горизонтальный то это вайпкат, если не горизонтальные, то он и есть
                 if (cut.CutFaces.All(cf => DoubleUtilities.IsDoublesEqual(cf.N.GetRealAngle(cutSide1Plane.Normal), Math.PI / 2)))
                 {
@@ -67,8 +67,8 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                                         FaceInfo.GetVectorsOnConnectedFaces(
                                             faces[0],
                                             faces[1],
-                                            out connectedFaceLinesV1,
-                                            out connectedFaceLinesV2,
+                                            ref connectedFaceLinesV1,
+                                            ref connectedFaceLinesV2,
                                             doc.Application.ShortCurveTolerance);
                                         if (connectedFaceLinesV1 != null && connectedFaceLinesV2 != null)
                                         {
@@ -149,8 +149,8 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                             FaceInfo.GetVectorsOnConnectedFaces(
                                 fi1,
                                 fi2,
-                                out connectedFaceLinesV1,
-                                out connectedFaceLinesV2,
+                                ref connectedFaceLinesV1,
+                                ref connectedFaceLinesV2,
                                 doc.Application.ShortCurveTolerance);
                             if (connectedFaceLinesV1 != null && connectedFaceLinesV2 != null)
                             {

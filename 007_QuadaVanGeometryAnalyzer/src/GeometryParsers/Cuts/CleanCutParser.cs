@@ -9,8 +9,6 @@ using QuadaVan.GeometryAnalyzer.Enums;
 using System.Windows;
 using Autodesk.Revit.DB.Structure;
 using static System.Math;
-using static QuadaVan.GeometryAnalyzer.Enums.Enumerations;
-using QuadaVan.GeometryAnalyzer.ElementUnitConvertation;
 using QuadaVan.Revit.UnitUtilities;
 using Autodesk.Revit.DB;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
@@ -88,11 +86,11 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                         var sideVectorPoint = origin + sideVector * 1000000;
                         var leftSideVectorPoint = origin + leftSideVector * 1000000;
 
-                        bool pointUpperLeftSideVectorIsInFront = leftSideVectorPoint.IsPointInFrontOfPlaneByNormal(beamM.BP.Front, needErrorCorrection: false);
+                        bool pointUpperLeftSideVectorIsInFront = leftSideVectorPoint.IsPointInFrontOfPlaneByNormal(beamM.BP.Front, false);
 
                         if (!pointUpperLeftSideVectorIsInFront) leftSideVector = leftSideVector.Negate();
 
-                        bool rightLeftSideVectorIsInFront = sideVectorPoint.IsPointInFrontOfPlaneByNormal(beamM.BP.Left, needErrorCorrection: false);
+                        bool rightLeftSideVectorIsInFront = sideVectorPoint.IsPointInFrontOfPlaneByNormal(beamM.BP.Left, false);
 
                         switch (cut.Position)
                         {
@@ -209,11 +207,11 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                         var sideVectorPoint = origin + sideVector * 1000000;
                         var leftSideVectorPoint = origin + leftSideVector * 1000000;
 
-                        bool pointUpperLeftSideVectorIsInFront = leftSideVectorPoint.IsPointInFrontOfPlaneByNormal(beamM.BP.Front, needErrorCorrection: false);
+                        bool pointUpperLeftSideVectorIsInFront = leftSideVectorPoint.IsPointInFrontOfPlaneByNormal(beamM.BP.Front, false);
 
                         if (!pointUpperLeftSideVectorIsInFront) leftSideVector = leftSideVector.Negate();
 
-                        bool rightLeftSideVectorIsInFront = sideVectorPoint.IsPointInFrontOfPlaneByNormal(beamM.BP.Left, needErrorCorrection: false);
+                        bool rightLeftSideVectorIsInFront = sideVectorPoint.IsPointInFrontOfPlaneByNormal(beamM.BP.Left, false);
 
                         switch (cut.Position)
                         {
@@ -317,7 +315,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
 
                         var leftSideVectorPoint = origin + leftSideVector * 1000000;
 
-                        bool pointUpperLeftSideVectorIsInFront = leftSideVectorPoint.IsPointInFrontOfPlaneByNormal(beamM.BP.Front, needErrorCorrection: false);
+                        bool pointUpperLeftSideVectorIsInFront = leftSideVectorPoint.IsPointInFrontOfPlaneByNormal(beamM.BP.Front, false);
 
                         if (!pointUpperLeftSideVectorIsInFront) leftSideVector = leftSideVector.Negate();
 
@@ -381,7 +379,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
 
                         var locationLinePlusDir = result.InsertionPoint + intersectionLine.Direction * 10;
 
-                        if (!locationLinePlusDir.IsPointInFrontOfPlaneByNormal(topPlane, needErrorCorrection: false))
+                        if (!locationLinePlusDir.IsPointInFrontOfPlaneByNormal(topPlane, false))
                         {
                             directionDeep = directionDeep.Negate();
                         }

@@ -1,18 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using QuadaVan.Common.Models;
 using QuadaVan.ElementUtils;
 using QuadaVan.Geometry;
-using QuadaVan.Geometry._3D.Regions;
 using QuadaVan.Geometry.Comparers;
-using QuadaVan.Geometry.Elements;
-using QuadaVan.Geometry.General.Planes.Extentions;
-using QuadaVan.Geometry.General.Points.Extentions;
-using QuadaVan.Geometry.Rays;
-using QuadaVan.Geometry.TransformationUtils;
 using QuadaVan.GeometryAnalyzer.Enums;
-using QuadaVan.GeometryAnalyzer.Extentions.PossitionExtentions;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
@@ -23,9 +15,9 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
 {
-    public class CutParsingHelperUtils
+    public static class CutParsingHelperUtils
     {
-        public static XYZ GetLocationPointByConnector(FamilyInstance element)
+        public static XYZ GetLocationPointByConnector(this FamilyInstance element)
         {
             try
             {
@@ -42,7 +34,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
             return null;
         }
 
-        public static int GetRederenceSide(CutPosition position)
+        public static int GetRederenceSide(this CutPosition position)
         {
             if (position == CutPosition.FenceOpSide)
             {
@@ -63,7 +55,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
             return -1;
         }
 
-        public static double DistanceFromStart(XYZ p, Plane startPlane)
+        public static double DistanceFromStart(this XYZ p, Plane startPlane)
         {
             return p.GetDistanceToPlaneWithRegardOfPlaneNormal(startPlane);
         }

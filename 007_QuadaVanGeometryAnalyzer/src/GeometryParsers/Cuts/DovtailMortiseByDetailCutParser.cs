@@ -81,7 +81,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                                             CutDepth = tenon.GetParameter_InstanceOrType("CNC Depth").GetParameterValueAsDoubleNotNullable(),
                                             MiddlePlane = tenon.GetParameter_InstanceOrType("CNC Center run").GetParameterValueAsDoubleNotNullable(),
                                             SplinterFree = tenon.GetParameter_InstanceOrType("CNC Splinter free").GetParameterValueString(),
-                                            ReferenceEdge = target_plane.Normal.IsTwoPointsEqualByDoubleComparison(min.Normal) ? ReferenceEnumerationType.Minimal : ReferenceEnumerationType.Maximum
+                                            ReferenceEdge = target_plane.Normal.IsTwoPointsEqualByDoubleComparison(min.Normal) ? ReferenceEnumerationType.Qmin : ReferenceEnumerationType.Qmax
                                         };
                                     }
                                 }

@@ -1,14 +1,10 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using QuadaVan.GeometryAnalyzer.Enums;
-using QuadaVan.GeometryAnalyzer.Extentions;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
-using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutUtils;
-using QuadaVan.GeometryAnalyzer.GeometryParsers.Tenons;
 using QuadaVan.GeometryAnalyzer.Models;
-using QuadaVan.GeometryAnalyzer.Models.Tenons;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using QuadaVan.GeometryAnalyzer.Enums;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
-using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutUtils;
 using QuadaVan.GeometryAnalyzer.Models;
 using System;
 using System.Collections.Generic;

@@ -60,7 +60,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
 
                             Plane leftSidePlane = null;
                             Plane rightSidePlane = null;
-                            beamM.BP.FindLeftRightSidePlanesForCutPossition(positionPlane, out leftSidePlane, out rightSidePlane);
+                            beamM.BP.FindLeftRightSidePlanesForCutPossition(positionPlane, ref leftSidePlane, ref rightSidePlane);
 
                             if (leftSidePlane != null && rightSidePlane != null)
                             {
@@ -70,7 +70,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                                 {
 
                                     CutPosition oppositePosition = CutPosition.None;
-                                    Plane oppositePlane = CutParsingHelperUtils.GetOpositePlane(beamM, cut.Position, out oppositePosition);
+                                    Plane oppositePlane = CutParsingHelperUtils.GetOpositePlane(beamM, cut.Position, ref oppositePosition);
 
                                     if (oppositePlane != null)
                                     {

@@ -32,7 +32,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
 
 							Plane leftSidePlane = null;
 							Plane rightSidePlane = null;
-							beamM.BP.FindLeftRightSidePlanesForCutPossition(positionPlane, out leftSidePlane, out rightSidePlane);
+							beamM.BP.FindLeftRightSidePlanesForCutPossition(positionPlane, ref leftSidePlane, ref rightSidePlane);
 
 							if (leftSidePlane != null && rightSidePlane != null)
 							{
@@ -41,7 +41,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
 								if (!curves.IsNullOrEmptyIList())
 								{
 									CutPosition oppositePosition = CutPosition.None;
-									Plane oppositePlane = CutParsingHelperUtils.GetOpositePlane(beamM, cut.Position, out oppositePosition);
+									Plane oppositePlane = CutParsingHelperUtils.GetOpositePlane(beamM, cut.Position, ref oppositePosition);
 
 									if (oppositePlane != null)
 									{
@@ -182,7 +182,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
 							{
 								radius = accuateArc.Radius;
 								//find the lenght and width curve
-								CutParsingHelperUtils.GetWHCurves(connectedCurves, curves, out lenghtCurve, out widthCurve);
+								CutParsingHelperUtils.GetWHCurves(connectedCurves, curves, ref lenghtCurve, ref widthCurve);
 							}
 
 						}
@@ -219,7 +219,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
 				if (connectedCurves.Count == 2)
 				{
 					//find the lenght and width curve
-					CutParsingHelperUtils.GetWHCurves(connectedCurves, curves, out lenghtCurve, out widthCurve);
+					CutParsingHelperUtils.GetWHCurves(connectedCurves, curves, ref lenghtCurve, ref widthCurve);
 				}
 			}
 		}

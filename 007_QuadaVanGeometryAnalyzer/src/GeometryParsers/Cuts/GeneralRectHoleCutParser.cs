@@ -37,7 +37,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                                 Plane leftPlane = null;
                                 Plane rightPlane = null;
 
-                                beamM.BP.FindLeftRightSidePlanesForCutPossition(positionPlane, out leftPlane, out rightPlane);
+                                beamM.BP.FindLeftRightSidePlanesForCutPossition(positionPlane, ref leftPlane, ref rightPlane);
 
                                 if (leftPlane != null && rightPlane != null)
                                 {
@@ -50,7 +50,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                                     Curve lengthComparer = null;
                                     Curve widthComparer = null;
 
-                                    CutParsingHelperUtils.GetWHCurves(axp, edgesOnCutSide, out lengthComparer, out widthComparer);
+                                    CutParsingHelperUtils.GetWHCurves(axp, edgesOnCutSide, ref lengthComparer, ref widthComparer);
 
                                     if (lengthComparer != null && widthComparer != null)
                                     {
@@ -75,7 +75,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                                                 {
                                                     mrpo = positionPlane.PointProjectionOnPlane(mrpo);
                                                     bool distanceChanged = false;
-                                                    var angledMrpo = CutParsingHelperUtils.CalculateDepthPoint(mrpo, positionPlane, depthdirPlane, cut.CutFaces, out distanceChanged);
+                                                    var angledMrpo = CutParsingHelperUtils.CalculateDepthPoint(mrpo, positionPlane, depthdirPlane, cut.CutFaces, ref distanceChanged);
 
                                                     RectHoleCut rhc = new RectHoleCut(cut);
 

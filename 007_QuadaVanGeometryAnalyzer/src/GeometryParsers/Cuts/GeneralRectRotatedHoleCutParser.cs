@@ -56,7 +56,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                                         Plane leftPlane = null;
                                         Plane rightPlane = null;
 
-                                        beamM.BP.FindLeftRightSidePlanesForCutPossition(positionPlane, out leftPlane, out rightPlane);
+                                        beamM.BP.FindLeftRightSidePlanesForCutPossition(positionPlane, ref leftPlane, ref rightPlane);
 
                                         if (leftPlane != null && rightPlane != null)
                                         {
@@ -69,7 +69,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                                             Curve lengthComparer = null;
                                             Curve widthComparer = null;
 
-                                            CutParsingHelperUtils.GetWHCurves(axp, curvesOnCutSide, out lengthComparer, out widthComparer);
+                                            CutParsingHelperUtils.GetWHCurves(axp, curvesOnCutSide, ref lengthComparer, ref widthComparer);
 
                                             if (lengthComparer != null && widthComparer != null)
                                             {

@@ -48,7 +48,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                 {
                     Plane leftSidePlane = null;
                     Plane rightSidePlane = null;
-                    beamM.BP.FindLeftRightSidePlanesForCutPossition(center, out leftSidePlane, out rightSidePlane);
+                    beamM.BP.FindLeftRightSidePlanesForCutPossition(center, ref leftSidePlane, ref rightSidePlane);
                     if (leftSidePlane != null && rightSidePlane != null
                         && !CutParsingHelperUtils
                          .IsUnboundLineFromFaceEdgesIntersecting(fi, leftSidePlane.Normal, beamM.Faces, Transform.Identity)

@@ -1,5 +1,4 @@
 using Autodesk.Revit.DB;
-using QuadaVan.Architecture.Lumber.GeometryAnalyzer.BeamParsers.Helpers.Extentions;
 using QuadaVan.GeometryAnalyzer.Enums;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
@@ -32,7 +31,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
 
                     Plane lPlane = null;
                     Plane rPlane = null;
-                    beamM.BP.FindLeftRightSidePlanesForCutPossition(cPos, out lPlane, out rPlane);
+                    beamM.BP.FindLeftRightSidePlanesForCutPossition(cPos, ref lPlane, ref rPlane);
 
                     if (lPlane != null && rPlane != null)
                     {
@@ -68,7 +67,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                                                 XYZ rVect = null;
 
                                                 FaceInfo.GetAndDefineLeftRightFaceAndVector(bPlane.Normal, beamM.BP.Left.Normal, ref lFace,
-                                                    ref rFace, out lVect, out rVect, doc.Application.ShortCurveTolerance);
+                                                    ref rFace, ref lVect, ref rVect, doc.Application.ShortCurveTolerance);
 
                                                 if (lVect != null && rVect != null)
                                                 {

@@ -1,10 +1,8 @@
 using Autodesk.Revit.DB;
 using QuadaVan.ElementExtentions;
 using QuadaVan.ElementUtils;
-using QuadaVan.Repository.Filters;
 using QuadaVan.Utilities;
 using QuadaVan.GeometryAnalyzer.Enums;
-using QuadaVan.GeometryAnalyzer.Exceptions;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
 using QuadaVan.GeometryAnalyzer.Models;
@@ -12,7 +10,6 @@ using QuadaVan.Geometry;
 using System;
 using System.Collections.Generic;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.RoundHoleCut;
-using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.RectOpeningCut;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.RoundedTenonCut;
 
 namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts

@@ -7,12 +7,9 @@ using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
 using QuadaVan.GeometryAnalyzer.Models;
-using QuadaVan.GeometryAnalyzer.Exceptions;
 using System.Collections.Generic;
 using QuadaVan.Geometry;
 using QuadaVan.Geometry.Comparers;
-using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.RectOpeningCut;
-using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.FenceOpeningCut;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.RoundHoleCut;
 
 namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts

@@ -5,7 +5,6 @@ using QuadaVan.Utilities;
 using QuadaVan.GeometryAnalyzer.Enums;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
 using QuadaVan.GeometryAnalyzer.Models;
-using QuadaVan.GeometryAnalyzer.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,7 +28,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                     return new List<ICut>();
                 Document doc = BeamData.Beam.Document;
                 CutType TypeOfOpeningCut = CutInfo.DefinePosibleOpeningCutTypeByFaces(cut);
-                if (TypeOfOpeningCut == CutType.None)
+                if (TypeOfOpeningCut == CutType.Undifiend)
                     return new List<ICut>();
                 List<Edge> edgesOfMainFace = FaceInfo.ExtractEagesOnFace(cut.MainFace, cut.CutFaces);
                 Plane CutPositionPlane = BeamData.BP.GetBoundingPlaneByPosition(cut.Position);

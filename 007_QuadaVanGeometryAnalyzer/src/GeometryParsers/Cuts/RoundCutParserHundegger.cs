@@ -28,11 +28,11 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                         if (CutParsingHelperUtils.CheckIfFacesOfEdgesArePerpendicularToPositionPlane(MainEdges, cut.CutFaces, CutPositionPlane) && !MainEdges.GetEdgesAsCurves().IsNullOrEmptyIList())
                         {
                             CutPosition oppPos = CutPosition.None;
-                            Plane OpositePlane = CutParsingHelperUtils.GetOpositePlane(BeamData, cut.Position, out oppPos);
+                            Plane OpositePlane = CutParsingHelperUtils.GetOpositePlane(BeamData, cut.Position, ref oppPos);
                             if (OpositePlane != null)
                             {
                                 Plane CrossMeassPlane2 = null;
-                                Plane CrossMeassPlane1 = CutParsingHelperUtils.GetPlaneForOpeningCenterDistanceFromSide(BeamData, cut.Position, out CrossMeassPlane2);
+                                Plane CrossMeassPlane1 = CutParsingHelperUtils.GetPlaneForOpeningCenterDistanceFromSide(BeamData, cut.Position, ref CrossMeassPlane2);
                                 if (CrossMeassPlane1 != null)
                                 {
                                     XYZ HoleCenter = null;

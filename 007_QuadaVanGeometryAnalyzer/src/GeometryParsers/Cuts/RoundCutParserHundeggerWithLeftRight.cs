@@ -30,11 +30,11 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                         if (CutParsingHelperUtils.CheckIfFacesOfEdgesArePerpendicularToPositionPlane(MainEdges, cut.CutFaces, CutPositionPlane) && !MainEdges.GetEdgesAsCurves().IsNullOrEmptyIList())
                         {
                             CutPosition OpositePos = CutPosition.None;
-                            Plane OpositePlane = CutParsingHelperUtils.GetOpositePlane(BeamData, cut.Position, out OpositePos);
+                            Plane OpositePlane = CutParsingHelperUtils.GetOpositePlane(BeamData, cut.Position, ref OpositePos);
                             if (OpositePlane != null)
                             {
                                 Plane CrossMeassPlane2 = null;
-                                Plane CrossMeassPlane1 = CutParsingHelperUtils.GetPlaneForOpeningCenterDistanceFromSide(BeamData, cut.Position, out CrossMeassPlane2);
+                                Plane CrossMeassPlane1 = CutParsingHelperUtils.GetPlaneForOpeningCenterDistanceFromSide(BeamData, cut.Position, ref CrossMeassPlane2);
                                 if (cut.Position == CutPosition.Left || cut.Position == CutPosition.Right)
                                 {
                                     CrossMeassPlane1 = BeamData.BP.GetBoundingPlaneByPosition(CutPosition.FenceOpSide);

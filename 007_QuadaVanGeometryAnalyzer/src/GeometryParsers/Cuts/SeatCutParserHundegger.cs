@@ -3,7 +3,6 @@ using QuadaVan.GeometryAnalyzer.Enums;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
 using QuadaVan.GeometryAnalyzer.Models;
-using QuadaVan.Utilities.Extensions;
 using Autodesk.Revit.DB;
 using System.Collections.Generic;
 

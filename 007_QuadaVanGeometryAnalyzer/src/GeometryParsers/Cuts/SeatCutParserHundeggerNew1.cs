@@ -50,7 +50,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                 }
                 CutPosition initPosition = cut.Position;
                 CutPosition newPos = cut.Position;
-                if (CutInfo.CheckIfCutGoesThrough(cut, out newPos))
+                if (CutInfo.CheckIfCutGoesThrough(cut, ref newPos))
                 {
                     if (newPos != initPosition)
                     {
@@ -94,12 +94,12 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
             var cutPositions = cut.HostSolidData.BF.FindCutPositions(cut.CutFaces);
             CutPosition cutFacesPosition = cut.Position;
             // delete for reamopved faces
-            CutInfo.CheckIfCutGoesThrough(cut, cutPositions, out cutFacesPosition);
+            CutInfo.CheckIfCutGoesThrough(cut, cutPositions, ref cutFacesPosition);
 
             // base left and right planes correspond  bounding faces
             Plane leftCutCurrentPlane = null;
             Plane rightCutCurrentPlane = null;
-            beamM.BP.FindLeftRightSidePlanesForCutPossition(cutFacesPosition, out leftCutCurrentPlane, out rightCutCurrentPlane);
+            beamM.BP.FindLeftRightSidePlanesForCutPossition(cutFacesPosition, ref leftCutCurrentPlane, ref rightCutCurrentPlane);
 
             CutPosition leftCutFacePos = beamM.BP.FindPositionByNormal(leftCutCurrentPlane.Normal);
             CutPosition rightCutFacePos = beamM.BP.FindPositionByNormal(rightCutCurrentPlane.Normal);
@@ -151,10 +151,10 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                     bool parallel = VectorUtils.AreParallel(remainedCutFace.N, boundingPlane.Normal);
                     //
                     CutPosition mainFacePosition = CutPosition.None;
-                    Plane planeToEvaluate = CutParsingHelperUtils.GetPlaneForLapCutForDistanceCalculation(beamM, cutFacesPosition, out mainFacePosition);
+                    Plane planeToEvaluate = CutParsingHelperUtils.GetPlaneForLapCutForDistanceCalculation(beamM, cutFacesPosition, ref mainFacePosition);
                     //
                     CutPosition cutFacePosition = CutPosition.None;
-                    Plane secondaryPlane = CutParsingHelperUtils.GetOpositePlane(beamM, mainFacePosition, out cutFacePosition);
+                    Plane secondaryPlane = CutParsingHelperUtils.GetOpositePlane(beamM, mainFacePosition, ref cutFacePosition);
 
                     if (planeToEvaluate != null && secondaryPlane != null)
                     {
@@ -297,12 +297,12 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
             var cutPositions = cut.HostSolidData.BF.FindCutPositions(cut.CutFaces);
             CutPosition cutFacesPosition = cut.Position;
             // delete for reamopved faces
-            CutInfo.CheckIfCutGoesThrough(cut, cutPositions, out cutFacesPosition);
+            CutInfo.CheckIfCutGoesThrough(cut, cutPositions, ref cutFacesPosition);
 
             // base left and right planes correspond  bounding faces
             Plane leftCutCurrentPlane = null;
             Plane rightCutCurrentPlane = null;
-            beamM.BP.FindLeftRightSidePlanesForCutPossition(cutFacesPosition, out leftCutCurrentPlane, out rightCutCurrentPlane);
+            beamM.BP.FindLeftRightSidePlanesForCutPossition(cutFacesPosition, ref leftCutCurrentPlane, ref rightCutCurrentPlane);
 
             CutPosition leftCutFacePos = beamM.BP.FindPositionByNormal(leftCutCurrentPlane.Normal);
             CutPosition rightCutFacePos = beamM.BP.FindPositionByNormal(rightCutCurrentPlane.Normal);
@@ -354,10 +354,10 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                     bool parallel = VectorUtils.AreParallel(remainedCutFace.N, boundingPlane.Normal);
                     //
                     CutPosition mainFacePosition = CutPosition.None;
-                    Plane planeToEvaluate = CutParsingHelperUtils.GetPlaneForLapCutForDistanceCalculation(beamM, cutFacesPosition, out mainFacePosition);
+                    Plane planeToEvaluate = CutParsingHelperUtils.GetPlaneForLapCutForDistanceCalculation(beamM, cutFacesPosition, ref mainFacePosition);
                     //
                     CutPosition cutFacePosition = CutPosition.None;
-                    Plane secondaryPlane = CutParsingHelperUtils.GetOpositePlane(beamM, mainFacePosition, out cutFacePosition);
+                    Plane secondaryPlane = CutParsingHelperUtils.GetOpositePlane(beamM, mainFacePosition, ref cutFacePosition);
 
                     if (planeToEvaluate != null && secondaryPlane != null)
                     {
@@ -530,11 +530,11 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                     {
                         var cutPositions = cut.HostSolidData.BF.FindCutPositions(cut.CutFaces);
                         CutPosition cutFacesPosition = cut.Position;
-                        CutInfo.CheckIfCutGoesThrough(cut, cutPositions, out cutFacesPosition);
+                        CutInfo.CheckIfCutGoesThrough(cut, cutPositions, ref cutFacesPosition);
 
                         Plane leftCutCurrentPlane = null;
                         Plane rightCutCurrentPlane = null;
-                        CutParsingHelperUtils.GetCutSidePlanes(cutFacesPosition, BeamData.BP, out leftCutCurrentPlane, out rightCutCurrentPlane);
+                        CutParsingHelperUtils.GetCutSidePlanes(cutFacesPosition, BeamData.BP, ref leftCutCurrentPlane, ref rightCutCurrentPlane);
 
                         Plane boundingPlane = BeamData.BP.GetBoundingPlaneByPosition(cutFacesPosition);
 

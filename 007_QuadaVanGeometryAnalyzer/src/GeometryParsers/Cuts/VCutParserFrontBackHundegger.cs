@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using QuadaVan.GeometryAnalyzer.Enums;
-using QuadaVan.GeometryAnalyzer.Exceptions;
 using QuadaVan.Geometry;
 using Autodesk.Revit.DB;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
-using QuadaVan.Revit.ElementUtils;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using QuadaVan.GeometryAnalyzer.Models;
 using QuadaVan.GeometryAnalyzer.ValueObjects;
@@ -48,7 +46,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
 
                 var vectorOfEdgeProjectedOnStartPlane = VectorUtils.GetVectorOfCurve(edgeProjectedOnStartPlane);
                 var clipperSide = QuadaVan.GeometryAnalyzer.Enums.CutPosition.None;
-                var clipperPlane = beamM.BP.FindPlaneByNormal(vectorOfEdgeProjectedOnStartPlane, out clipperSide);
+                var clipperPlane = beamM.BP.FindPlaneByNormal(vectorOfEdgeProjectedOnStartPlane, ref clipperSide);
                 if (clipperPlane == null || clipperSide == QuadaVan.GeometryAnalyzer.Enums.CutPosition.None)
                     return new List<ICut>();
 
@@ -111,7 +109,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                     var cutFaceVector2 = cut.CutFaces[1];
                     XYZ face1Vector = null;
                     XYZ face2Vector = null;
-                    FaceInfo.GetVectorsOnConnectedFaces(cutfaceVector1, cutFaceVector2, out face1Vector, out face2Vector,
+                    FaceInfo.GetVectorsOnConnectedFaces(cutfaceVector1, cutFaceVector2, ref face1Vector, ref face2Vector,
                         beamM.Beam.Document.Application.ShortCurveTolerance);
 
                     var vCutOperation = new VCutOperation(cut);
@@ -249,7 +247,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
 
                 var vectorOfEdgeProjectedOnStartPlane = VectorUtils.GetVectorOfCurve(edgeProjectedOnStartPlane);
                 var clipperSide = CutPosition.None;
-                var clipperPlane = bp.FindPlaneByNormal(vectorOfEdgeProjectedOnStartPlane, out clipperSide);
+                var clipperPlane = bp.FindPlaneByNormal(vectorOfEdgeProjectedOnStartPlane, ref clipperSide);
                 var cutPositionPlane = bp.GetBoundingPlaneByPosition(position);
                 if (clipperPlane == null || clipperSide == CutPosition.None)
                     return false;

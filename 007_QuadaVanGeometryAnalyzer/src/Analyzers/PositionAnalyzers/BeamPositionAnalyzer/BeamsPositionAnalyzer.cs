@@ -66,7 +66,7 @@ namespace QuadaVan.GeometryAnalyzer.Analyzers.PositionAnalyzers.BeamPositionAnal
                     if (!collectedelements.IsNullOrEmptyIList())
                     {
                         var parsedBeams = ParseElements(collectedelements);                        
-                        if (!collectedelements.IsNullOrEmptyIList())
+                        if (!parsedBeams.IsNullOrEmptyIList())
                         {
                             parsedBeams.ForEach(x => x.
                                 ConnectedBeams = ConnectedBeamsCollector.CollectConnectedBeams(x, parsedBeams));

@@ -34,7 +34,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                     {
                         CutPosition cutPos = beamM.BP.FindPositionByNormal(plns[0].Normal);
 
-                        if (cutPos != CutPosition.NoOffset && cutPos.GetRederenceSide() != -1)
+                        if (cutPos != CutPosition.None && cutPos.GetRederenceSide() != -1)
                         {
                             connectedBeams.Add(new ConnectedParsedBeamInfo(otherBeam, cutPos));
                         }

@@ -29,19 +29,19 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
 
                 parsedBeam.StructuralConnectorsOnBeam(elements.FindAll(x =>
                 {
-                    if (((x as FamilyInstance).IsDovtailMortiseElement() && (x as FamilyInstance).Host.Id.IntegerValue == parsedBeam.Beam.Id.IntegerValue)) { return true; }
+                    if ((DovtailMortiseByDetailCutParser.IsDovtailMortiseElement(x as FamilyInstance) && (x as FamilyInstance).Host.Id.IntegerValue == parsedBeam.Beam.Id.IntegerValue)) { return true; }
 
-                    if ((x as FamilyInstance).IsTenonMortiseElement() && (x as FamilyInstance).Host.Id.IntegerValue == parsedBeam.Beam.Id.IntegerValue) { return true; }
-                    if ((x as FamilyInstance).IsArcCutByDetail() && (x as FamilyInstance).Host.Id.IntegerValue == parsedBeam.Beam.Id.IntegerValue) { return true; }
-                    if ((x as FamilyInstance).IsRoundedTenon() && (x as FamilyInstance).Host.Id.IntegerValue != parsedBeam.Beam.Id.IntegerValue) { return true; }
-                    if ((x as FamilyInstance).IsDovtailRectangleMortiseElement() && (x as FamilyInstance).Host.Id.IntegerValue != parsedBeam.Beam.Id.IntegerValue) { return true; }
-                    return (x as FamilyInstance).IsDrillElement();
+                    if (MortiseByTenonMortiseDetailCutParser.IsTenonMortiseElement(x as FamilyInstance) && (x as FamilyInstance).Host.Id.IntegerValue == parsedBeam.Beam.Id.IntegerValue) { return true; }
+                    if (ArcCutByDetailParser.IsArcCutByDetail(x as FamilyInstance) && (x as FamilyInstance).Host.Id.IntegerValue == parsedBeam.Beam.Id.IntegerValue) { return true; }
+                    if (TenonByDetailCutParser.IsRoundedTenon(x as FamilyInstance) && (x as FamilyInstance).Host.Id.IntegerValue != parsedBeam.Beam.Id.IntegerValue) { return true; }
+                    if (DovtailRectangleMortiseByDetailCutParser.IsDovtailRectangleMortiseElement(x as FamilyInstance) && (x as FamilyInstance).Host.Id.IntegerValue != parsedBeam.Beam.Id.IntegerValue) { return true; }
+                    return DrillCutByDetailParser.IsDrillElement(x as FamilyInstance);
                 }));
                 if (!parsedBeam.StructuralConnectorsOnBeam().IsNullOrEmptyIList())
                 {
                     foreach (var element in parsedBeam.StructuralConnectorsOnBeam())
                     {
-                        if ((element as FamilyInstance).IsDovtailMortiseElement() && (element as FamilyInstance).Host.Id.IntegerValue == parsedBeam.Beam.Id.IntegerValue)
+                        if (DovtailMortiseByDetailCutParser.IsDovtailMortiseElement(element as FamilyInstance) && (element as FamilyInstance).Host.Id.IntegerValue == parsedBeam.Beam.Id.IntegerValue)
                         {
                             parsedBeam.Cuts.Add(new CutInfo
                             {
@@ -49,7 +49,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                                 Type = QuadaVan.GeometryAnalyzer.Enums.CutType.DovtailMortise
                             });
                         }
-                        if ((element as FamilyInstance).IsDovtailRectangleMortiseElement() && (element as FamilyInstance).Host.Id.IntegerValue != parsedBeam.Beam.Id.IntegerValue)
+                        if (DovtailRectangleMortiseByDetailCutParser.IsDovtailRectangleMortiseElement(element as FamilyInstance) && (element as FamilyInstance).Host.Id.IntegerValue != parsedBeam.Beam.Id.IntegerValue)
                         {
                             parsedBeam.Cuts.Add(new CutInfo
                             {
@@ -57,7 +57,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                                 Type = QuadaVan.GeometryAnalyzer.Enums.CutType.DovtailRectangleMortise
                             });
                         }
-                        if ((element as FamilyInstance).IsTenonMortiseElement() && (element as FamilyInstance).Host.Id.IntegerValue == parsedBeam.Beam.Id.IntegerValue)
+                        if (MortiseByTenonMortiseDetailCutParser.IsTenonMortiseElement(element as FamilyInstance) && (element as FamilyInstance).Host.Id.IntegerValue == parsedBeam.Beam.Id.IntegerValue)
                         {
                             parsedBeam.Cuts.Add(new CutInfo
                             {
@@ -65,7 +65,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                                 Type = QuadaVan.GeometryAnalyzer.Enums.CutType.RoundedTenonMortise
                             });
                         }
-                        if ((element as FamilyInstance).IsArcCutByDetail() && (element as FamilyInstance).Host.Id.IntegerValue == parsedBeam.Beam.Id.IntegerValue)
+                        if (ArcCutByDetailParser.IsArcCutByDetail(element as FamilyInstance) && (element as FamilyInstance).Host.Id.IntegerValue == parsedBeam.Beam.Id.IntegerValue)
                         {
                             parsedBeam.Cuts.Add(new CutInfo
                             {
@@ -73,7 +73,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                                 Type = QuadaVan.GeometryAnalyzer.Enums.CutType.ArcCut
                             });
                         }
-                        if ((element as FamilyInstance).IsRoundedTenon() && (element as FamilyInstance).Host.Id.IntegerValue != parsedBeam.Beam.Id.IntegerValue)
+                        if (TenonByDetailCutParser.IsRoundedTenon(element as FamilyInstance) && (element as FamilyInstance).Host.Id.IntegerValue != parsedBeam.Beam.Id.IntegerValue)
                         {
                             parsedBeam.Cuts.Add(new CutInfo
                             {
@@ -81,7 +81,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                                 Type = QuadaVan.GeometryAnalyzer.Enums.CutType.RoundedTenonMortise
                             });
                         }
-                        if ((element as FamilyInstance).IsDrillElement())
+                        if (DrillCutByDetailParser.IsDrillElement(element as FamilyInstance))
                         {
                             parsedBeam.Cuts.Add(new CutInfo
                             {

@@ -23,12 +23,12 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
 
                 if (!list.IsNullOrEmptyIList())
                 {
-                    list.RemoveAll(x => !(x as FamilyInstance).IsDovtailMortiseElement()
-                                            && !(x as FamilyInstance).IsDovtailTenonsElement()
-                                            && !(x as FamilyInstance).IsRoundedTenon()
-                                            && !(x as FamilyInstance).IsTenonMortiseElement()
-                                            && !(x as FamilyInstance).IsProfileContourByDetail()
-                                            && !(x as FamilyInstance).IsDovtailRectangleMortiseElement()
+                    list.RemoveAll(x => !DovtailMortiseByDetailCutParser.IsDovtailMortiseElement(x as FamilyInstance)
+                                            && !DovtailTenonByDovtailDetailCutParser.IsDovtailTenonsElement(x as FamilyInstance)
+                                            && !TenonByDetailCutParser.IsRoundedTenon(x as FamilyInstance)
+                                            && !MortiseByTenonMortiseDetailCutParser.IsTenonMortiseElement(x as FamilyInstance)
+                                            && !ProfileContourByDetailCutParserHundeger.IsProfileContourByDetail(x as FamilyInstance)
+                                            && !DovtailRectangleMortiseByDetailCutParser.IsDovtailRectangleMortiseElement(x as FamilyInstance)
                     );
 
                     if (!list.IsNullOrEmptyIList())
@@ -53,7 +53,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                 List<Element> left = new List<Element>();
                 List<Element> right = new List<Element>();
 
-                var mortises = elementsRange.FindDovtailMortises();
+                var mortises = DovtailMortiseByDetailCutParser.FindDovtailMortises(elementsRange);
 
                 if (!mortises.IsNullOrEmptyIList())
                 {
@@ -107,7 +107,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                     }
                 }
 
-                mortises = elementsRange.FindDovtailRectangleMortises();
+                mortises = DovtailRectangleMortiseByDetailCutParser.FindDovtailRectangleMortises(elementsRange);
 
                 if (!mortises.IsNullOrEmptyIList())
                 {
@@ -160,7 +160,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                     }
                 }
 
-                mortises = elementsRange.FindTenonMortises();
+                mortises = MortiseByTenonMortiseDetailCutParser.FindTenonMortises(elementsRange);
 
                 if (!mortises.IsNullOrEmptyIList())
                 {
@@ -213,7 +213,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                     }
                 }
 
-                var tenons = elementsRange.FindDovtailTenons();
+                var tenons = DovtailTenonByDovtailDetailCutParser.FindDovtailTenons(elementsRange);
 
                 if (!tenons.IsNullOrEmptyIList())
                 {
@@ -253,7 +253,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                 }
 
                 {
-                    var roundedTenons = elementsRange.FindRoundedTenons();
+                    var roundedTenons = TenonByDetailCutParser.FindRoundedTenons(elementsRange);
 
                     if (!roundedTenons.IsNullOrEmptyIList())
                     {
@@ -294,7 +294,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                 }
 
                 {
-                    var profileContours = elementsRange.FindProfileContourByDetails();
+                    var profileContours = ProfileContourByDetailCutParserHundeger.FindProfileContourByDetails(elementsRange);
 
                     if (!profileContours.IsNullOrEmptyIList())
                     {

@@ -4,7 +4,6 @@ using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Structure;
 using QuadaVan.ElementUtils;
 using QuadaVan.Geometry;
-using QuadaVan.GeometryAnalyzer.Interfaces;
 using QuadaVan.GeometryAnalyzer.Enums;
 using QuadaVan.GeometryAnalyzer.Models;
 using QuadaVan.Utilities;

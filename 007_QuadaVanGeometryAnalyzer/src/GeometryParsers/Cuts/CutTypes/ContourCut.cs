@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using QuadaVan.GeometryAnalyzer.Enums;
-using QuadaVan.GeometryAnalyzer.Interfaces;
 using QuadaVan.GeometryAnalyzer.Models;
 using System.Collections.Generic;
 

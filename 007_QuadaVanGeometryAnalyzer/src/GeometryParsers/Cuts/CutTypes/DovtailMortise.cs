@@ -1,7 +1,6 @@
 using Autodesk.Revit.DB;
 using QuadaVan.Geometry;
 using QuadaVan.GeometryAnalyzer.Enums;
-using QuadaVan.GeometryAnalyzer.Interfaces;
 using QuadaVan.GeometryAnalyzer.Models;
 using QuadaVan.Utilities;
 

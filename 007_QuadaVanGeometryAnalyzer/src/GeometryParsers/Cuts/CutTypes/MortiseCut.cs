@@ -5,10 +5,8 @@ using Autodesk.Revit.DB.Structure;
 using QuadaVan.ElementUtils;
 using QuadaVan.Geometry;
 using QuadaVan.GeometryAnalyzer.Enums;
-using QuadaVan.GeometryAnalyzer.Interfaces;
 using QuadaVan.GeometryAnalyzer.Models;
 using QuadaVan.Utilities;
-using QuadaVan.Utilities.FindElements.Categories;
 
 namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes
 {

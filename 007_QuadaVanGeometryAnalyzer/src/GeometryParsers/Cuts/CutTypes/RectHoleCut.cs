@@ -6,7 +6,6 @@ using Autodesk.Revit.DB.Structure;
 using QuadaVan.ElementUtils;
 using QuadaVan.Geometry;
 using QuadaVan.GeometryAnalyzer.Enums;
-using QuadaVan.GeometryAnalyzer.Interfaces;
 using QuadaVan.GeometryAnalyzer.Models;
 using QuadaVan.Utilities;
 

@@ -74,7 +74,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutsParser
                                                                 Next = new ChainedParser()
                                                                 {
                                                                     Predicate = CutsRecognizeUtils.IsPosibleRotatedSeatCut,
-                                                                    CutParser = new SeatCutParserBTL(new GeneralSeatCutParser(parserRules: GeneralSeatCutParser.CenterFaceByGrouping)),
+                                                                    CutParser = new SeatCutParserBTL(new GeneralSeatCutParser(centerFaceExtractor: GeneralSeatCutParser.CenterFaceByGrouping)),
                                                                     Next = new ChainedParser()
                                                                     {
                                                                         Predicate = CutsRecognizeUtils.IsPosibleLapOrBirdCutTypeByFaces,
@@ -86,7 +86,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutsParser
                                                                             Next = new ChainedParser()
                                                                             {
                                                                                 Predicate = CutsRecognizeUtils.IsPosibleLapOrBirdCutTypeByFaces,
-                                                                                CutParser = new SeatCutParserBTL(new GeneralSeatCutParser(parserRules: GeneralSeatCutParser.CenterFaceByPerpendcularFace)),
+                                                                                CutParser = new SeatCutParserBTL(new GeneralSeatCutParser(centerFaceExtractor: GeneralSeatCutParser.CenterFaceByPerpendcularFace)),
                                                                                 Next = new ChainedParser()
                                                                                 {
                                                                                     Predicate = CutsRecognizeUtils.IsPossibleTwoBirdCuts,

@@ -64,7 +64,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutsParser
                                                         Next = new ChainedParser()
                                                         {
                                                             Predicate = CutsRecognizeUtils.IsPosibleRotatedSeatCut,
-                                                            CutParser = new SeatCutParserBTL(new GeneralSeatCutParser(parserRules: GeneralSeatCutParser.CenterFaceByGrouping)),
+                                                            CutParser = new SeatCutParserBTL(new GeneralSeatCutParser(centerFaceExtractor: GeneralSeatCutParser.CenterFaceByGrouping)),
                                                             Next = new ChainedParser()
                                                             {
                                                                 Predicate = CutsRecognizeUtils.IsPosibleLapOrBirdCutTypeByFaces,
@@ -76,7 +76,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutsParser
                                                                     Next = new ChainedParser()
                                                                     {
                                                                         Predicate = CutsRecognizeUtils.IsPosibleLapOrBirdCutTypeByFaces,
-                                                                        CutParser = new SeatCutParserBTL(new GeneralSeatCutParser(parserRules: GeneralSeatCutParser.CenterFaceByPerpendcularFace)),
+                                                                        CutParser = new SeatCutParserBTL(new GeneralSeatCutParser(centerFaceExtractor: GeneralSeatCutParser.CenterFaceByPerpendcularFace)),
                                                                         Next = new ChainedParser()
                                                                         {
                                                                             Predicate = CutsRecognizeUtils.IsPossibleTwoBirdCuts,

@@ -83,7 +83,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutsParser
             {
                 Predicate = CutsRecognizeUtils.IsPosibleRoundOpening,
                 CutParser = new RoundCutParserHundegger(),
-                Next = mortiseCutParserRule
+                Next = rectCutParserRule
             };
             
             var alongSideCutParserByFacesRule = new ChainedParser

@@ -5,7 +5,6 @@ using System.Linq;
 using QuadaVan.GeometryAnalyzer.Enums;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
-using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.Hundegger;
 using QuadaVan.GeometryAnalyzer.Models;
 using QuadaVan.GeometryAnalyzer.ValueObjects;
 using QuadaVan.Geometry;

@@ -4,7 +4,6 @@ using QuadaVan.GeometryAnalyzer.Enums;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
 using QuadaVan.GeometryAnalyzer.Models;
-using QuadaVan.GeometryAnalyzer.Revit.DetailsGroupUtilities;
 using QuadaVan.Geometry;
 using QuadaVan.Utilities;
 using System.Collections.Generic;

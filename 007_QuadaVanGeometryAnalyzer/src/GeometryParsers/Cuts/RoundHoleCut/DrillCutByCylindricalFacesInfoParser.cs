@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using QuadaVan.GeometryAnalyzer.Enums;
 using QuadaVan.Geometry;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
-using QuadaVan.GeometryAnalyzer.Exceptions;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using Autodesk.Revit.DB;
 using QuadaVan.GeometryAnalyzer.Models;
@@ -38,8 +37,8 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.RoundHoleCut
                     }
                 }
 
-                Plane temporaryAnglePlane;
-                var distancePlane = CutParsingHelperUtils.GetPlaneForOpeningCenterDistanceFromSide(beamM, cut.Position, out temporaryAnglePlane);
+                Plane temporaryAnglePlane = null;
+                var distancePlane = CutParsingHelperUtils.GetPlaneForOpeningCenterDistanceFromSide(beamM, cut.Position, ref temporaryAnglePlane);
 
                 // if it is left or right, we got wrong side planes,
                 if (cut.Position == CutPosition.Left || cut.Position == CutPosition.Right)
@@ -93,9 +92,9 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.RoundHoleCut
                 {
 
 
-                        Plane left;
-                        Plane right;
-                    beamM.BP.FindLeftRightSidePlanesForCutPossition(cutPositonPlane, out left, out right);
+                        Plane left = null;
+                        Plane right = null;
+                    beamM.BP.FindLeftRightSidePlanesForCutPossition(cutPositonPlane, ref left, ref right);
 
                     if (left != null && right != null)
                     {

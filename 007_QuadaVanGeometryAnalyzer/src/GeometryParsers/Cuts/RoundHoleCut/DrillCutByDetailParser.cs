@@ -37,11 +37,11 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.RoundHoleCut
                             if (plane != null)
                             {
                                 CutPosition position = beamM.BP.FindPositionByNormal(plane.Normal);
-                                if (position != CutPosition.No)
+                                if (position != CutPosition.None)
                                 {
-                                    Plane leftPlane;
-                                    Plane rightPlane;
-                                    beamM.BP.FindLeftRightSidePlanesForCutPossition(plane, out leftPlane, out rightPlane);
+                                    Plane leftPlane = null;
+                                    Plane rightPlane = null;
+                                    beamM.BP.FindLeftRightSidePlanesForCutPossition(plane, ref leftPlane, ref rightPlane);
                                     if (leftPlane != null && rightPlane != null)
                                     {
                                         DrillCut drillCut = new DrillCut();

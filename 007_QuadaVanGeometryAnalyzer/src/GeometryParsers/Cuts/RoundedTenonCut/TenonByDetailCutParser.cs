@@ -70,7 +70,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.RoundedTenonCut
                             {
                                 Plane rightPlane = null;
                                 Plane leftPlane = null;
-                                beamM.BP.FindLeftRightSidePlanesForCutPossition(closestPlane, out leftPlane, out rightPlane);
+                                beamM.BP.FindLeftRightSidePlanesForCutPossition(closestPlane, ref leftPlane, ref rightPlane);
                                 if (rightPlane != null && leftPlane != null)
                                 {
                                     Tenon t = new Tenon { Orientation = orientation };

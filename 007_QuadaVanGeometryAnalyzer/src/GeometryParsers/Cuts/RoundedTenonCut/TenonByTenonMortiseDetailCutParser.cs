@@ -43,7 +43,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.RoundedTenonCut
 
                 if (cut.CuttingElement != null && MortiseByTenonMortiseDetailCutParser.IsTenonMortiseElement(cut.CuttingElement as FamilyInstance))
                 {
-                    Tenon? tenon = CreateTenonFromElement(beam, cut.CuttingElement as FamilyInstance, cut.Position == CutPosition.Left ? VectorDirection.left : VectorDirection.right);
+                    Tenon? tenon = CreateTenonFromElement(beam, cut.CuttingElement as FamilyInstance, cut.Position == CutPosition.Left ? VectorDirection.Left : VectorDirection.Right);
                     if (tenon != null)
                     {
                         cuts.Add(tenon);
@@ -79,15 +79,15 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.RoundedTenonCut
                     {
                         XYZ tenonGlobalPoint = point + tenon.FacingOrientation.Negate() * (length / 2.0);
 
-                        Plane plane = beamM.BP.FindSidePlaneBySmallestAngleToDir(tenon.FacingOrientation.Negate(), orientation == VectorDirection.left ? beamM.BP.Left.Normal : beamM.BP.Right.Normal);
+                        Plane plane = beamM.BP.FindSidePlaneBySmallestAngleToDir(tenon.FacingOrientation.Negate(), orientation == VectorDirection.Left ? beamM.BP.Left.Normal : beamM.BP.Right.Normal);
                         if (plane != null)
                         {
                             CutPosition position = beamM.BP.FindPositionByNormal(plane.Normal);
-                            if (position != CutPosition.No)
+                            if (position != CutPosition.None)
                             {
-                                Plane leftPlane;
-                                Plane rightPlane;
-                                beamM.BP.FindLeftRightSidePlanesForCutPossition(plane, out leftPlane, out rightPlane);
+                                Plane leftPlane = null;
+                                Plane rightPlane = null;
+                                beamM.BP.FindLeftRightSidePlanesForCutPossition(plane, ref leftPlane, ref rightPlane);
                                 if (leftPlane != null && rightPlane != null)
                                 {
                                     Tenon result = new Tenon();
@@ -103,7 +103,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.RoundedTenonCut
                                     Plane posDeg90Plane = beamM.BP.FindPlaneWith90DegAngleToPlaneInRegardsOfRightPlane(plane);
 
                                     result.Angle = Math.PI / 2; //as default value
-                                    if (orientation == VectorDirection.left)
+                                    if (orientation == VectorDirection.Left)
                                     {
                                         result.Angle = AngleUtils.GetAngleOnPlane(tenon.FacingOrientation, beamM.BP.Right.Normal, rightPlane.Normal);
 

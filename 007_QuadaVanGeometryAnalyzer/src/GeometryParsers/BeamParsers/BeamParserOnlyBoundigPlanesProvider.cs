@@ -22,7 +22,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers
                 SolidsExtractor = new JoinedSolidExtractor(),
                 BeamFacesCollector = new SimpleFaceInfoCollectorFromSolids(),
                 BoundaryPlanesParser = new BoundingPlanesParser(),
-                MarkingCollector = new Implementations.MarkingInfoCollectors.MarkingInfoPointCollectorBoundingPlanesBased()
+                MarkingCollector = new Implementations.MarkingInfoCollectors.MarkingInfoCollectorByBoundaryPlanes(null)
 
             };
         }

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace QuadaVan.Utilities
+{
+    // Members of CollectionUtils that part 007 calls.
+    public static partial class CollectionUtils
+    {
+        /// <summary>
+        /// Return true if the list is there and has no items.
+        /// </summary>
+        public static bool IsEmptyIList<T>(this IList<T> list)
+        {
+            return list != null && list.Count == 0;
+        }
+    }
+}

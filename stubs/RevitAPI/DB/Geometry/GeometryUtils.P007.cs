@@ -62,19 +62,28 @@ namespace Autodesk.Revit.DB
             };
         }
 
-        /// <summary>The corners of the loop in the order it runs round the face, curved edges by their tessellation.</summary>
+        /// <summary>The corners of the loop in the order its edges follow each other (joined end to end), curved edges by
+        /// their tessellation.</summary>
         private static List<XYZ> LoopPoints(Face face, EdgeArray loop)
         {
-            var points = new List<XYZ>();
-            foreach (Edge edge in loop)
+            var rest = loop.Select(e => e.AsCurveFollowingFace(face).Tessellate().ToList()).ToList();
+            var points = new List<XYZ>(rest[0]);
+            rest.RemoveAt(0);
+            while (rest.Count > 0)
             {
-                foreach (var p in edge.AsCurveFollowingFace(face).Tessellate())
+                var end = points[points.Count - 1];
+                var next = rest.FirstOrDefault(c => c[0].DistanceTo(end) <= Line.ShortCurveTolerance)
+                    ?? rest.FirstOrDefault(c => c[c.Count - 1].DistanceTo(end) <= Line.ShortCurveTolerance);
+                if (next == null)
                 {
-                    if (points.Count == 0 || points[points.Count - 1].DistanceTo(p) > Line.ShortCurveTolerance)
-                    {
-                        points.Add(p);
-                    }
+                    break;
                 }
+                rest.Remove(next);
+                if (next[0].DistanceTo(end) > Line.ShortCurveTolerance)
+                {
+                    next.Reverse();
+                }
+                points.AddRange(next.Skip(1));
             }
             if (points.Count > 1 && points[0].DistanceTo(points[points.Count - 1]) <= Line.ShortCurveTolerance)
             {

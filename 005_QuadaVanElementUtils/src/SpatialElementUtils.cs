@@ -6,7 +6,7 @@ namespace QuadaVan.ElementUtils
     /// <summary>
     /// The room that holds an element (its spatial point); none for an element without phase when asked.
     /// </summary>
-    public static partial class SpatialElementUtils
+    public static class SpatialElementUtils
     {
         public static Room GetRoom(Element element, bool searchByPoint, bool skipIfPhaseNull)
         {

@@ -12,5 +12,18 @@ namespace QuadaVan.Geometry
         {
             return face?.Project(point)?.XYZPoint;
         }
+
+        /// <summary>
+        /// The foot of the perpendicular from the point to the curve: for a line the endless line through it,
+        /// for another curve (an arc of a curved wall) its nearest point.
+        /// </summary>
+        public static XYZ GetPointProjectedPerpendicular(this Curve curve, XYZ point)
+        {
+            if (curve is Line line)
+            {
+                return GetPointProjectedPerpendicular(line, point);
+            }
+            return curve?.Project(point)?.XYZPoint;
+        }
     }
 }

@@ -44,7 +44,7 @@ namespace QuadaVan.Revit.Extentions.CalculateValue
                 for (int i = 0; i < parameters.Count && i < values.Count; i++)
                 {
                     object value = row < values[i].Count ? values[i][row] : null;
-                    dataRow[i] = value == null || value == DBNull.Value ? DBNull.Value : (_table.Columns[i].DataType == typeof(string) ? (object)Convert.ToString(value, CultureInfo.InvariantCulture) : Convert.ToDouble(value));
+                    dataRow[i] = value == null || value == DBNull.Value ? DBNull.Value : (_table.Columns[i].DataType == typeof(string) ? (object)System.Convert.ToString(value, CultureInfo.InvariantCulture) : System.Convert.ToDouble(value));
                 }
                 _table.Rows.Add(dataRow);
             }
@@ -78,7 +78,7 @@ namespace QuadaVan.Revit.Extentions.CalculateValue
         }
 
         /// <summary>
-        /// One value a element, of the storage type asked, after OK.
+        /// One value an element, of the storage type asked, after OK.
         /// </summary>
         public List<object> SelectedCalculatedValues { get; private set; }
 
@@ -95,7 +95,7 @@ namespace QuadaVan.Revit.Extentions.CalculateValue
             try
             {
                 _table.Columns.Add(ResultColumn, _resultType == StorageType.String ? typeof(string) : typeof(double), expression);
-                SelectedCalculatedValues = _table.Rows.Cast<DataRow>().Select(x => Convert(x[ResultColumn])).ToList();
+                SelectedCalculatedValues = _table.Rows.Cast<DataRow>().Select(x => ToResult(x[ResultColumn])).ToList();
                 return true;
             }
             catch (Exception ex)
@@ -115,7 +115,7 @@ namespace QuadaVan.Revit.Extentions.CalculateValue
                 e.Cancel = true;
         }
 
-        private object Convert(object value)
+        private object ToResult(object value)
         {
             if (value == null || value == DBNull.Value)
                 return null;

@@ -17,7 +17,7 @@ namespace QuadaVan.Revit.Extentions.CalculateValue
         private const string ResultColumn = "=";
         private readonly DataTable _table = new DataTable();
         private readonly StorageType _resultType;
-        private readonly TextBox _textBoxExpression;
+        protected readonly TextBox _textBoxExpression;
         private readonly Label _labelError;
 
         /// <summary>

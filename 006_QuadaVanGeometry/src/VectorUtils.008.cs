@@ -19,7 +19,12 @@ namespace QuadaVan.Geometry
 
         public static bool IsVertical(this XYZ vector)
         {
-            return vector != null && vector.X.IsDoublesEqual(0) && vector.Y.IsDoublesEqual(0) && !vector.Z.IsDoublesEqual(0);
+            if (vector == null || vector.GetLength().IsDoublesEqual(0))
+            {
+                return false;
+            }
+            XYZ direction = vector.Normalize();
+            return direction.X.IsDoublesEqual(0) && direction.Y.IsDoublesEqual(0);
         }
     }
 }

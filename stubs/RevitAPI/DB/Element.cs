@@ -30,7 +30,11 @@ namespace Autodesk.Revit.DB
         public Location Location
         {
             get => location;
-            set => Document.Change(this, () => location, v => location = v, value);
+            set
+            {
+                Document.Change(this, () => location, v => location = v, value);
+                LocationChanged();
+            }
         }
 
         public bool IsValidObject => Document != null && Document.GetElement(Id) == this;

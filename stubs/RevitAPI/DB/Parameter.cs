@@ -28,9 +28,14 @@ namespace Autodesk.Revit.DB
 
         public bool UserModifiable { get; set; } = true;
 
-        public bool HasValue => value != null;
+        public bool HasValue => Current != null;
 
-        internal object Value => value;
+        internal object Value => Current;
+
+        /// <summary>Where the host derives the value from the element (a duct's length from its curve); such a parameter is read-only.</summary>
+        internal Func<object> Computed { get; set; }
+
+        private object Current => Computed != null ? Computed() : value;
 
         /// <summary>What the host does when the value is set (a beam's end elevation moves the end).</summary>
         internal Action<object> Changed { get; set; }
@@ -43,13 +48,13 @@ namespace Autodesk.Revit.DB
             ? new ElementId(internalDefinition.BuiltInParameter)
             : new ElementId(Math.Abs(Definition.Name.GetHashCode() % 1000000) + 1000000);
 
-        public double AsDouble() => value is double d ? d : value is int i ? i : 0.0;
+        public double AsDouble() => Current is double d ? d : Current is int i ? i : 0.0;
 
-        public int AsInteger() => value is int i ? i : 0;
+        public int AsInteger() => Current is int i ? i : 0;
 
-        public string AsString() => StorageType == StorageType.String ? value as string : null;
+        public string AsString() => StorageType == StorageType.String ? Current as string : null;
 
-        public ElementId AsElementId() => value as ElementId ?? ElementId.InvalidElementId;
+        public ElementId AsElementId() => Current as ElementId ?? ElementId.InvalidElementId;
 
         /// <summary>The display unit of the value, from the document's units; a value without units has none.</summary>
         public DisplayUnitType DisplayUnitType => Definition.UnitType == UnitType.UT_Undefined

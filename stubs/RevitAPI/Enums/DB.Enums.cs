@@ -137,6 +137,7 @@ namespace Autodesk.Revit.DB
     public enum ViewFamily
     {
         Drafting,
+        ThreeDimensional,
     }
 
     public enum WallKind
@@ -376,5 +377,11 @@ namespace Autodesk.Revit.DB
     {
         Metric,
         Imperial,
+    }
+
+    public enum ConnectorType
+    {
+        End,
+        Logical,
     }
 }

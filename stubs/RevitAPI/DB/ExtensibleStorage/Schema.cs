@@ -167,7 +167,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             {
                 throw new ArgumentException("The field is not of the entity's schema.");
             }
-            return values.TryGetValue(field.FieldName, out object value) ? (T)value : default(T);
+            return values.TryGetValue(field.FieldName, out object value) || field.KeyType != null ? (T)Detached(field, value) : default(T);
         }
 
         public void Set<T>(string fieldName, T value) => Set(Schema?.GetField(fieldName), value);
@@ -178,7 +178,22 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             {
                 throw new ArgumentException("The field is not of the entity's schema.");
             }
-            values[field.FieldName] = value;
+            values[field.FieldName] = Detached(field, value);
+        }
+
+        /// <summary>A map field's value is copied in and out, as Revit does: changing it changes the entity only through Set.</summary>
+        private static object Detached(Field field, object value)
+        {
+            if (field.KeyType == null)
+            {
+                return value;
+            }
+            var copy = (System.Collections.IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(field.KeyType, field.ValueType));
+            foreach (System.Collections.DictionaryEntry entry in (System.Collections.IDictionary)value ?? copy)
+            {
+                copy[entry.Key] = entry.Value;
+            }
+            return copy;
         }
 
         internal Entity Copy()

@@ -8,7 +8,7 @@ namespace Autodesk.Revit.DB
         /// <summary>Stand-in only: the element's geometry (solids, curves, instances), as the host would compute it.</summary>
         public List<GeometryObject> GeometryObjects { get; } = new List<GeometryObject>();
 
-        public GeometryElement get_Geometry(Options options) => GeometryObjects.Count == 0 ? null : new GeometryElement(GeometryObjects);
+        public GeometryElement get_Geometry(Options options) => GeometryObjects.Count == 0 ? null : new GeometryElement(WithFaceReferences());
 
         public GeometryObject GetGeometryObjectFromReference(Reference reference) => reference?.GeometryObject;
     }

@@ -67,9 +67,15 @@ namespace Autodesk.Revit.DB
             };
         }
 
-        /// <summary>Moves the element's location and geometry by the transform, turning a point location by the angle.</summary>
+        /// <summary>Moves the element's geometry and location by the transform, turning a point location by the angle (the location
+        /// last, so that geometry derived from it is made anew).</summary>
         internal void TransformBy(Transform transform, double rotation)
         {
+            if (GeometryObjects.Count > 0)
+            {
+                var moved = new GeometryElement(GeometryObjects.ToList()).GetTransformed(transform).ToList();
+                Document.Change(this, () => GeometryObjects.ToList(), v => { GeometryObjects.Clear(); GeometryObjects.AddRange(v); }, moved);
+            }
             switch (Location)
             {
                 case LocationPoint locationPoint:
@@ -78,11 +84,6 @@ namespace Autodesk.Revit.DB
                 case LocationCurve locationCurve:
                     Location = new LocationCurve(locationCurve.Curve.CreateTransformed(transform));
                     break;
-            }
-            if (GeometryObjects.Count > 0)
-            {
-                var moved = new GeometryElement(GeometryObjects.ToList()).GetTransformed(transform).ToList();
-                Document.Change(this, () => GeometryObjects.ToList(), v => { GeometryObjects.Clear(); GeometryObjects.AddRange(v); }, moved);
             }
             if (BoundingBox != null)
             {

@@ -194,10 +194,11 @@ namespace Autodesk.Revit.DB
     /// <summary>A duct, piping or electrical system: the elements connected into it.</summary>
     public partial class MEPSystem : Element
     {
-        /// <summary>Stand-in only: a system of that name.</summary>
-        public MEPSystem(string name)
+        /// <summary>Stand-in only: a system of that name and classification (supply air, domestic cold water...).</summary>
+        public MEPSystem(string name, string classification = "")
         {
             Name = name;
+            AddParameter(BuiltInParameter.RBS_SYSTEM_CLASSIFICATION_PARAM, classification).IsReadOnly = true;
         }
     }
 }

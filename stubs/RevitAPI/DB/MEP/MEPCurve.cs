@@ -1,6 +1,6 @@
 // Stand-in for Autodesk.Revit.DB.MEPCurve and InsulationLiningBase (Revit cannot be had here): a duct, pipe, cable tray
 // or conduit of the in-memory model. Its size is held in its size parameters (diameter, or width and height); its
-// length, calculated size, insulation thickness and system name are derived; its two end connectors stand at the ends of
+// length, calculated size, insulation thickness, system name and classification are derived; its two end connectors stand at the ends of
 // its location line, and its geometry is the cross-section swept along that line.
 using System;
 using System.Collections.Generic;
@@ -23,6 +23,7 @@ namespace Autodesk.Revit.DB
             Computed(BuiltInParameter.RBS_CALCULATED_SIZE, () => CalculatedSize);
             Computed(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS, () => Insulations.Sum(i => i.Thickness));
             Computed(BuiltInParameter.RBS_SYSTEM_NAME_PARAM, () => MEPSystem?.Name ?? string.Empty);
+            Computed(BuiltInParameter.RBS_SYSTEM_CLASSIFICATION_PARAM, () => MEPSystem?.get_Parameter(BuiltInParameter.RBS_SYSTEM_CLASSIFICATION_PARAM)?.AsString() ?? string.Empty);
             Location = new LocationCurve(curve);
         }
 

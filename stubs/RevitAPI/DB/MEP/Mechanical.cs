@@ -1,5 +1,6 @@
 // Stand-in for the ducts of Autodesk.Revit.DB.Mechanical (Revit cannot be had here): round ducts hold their diameter,
-// rectangular and oval ones their width and height, all with a lining thickness; insulation is an element on the duct.
+// rectangular and oval ones their width and height, all with a lining thickness and a system type; insulation is an
+// element on the duct.
 namespace Autodesk.Revit.DB.Mechanical
 {
     public partial class Duct : MEPCurve
@@ -19,12 +20,14 @@ namespace Autodesk.Revit.DB.Mechanical
         {
             AddDiameter(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM, diameter);
             AddParameter(BuiltInParameter.RBS_LINING_THICKNESS, 0.0);
+            AddParameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM, ElementId.InvalidElementId);
         }
 
         protected Duct(BuiltInCategory category, Curve curve, double width, double height, ConnectorProfileType shape) : base(category, curve, shape)
         {
             AddWidthHeight(BuiltInParameter.RBS_CURVE_WIDTH_PARAM, width, BuiltInParameter.RBS_CURVE_HEIGHT_PARAM, height);
             AddParameter(BuiltInParameter.RBS_LINING_THICKNESS, 0.0);
+            AddParameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM, ElementId.InvalidElementId);
         }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for the pipes of Autodesk.Revit.DB.Plumbing (Revit cannot be had here): a pipe holds its nominal, outer and
-// inner diameters; insulation is an element on the pipe; a piping system has its kind.
+// inner diameters and its system type; insulation is an element on the pipe; a piping system has its kind.
 namespace Autodesk.Revit.DB.Plumbing
 {
     public partial class Pipe : MEPCurve
@@ -14,6 +14,7 @@ namespace Autodesk.Revit.DB.Plumbing
         protected Pipe(BuiltInCategory category, Curve curve, double diameter) : base(category, curve, ConnectorProfileType.Round)
         {
             AddDiameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM, diameter);
+            AddParameter(BuiltInParameter.RBS_PIPE_SYSTEM_TYPE_PARAM, ElementId.InvalidElementId);
         }
     }
 
@@ -36,7 +37,7 @@ namespace Autodesk.Revit.DB.Plumbing
     public partial class PipingSystem : MEPSystem
     {
         /// <summary>Stand-in only: a piping system of that name and kind.</summary>
-        public PipingSystem(string name, PipeSystemType systemType) : base(name)
+        public PipingSystem(string name, PipeSystemType systemType) : base(name, systemType.ToString())
         {
             SystemType = systemType;
         }

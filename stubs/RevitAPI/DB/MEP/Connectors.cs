@@ -105,10 +105,10 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        /// <summary>The connectors joined to this one.</summary>
-        public ConnectorSet AllRefs => new ConnectorSet(refs);
+        /// <summary>The connectors joined to this one, of elements still in the model.</summary>
+        public ConnectorSet AllRefs => new ConnectorSet(refs.Where(c => c.Owner.IsValidObject));
 
-        public bool IsConnectedTo(Connector connector) => refs.Contains(connector);
+        public bool IsConnectedTo(Connector connector) => refs.Contains(connector) && connector.Owner.IsValidObject;
 
         public void ConnectTo(Connector connector)
         {

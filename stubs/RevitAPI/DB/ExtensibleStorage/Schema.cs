@@ -167,7 +167,12 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             {
                 throw new ArgumentException("The field is not of the entity's schema.");
             }
-            return values.TryGetValue(field.FieldName, out object value) || field.KeyType != null ? (T)Detached(field, value) : default(T);
+            if (values.TryGetValue(field.FieldName, out object value) || field.KeyType != null)
+            {
+                return (T)Detached(field, value);
+            }
+            // an unset field reads as its type's default, a string as an empty one
+            return field.ValueType == typeof(string) ? (T)(object)string.Empty : default(T);
         }
 
         public void Set<T>(string fieldName, T value) => Set(Schema?.GetField(fieldName), value);

@@ -33,6 +33,10 @@ namespace Autodesk.Revit.DB
             set
             {
                 Document.Change(this, () => location, v => location = v, value);
+                if (value != null)
+                {
+                    value.Owner = this;
+                }
                 LocationChanged();
             }
         }

@@ -3,5 +3,7 @@ namespace Autodesk.Revit.DB
 {
     public partial class Location
     {
+        /// <summary>The element the location places (set when it is given to the element).</summary>
+        internal Element Owner { get; set; }
     }
 }

@@ -71,11 +71,7 @@ namespace Autodesk.Revit.DB
         /// last, so that geometry derived from it is made anew).</summary>
         internal void TransformBy(Transform transform, double rotation)
         {
-            if (GeometryObjects.Count > 0)
-            {
-                var moved = new GeometryElement(GeometryObjects.ToList()).GetTransformed(transform).ToList();
-                Document.Change(this, () => GeometryObjects.ToList(), v => { GeometryObjects.Clear(); GeometryObjects.AddRange(v); }, moved);
-            }
+            MoveGeometry(transform);
             switch (Location)
             {
                 case LocationPoint locationPoint:
@@ -85,10 +81,20 @@ namespace Autodesk.Revit.DB
                     Location = new LocationCurve(locationCurve.Curve.CreateTransformed(transform));
                     break;
             }
+        }
+
+        /// <summary>Moves the element's geometry and the box the host gave it by the transform.</summary>
+        internal void MoveGeometry(Transform transform)
+        {
+            if (GeometryObjects.Count > 0)
+            {
+                var moved = new GeometryElement(GeometryObjects.ToList()).GetTransformed(transform).ToList();
+                Document.Change(this, () => GeometryObjects.ToList(), v => { GeometryObjects.Clear(); GeometryObjects.AddRange(v); }, moved);
+            }
             if (BoundingBox != null)
             {
                 var box = BoundingBox;
-                BoundingBox = new BoundingBoxXYZ { Min = box.Min, Max = box.Max, Transform = transform.Multiply(box.Transform) };
+                Document.Change(this, () => BoundingBox, v => BoundingBox = v, new BoundingBoxXYZ { Min = box.Min, Max = box.Max, Transform = transform.Multiply(box.Transform) });
             }
         }
     }

@@ -1,7 +1,7 @@
 // Stand-in for Autodesk.Revit.DB.MEPCurve and InsulationLiningBase (Revit cannot be had here): a duct, pipe, cable tray
 // or conduit of the in-memory model. Its size is held in its size parameters (diameter, or width and height); its
-// length, calculated size, insulation thickness, system name and classification are derived; its two end connectors stand at the ends of
-// its location line, and its geometry is the cross-section swept along that line.
+// length, calculated size, insulation thickness, system name and classification are derived; its two end connectors
+// stand at the ends of its location line, and its geometry is the cross-section swept along that line.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,7 +17,6 @@ namespace Autodesk.Revit.DB
         protected MEPCurve(BuiltInCategory category, Curve curve, ConnectorProfileType shape)
         {
             Category = new Category(category);
-            Shape = shape;
             ConnectorManager = new ConnectorManager(new[] { new Connector(this, 0, shape), new Connector(this, 1, shape) });
             Computed(BuiltInParameter.CURVE_ELEM_LENGTH, () => LocationLine?.Length ?? 0.0);
             Computed(BuiltInParameter.RBS_CALCULATED_SIZE, () => CalculatedSize);
@@ -26,9 +25,6 @@ namespace Autodesk.Revit.DB
             Computed(BuiltInParameter.RBS_SYSTEM_CLASSIFICATION_PARAM, () => MEPSystem?.get_Parameter(BuiltInParameter.RBS_SYSTEM_CLASSIFICATION_PARAM)?.AsString() ?? string.Empty);
             Location = new LocationCurve(curve);
         }
-
-        /// <summary>The profile of the curve's cross-section.</summary>
-        internal ConnectorProfileType Shape { get; }
 
         internal BuiltInParameter DiameterParameter { get; private set; } = BuiltInParameter.INVALID;
 

@@ -85,12 +85,19 @@ namespace Autodesk.Revit.Creation
 
         /// <summary>An instance on the face of the referenced element, at the point, its hand along the reference direction.</summary>
         public FamilyInstance NewFamilyInstance(Reference reference, XYZ location, XYZ referenceDirection, FamilySymbol symbol) =>
-            NewInstance(symbol, StructuralType.NonStructural, new LocationPoint(location, Math.Atan2(referenceDirection.Y, referenceDirection.X)),
-                Owner.GetElement(reference), null, BuiltInParameter.FAMILY_LEVEL_PARAM);
+            OnFace(NewInstance(symbol, StructuralType.NonStructural, new LocationPoint(location, Math.Atan2(referenceDirection.Y, referenceDirection.X)),
+                Owner.GetElement(reference), null, BuiltInParameter.FAMILY_LEVEL_PARAM), reference);
 
         public FamilyInstance NewFamilyInstance(Face face, XYZ location, XYZ referenceDirection, FamilySymbol symbol) =>
-            NewInstance(symbol, StructuralType.NonStructural, new LocationPoint(location, Math.Atan2(referenceDirection.Y, referenceDirection.X)),
-                face.Reference == null ? null : Owner.GetElement(face.Reference), null, BuiltInParameter.FAMILY_LEVEL_PARAM);
+            OnFace(NewInstance(symbol, StructuralType.NonStructural, new LocationPoint(location, Math.Atan2(referenceDirection.Y, referenceDirection.X)),
+                face.Reference == null ? null : Owner.GetElement(face.Reference), null, BuiltInParameter.FAMILY_LEVEL_PARAM), face.Reference);
+
+        /// <summary>The instance placed on the face keeps the reference to it.</summary>
+        private static FamilyInstance OnFace(FamilyInstance instance, Reference face)
+        {
+            instance.HostFace = face;
+            return instance;
+        }
 
         /// <summary>The profile's curves moved to the elevation.</summary>
         private static List<Curve> AtElevation(CurveArray profile, double elevation) =>

@@ -108,11 +108,10 @@ namespace Autodesk.Revit.DB
         /// <summary>The connectors joined to this one, of elements still in the model.</summary>
         public ConnectorSet AllRefs => new ConnectorSet(refs.Where(c => c.Owner.IsValidObject));
 
-        public bool IsConnectedTo(Connector connector) => refs.Contains(connector) && connector.Owner.IsValidObject;
-
+        /// <summary>Joins the two connectors (what the host does when the user connects the elements).</summary>
         public void ConnectTo(Connector connector)
         {
-            if (connector == null || connector == this || IsConnectedTo(connector))
+            if (connector == null || connector == this || refs.Contains(connector))
             {
                 throw new ArgumentException("The connectors cannot be connected.");
             }

@@ -72,6 +72,6 @@ namespace Autodesk.Revit.DB
             this.guid = guid;
         }
 
-        public Guid GetGUID() => guid;
+        internal Guid GetGUID() => guid;
     }
 }

@@ -64,11 +64,11 @@ namespace Autodesk.Revit.DB
             ForwardDirection = forwardDirection;
         }
 
-        public XYZ EyePosition { get; }
+        internal XYZ EyePosition { get; }
 
-        public XYZ UpDirection { get; }
+        internal XYZ UpDirection { get; }
 
-        public XYZ ForwardDirection { get; }
+        internal XYZ ForwardDirection { get; }
     }
 }
 

@@ -30,7 +30,15 @@ namespace Autodesk.Revit.DB
         public Location Location
         {
             get => location;
-            set => Document.Change(this, () => location, v => location = v, value);
+            set
+            {
+                Document.Change(this, () => location, v => location = v, value);
+                if (value != null)
+                {
+                    value.Owner = this;
+                }
+                LocationChanged();
+            }
         }
 
         public bool IsValidObject => Document != null && Document.GetElement(Id) == this;

@@ -8,16 +8,16 @@ namespace Autodesk.Revit.DB
 {
     public partial class Document
     {
-        private Units units = new Units(UnitSystem.Metric);
+        private readonly Units units = new Units(UnitSystem.Metric);
         private FamilyManager familyManager;
 
         public FamilyManager FamilyManager => IsFamilyDocument ? familyManager ?? (familyManager = new FamilyManager(this)) : null;
 
-        public BindingMap ParameterBindings { get; } = new BindingMap();
+        private BindingMap parameterBindings;
+
+        public BindingMap ParameterBindings => parameterBindings ?? (parameterBindings = new BindingMap(this));
 
         public Units GetUnits() => units;
-
-        public void SetUnits(Units newUnits) => Change(this, () => units, v => units = v, newUnits);
 
         public bool IsReadOnly { get; set; }
 

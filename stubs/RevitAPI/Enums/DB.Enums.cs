@@ -23,24 +23,24 @@ namespace Autodesk.Revit.DB
 
     public enum BuiltInCategory
     {
-        OST_Walls = -2100000,
-        OST_Windows = -2100001,
-        OST_StructuralFraming = -2100002,
-        OST_Doors = -2100003,
-        OST_Roofs = -2100004,
-        OST_StructuralColumns = -2100005,
-        OST_Floors = -2100006,
-        OST_Ceilings = -2100007,
-        OST_StructuralFoundation = -2100008,
-        OST_Columns = -2100009,
-        OST_DuctCurves = -2100010,
+        OST_Walls = -2000011,
+        OST_Windows = -2000014,
+        OST_StructuralFraming = -2001320,
+        OST_Doors = -2000023,
+        OST_Roofs = -2000035,
+        OST_StructuralColumns = -2001330,
+        OST_Floors = -2000032,
+        OST_Ceilings = -2000038,
+        OST_StructuralFoundation = -2001300,
+        OST_Columns = -2000100,
+        OST_DuctCurves = -2008000,
         OST_Levels = -2100011,
-        OST_PipeCurves = -2100012,
-        OST_CableTray = -2100013,
-        OST_Conduit = -2100014,
-        OST_GenericModel = -2100015,
+        OST_PipeCurves = -2008044,
+        OST_CableTray = -2008130,
+        OST_Conduit = -2008132,
+        OST_GenericModel = -2000151,
         OST_StructConnections = -2100016,
-        OST_DuctAccessory = -2100017,
+        OST_DuctAccessory = -2008016,
         OST_FlexDuctCurves = -2100018,
         OST_MEPSpaces = -2100019,
         INVALID = -1,
@@ -57,7 +57,7 @@ namespace Autodesk.Revit.DB
         OST_CurtainWallPanels = -2100031,
         OST_DataDevices = -2100032,
         OST_DuctFitting = -2100033,
-        OST_DuctInsulations = -2100034,
+        OST_DuctInsulations = -2008123,
         OST_DuctTerminal = -2100035,
         OST_ElectricalEquipment = -2100036,
         OST_ElectricalFixtures = -2100037,
@@ -73,7 +73,7 @@ namespace Autodesk.Revit.DB
         OST_MechanicalEquipment = -2100047,
         OST_PipeAccessory = -2100048,
         OST_PipeFitting = -2100049,
-        OST_PipeInsulations = -2100050,
+        OST_PipeInsulations = -2008122,
         OST_PlumbingFixtures = -2100051,
         OST_ProjectBasePoint = -2100052,
         OST_Rooms = -2100053,
@@ -137,6 +137,7 @@ namespace Autodesk.Revit.DB
     public enum ViewFamily
     {
         Drafting,
+        ThreeDimensional,
     }
 
     public enum WallKind
@@ -253,6 +254,9 @@ namespace Autodesk.Revit.DB
         FAMILY_CONTENT_PART_TYPE = -1300000,
         FLOOR_PARAM_IS_STRUCTURAL = -1300001,
         ALL_MODEL_TYPE_MARK = -1700000,
+        RBS_PIPE_INNER_DIAM_PARAM = -1900000,
+        RBS_SYSTEM_NAME_PARAM = -1900001,
+        RBS_SYSTEM_CLASSIFICATION_PARAM = -1900002,
     }
 
     public enum StorageType
@@ -373,5 +377,11 @@ namespace Autodesk.Revit.DB
     {
         Metric,
         Imperial,
+    }
+
+    public enum ConnectorType
+    {
+        End,
+        Logical,
     }
 }

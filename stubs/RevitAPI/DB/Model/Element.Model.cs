@@ -67,9 +67,11 @@ namespace Autodesk.Revit.DB
             };
         }
 
-        /// <summary>Moves the element's location and geometry by the transform, turning a point location by the angle.</summary>
+        /// <summary>Moves the element's geometry and location by the transform, turning a point location by the angle (the location
+        /// last, so that geometry derived from it is made anew).</summary>
         internal void TransformBy(Transform transform, double rotation)
         {
+            MoveGeometry(transform);
             switch (Location)
             {
                 case LocationPoint locationPoint:
@@ -79,6 +81,11 @@ namespace Autodesk.Revit.DB
                     Location = new LocationCurve(locationCurve.Curve.CreateTransformed(transform));
                     break;
             }
+        }
+
+        /// <summary>Moves the element's geometry and the box the host gave it by the transform.</summary>
+        internal void MoveGeometry(Transform transform)
+        {
             if (GeometryObjects.Count > 0)
             {
                 var moved = new GeometryElement(GeometryObjects.ToList()).GetTransformed(transform).ToList();
@@ -87,7 +94,7 @@ namespace Autodesk.Revit.DB
             if (BoundingBox != null)
             {
                 var box = BoundingBox;
-                BoundingBox = new BoundingBoxXYZ { Min = box.Min, Max = box.Max, Transform = transform.Multiply(box.Transform) };
+                Document.Change(this, () => BoundingBox, v => BoundingBox = v, new BoundingBoxXYZ { Min = box.Min, Max = box.Max, Transform = transform.Multiply(box.Transform) });
             }
         }
     }

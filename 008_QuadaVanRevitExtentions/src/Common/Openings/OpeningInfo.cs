@@ -59,7 +59,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
             {
                 double width = 0;
                 double height = 0;
-                CommonOpening.GetDimensionsApiUnits(opening, out width, out height, opening.Document);
+                CommonOpening.GetDimensionsApiUnits(opening, ref width, ref height, opening.Document);
                 extendedInfo.Width = width;
                 extendedInfo.Heigth = height;
 
@@ -195,7 +195,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                 {
                     double width = 0;
                     double height = 0;
-                    CommonOpening.GetDimensionsApiUnits(linkedWindow, out width, out height, linkedWindow.Document);
+                    CommonOpening.GetDimensionsApiUnits(linkedWindow, ref width, ref height, linkedWindow.Document);
 
 
                     if ((!openingInfo.extendedInfo.Width.IsDoublesEqual(width))||

@@ -659,7 +659,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
           {
             if (oElementPair.HostElement != null && !string.IsNullOrEmpty(oElementPair.HostElement.RvtFileName) && docInfo.Doc != null && oTransformation4CuttingElement == null)
             {
-              if (docInfo.Doc.GetElement(oElementPair.HostElement.Id) != null)
+              if (docInfo.Doc.GetElement(new ElementId(oElementPair.HostElement.Id)) != null)
               {
                 oTransformation4CuttingElement = docInfo.LinkDocInst.GetTransform();
               }

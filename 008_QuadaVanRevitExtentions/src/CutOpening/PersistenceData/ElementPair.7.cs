@@ -401,7 +401,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                         {
                             Line lenghtenedLine = LineUtils.LengthenLine(connectorsGeneralLine, 1000, 1000);
                             List<XYZ> intersections = new List<XYZ>();
-                            CommonForPROandSimple.FindIntersectionDataByPlanes(docManager.UiApp, HostElement.oElement, lenghtenedLine, out intersections);
+                            CommonForPROandSimple.FindIntersectionDataByPlanes(docManager.UiApp, HostElement.oElement, lenghtenedLine, ref intersections);
                             XYZ meanPoint = PointUtils.GetMeanPoint(intersections);
                             if (meanPoint != null)
                             {
@@ -446,7 +446,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                     {
                         Line lenghtenedLine = LineUtils.LengthenLine(connectorsGeneralLine, 1000, 1000);
                         List<XYZ> intersections = new List<XYZ>();
-                        CommonForPROandSimple.FindIntersectionDataByPlanes(uiApp, HostElement.oElement, lenghtenedLine, out intersections);
+                        CommonForPROandSimple.FindIntersectionDataByPlanes(uiApp, HostElement.oElement, lenghtenedLine, ref intersections);
                         XYZ meanPoint = PointUtils.GetMeanPoint(intersections);
 
                         XYZ currentOrigin = LocationUtils.GetLocationPointPoint(oElement);

@@ -201,8 +201,8 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
                 rows.AddRange(GetNodeRows(subNode));
             List<DataRow> nodeRows;
             if (_treeRows.TryGetValue(node, out nodeRows))
-                rows.AddRange(nodeRows.Where(r => r.RowState != DataRowState.Deleted && r.RowState != DataRowState.Detached && !rows.Contains(r)));
-            return rows;
+                rows.AddRange(nodeRows.Where(r => r.RowState != DataRowState.Deleted && r.RowState != DataRowState.Detached));
+            return rows.Distinct().ToList();
         }
 
         private static bool PassesFilter(DataRow row, List<KeyValue> filter)

@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Autodesk.Revit.DB;
+using QuadaVan.ElementExtentions;
+using QuadaVan.Revit.Extentions.Common.Openings;
+using Xunit;
+
+namespace QuadaVan.Tests.RevitExtentions
+{
+    public class StructuralOpeningsTests
+    {
+        private const double Mm = 1 / 304.8;
+
+        private static FamilySymbol WindowType(Document doc, string family, string name)
+        {
+            var type = doc.Add(new FamilySymbol(doc.Add(new Family { Name = family, Category = new Category(BuiltInCategory.OST_Windows) }), name));
+            type.AddParameter(BuiltInParameter.WINDOW_WIDTH, 1000 * Mm);
+            type.AddParameter(BuiltInParameter.WINDOW_HEIGHT, 1200 * Mm);
+            return type;
+        }
+
+        private static void Place(FamilyInstance window, double x)
+        {
+            window.Location = new LocationPoint(new XYZ(x, 0, 3));
+            window.BoundingBox = new BoundingBoxXYZ { Min = new XYZ(x - 500 * Mm, -0.2, 3), Max = new XYZ(x + 500 * Mm, 0.2, 3 + 1200 * Mm) };
+        }
+
+        [Fact]
+        public void R4_TheOpeningOfALinkedWindowIsInsertedAndAMovedWindowIsFoundAsAChange()
+        {
+            var doc = new Document();
+            var level = doc.Add(new Level("L1", 0));
+            var wall = doc.Add(new Wall(doc.Add(new WallType("Concrete")), Line.CreateBound(new XYZ(0, 0, 0), new XYZ(20, 0, 0)), 10));
+            wall.AddParameter((BuiltInParameter)(-1001596), 1);
+            wall.BoundingBox = new BoundingBoxXYZ { Min = new XYZ(0, -0.3, 0), Max = new XYZ(20, 0.3, 10) };
+            wall.LevelId = level.Id;
+            var openingType = WindowType(doc, "Opening", "1000x1200");
+
+            var linked = new Document();
+            var window = linked.Add(new FamilyInstance(WindowType(linked, "Window", "W1")));
+            Place(window, 5);
+            doc.Add(new RevitLinkInstance(linked, Transform.Identity));
+            List<DocumentInfo> links = DocumentInfo.GetLinkedDocumentsInformation(doc);
+
+            var persistence = OpeningsProjectInfoPersistence.Init(doc, true);
+            var info = new OpeningInfo();
+            string lastSymbol = "";
+            FamilyInstance opening = OpeningWinodwsSharedFile.InsertOpening(doc, links, openingType, null, ref lastSymbol, persistence, window, ref info);
+            Assert.NotNull(opening);
+            Assert.Same(wall, opening.Host);
+            Assert.Equal(window.UniqueId, info.formOpeningFromUID);
+
+            List<OpeningInfo> changed;
+            DataTable relations, additional;
+            var rows = new OpeningsManagerWALL(doc).CollectInitailDataComareWithReal(links, out changed, out relations, out additional);
+            Assert.Equal(ElementChangeType.None, (ElementChangeType)rows.Single(r => r.Item1.Element == opening).Item2[GlobalParametersOpenings.ChangeTypeOpeningFiledName]);
+
+            Place(window, 8);
+            rows = new OpeningsManagerWALL(doc).CollectInitailDataComareWithReal(links, out changed, out relations, out additional);
+            Assert.Equal(ElementChangeType.ChangePosition, (ElementChangeType)rows.Single(r => r.Item1.Element == opening).Item2[GlobalParametersOpenings.ChangeTypeOpeningFiledName]);
+        }
+    }
+}

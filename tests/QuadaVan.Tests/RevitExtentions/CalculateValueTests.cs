@@ -4,6 +4,7 @@ using Xunit;
 
 namespace QuadaVan.Tests.RevitExtentions
 {
+    [Collection("Utilities")]
     public class CalculateValueTests
     {
         private static QuadaVan.Revit.Extentions.CalculateValue.CalculateValue Form(StorageType resultType) =>

@@ -17,6 +17,7 @@ using Xunit;
 
 namespace QuadaVan.Tests.RevitExtentions
 {
+    [Collection("Utilities")]
     public class ElementBrowserTests
     {
         /// <summary>
@@ -74,7 +75,6 @@ namespace QuadaVan.Tests.RevitExtentions
         [Fact]
         public void R7_TheBrowserShowsTheElementsAndAnEditedValueIsWrittenToTheElement()
         {
-            using (new TempAppData())
             {
                 var (form, doc, openings) = Browser();
                 using (form)
@@ -94,7 +94,6 @@ namespace QuadaVan.Tests.RevitExtentions
         [Fact]
         public void R8_TheOpeningsTreeIsGroupedByChangeAndASavedSortAndFilterIsReadBack()
         {
-            using (new TempAppData())
             {
                 var (form, doc, openings) = Browser();
                 using (form)

@@ -14,12 +14,12 @@ using Xunit;
 
 namespace QuadaVan.Tests.RevitExtentions
 {
+    [Collection("Utilities")]
     public class MappingTests
     {
         [Fact]
         public void R6_AMappingChosenInTheFormIsStoredAndFoundForAnElement()
         {
-            using (new TempAppData())
             {
                 var doc = new Document();
                 var uiApp = new UIApplication(doc.Application);

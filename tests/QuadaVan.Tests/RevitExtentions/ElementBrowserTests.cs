@@ -61,12 +61,15 @@ namespace QuadaVan.Tests.RevitExtentions
                 relations.Rows.Add(openings[i].UniqueId, wall.UniqueId);
             }
 
-            var form = new MODIFY2_TEST { FormController = new Modify2CommonCommandsForInterference(), FormMultiConfigurationController = new ShowOpeningHostControl("R8") };
+            var form = new MODIFY2_TEST { FormController = new QuadaVan.Revit.Extentions.Common.Openings.Controllers.MenuCommandsController(), FormMultiConfigurationController = new ShowOpeningHostControl("R8") };
             form.Show();
             Assert.True(form.ShowDialogOPENINGS2MODLESS(uiApp, tuples, new List<Document> { doc }, tuples.Select(t => t.Item1).ToList(), new HashSet<ElementInfoCS>(),
                 "R8_parameters.xml", null, new List<OpeningInfo>(), relations, additionalInfo, null));
             return (form, doc, openings);
         }
+
+        private static IEnumerable<TreeNode> Descendants(TreeNode node) =>
+            node.Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Descendants(n)));
 
         private static DataGridViewRow RowOf(MODIFY2_TEST form, Element element) =>
             form.elementBrowser.bidBrowser.dataGridView.Rows.Cast<DataGridViewRow>()
@@ -123,8 +126,8 @@ namespace QuadaVan.Tests.RevitExtentions
                     var reverse = new OpeningsTreeViewReverse { bidBrowser = bidBrowser };
                     bidBrowser.treeViewController = reverse;
                     bidBrowser.UpdateTree();
-                    TreeNode wallNode = bidBrowser.treeView.Nodes[0].Nodes.Cast<TreeNode>().Single();
-                    Assert.Equal(2, wallNode.Nodes.Count);
+                    TreeNode wallNode = Descendants(bidBrowser.treeView.Nodes[0]).Single(n => Equals((n.Tag as TreeViewTag)?.FieldValue, openings[0].Host.UniqueId));
+                    Assert.Equal(new[] { "Add", "ChangePosition" }, wallNode.Nodes.Cast<TreeNode>().Select(n => ((TreeViewTag)n.Tag).FieldValue.ToString()));
                 }
             }
         }

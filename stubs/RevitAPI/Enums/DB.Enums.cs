@@ -257,6 +257,7 @@ namespace Autodesk.Revit.DB
         RBS_PIPE_INNER_DIAM_PARAM = -1900000,
         RBS_SYSTEM_NAME_PARAM = -1900001,
         RBS_SYSTEM_CLASSIFICATION_PARAM = -1900002,
+        EDITED_BY = -2400000,
     }
 
     public enum StorageType
@@ -383,5 +384,17 @@ namespace Autodesk.Revit.DB
     {
         End,
         Logical,
+    }
+
+    public enum TemporaryViewMode
+    {
+        TemporaryHideIsolate,
+    }
+
+    public enum CheckoutStatus
+    {
+        OwnedByCurrentUser,
+        OwnedByOtherUser,
+        NotOwned,
     }
 }

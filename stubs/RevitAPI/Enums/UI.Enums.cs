@@ -8,4 +8,9 @@ namespace Autodesk.Revit.UI
         Failed,
         Cancelled,
     }
+
+    public enum TaskDialogResult
+    {
+        Ok = 1,
+    }
 }

@@ -258,6 +258,7 @@ namespace Autodesk.Revit.DB
         RBS_SYSTEM_NAME_PARAM = -1900001,
         RBS_SYSTEM_CLASSIFICATION_PARAM = -1900002,
         FAMILY_HOSTING_BEHAVIOR = -2200000,
+        EDITED_BY = -2400000,
     }
 
     public enum StorageType
@@ -384,5 +385,17 @@ namespace Autodesk.Revit.DB
     {
         End,
         Logical,
+    }
+
+    public enum TemporaryViewMode
+    {
+        TemporaryHideIsolate,
+    }
+
+    public enum CheckoutStatus
+    {
+        OwnedByCurrentUser,
+        OwnedByOtherUser,
+        NotOwned,
     }
 }

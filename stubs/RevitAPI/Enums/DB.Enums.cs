@@ -258,6 +258,7 @@ namespace Autodesk.Revit.DB
         RBS_SYSTEM_NAME_PARAM = -1900001,
         RBS_SYSTEM_CLASSIFICATION_PARAM = -1900002,
         EDITED_BY = -2400000,
+        FAMILY_HOSTING_BEHAVIOR = -2200000,
     }
 
     public enum StorageType

@@ -105,7 +105,10 @@ namespace QuadaVan.Revit.Extentions.Utilities
             if (fileInApplicationDataFolder && !Path.IsPathRooted(path))
                 path = ApplicationData.GetFilePath(path);
             if (!File.Exists(path))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
                 File.WriteAllText(path, string.Empty);
+            }
 
             var application = document.Application;
             string previousFile = application.SharedParametersFilename;

@@ -7,7 +7,6 @@ using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using QuadaVan.Utilities;
 using QuadaVan.Geometry.Comparers;
-using Autodesk.Revit.DB.Analysis;
 
 namespace QuadaVan.GeometryAnalyzer.Analyzers
 {

@@ -49,6 +49,17 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Parsing
             Assert.Equal(-0.15, parsed.BP.Front.Origin.Y, 9);
             Assert.Equal(0.15, parsed.BP.Back.Origin.Y, 9);
             Assert.Equal((5.0, 0.3, 0.6), (System.Math.Round(parsed.L_by_Solids, 9), System.Math.Round(parsed.W_by_Solids, 9), System.Math.Round(parsed.H_by_Solids, 9)));
+
+            // the full parser, from the same parts, also sorts the faces onto the six bounding planes
+            var provided = new BeamParserOnlyBoundigPlanesProvider().Construct();
+            var full = new BeamParser
+            {
+                PositionVectorsCalculatorProvider = provided.PositionVectorsCalculatorProvider, SolidsExtractor = provided.SolidsExtractor, BeamFacesCollector = provided.BeamFacesCollector,
+                BoundaryPlanesParser = provided.BoundaryPlanesParser, BoundaryFacesParser = new BoundingFacesParser(), InitialCutsCollector = new CutsPrecollectorEmpty()
+            }.Parse(beam, Transform.Identity);
+            Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, new[] { full.BF.LeftFaces, full.BF.RightFaces, full.BF.TopFaces, full.BF.BottomFaces, full.BF.FrontFaces, full.BF.BackFaces }.Select(f => f.Count));
+            Assert.True(full.BF.TopFaces[0].F.ComputeNormal(new UV()).IsAlmostEqualTo(XYZ.BasisZ));
+            Assert.Empty(full.Cuts);
         }
     
         [Fact]

@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using QuadaVan.GeometryAnalyzer.Analyzers;
+using QuadaVan.GeometryAnalyzer.ValueObjects;
+using Xunit;
+
+namespace QuadaVan.Tests.GeometryAnalyzer.Profiles
+{
+    /// <summary>The jobs A6, A7 and A9 of part 007 on models built through the Revit stand-in.</summary>
+    public class ProfileTests
+    {
+        private static XYZ P(double x, double y, double z) => new XYZ(x, y, z);
+
+        /// <summary>A closed loop through the points.</summary>
+        private static CurveLoop Loop(params XYZ[] points) =>
+            CurveLoop.Create(points.Select((p, i) => (Curve)Line.CreateBound(p, points[(i + 1) % points.Length])).ToList());
+
+        /// <summary>A rectangle in the plane y = 0 from (x0, z0) to (x1, z1).</summary>
+        private static CurveLoop RectXZ(double x0, double z0, double x1, double z1) =>
+            Loop(P(x0, 0, z0), P(x1, 0, z0), P(x1, 0, z1), P(x0, 0, z1));
+
+        private static List<PlanarFace> Faces(Solid solid) => solid.Faces.Cast<Face>().OfType<PlanarFace>().ToList();
+
+        [Fact]
+        public void A7_WallFaceWithOneOpeningGivesOuterAndInnerLoop()
+        {
+            var wall = GeometryCreationUtilities.CreateExtrusionGeometry(
+                new List<CurveLoop> { RectXZ(0, 0, 10, 8), RectXZ(3, 2, 5, 5) }, XYZ.BasisY, 0.5);
+            var face = Faces(wall).Single(f => f.FaceNormal.IsAlmostEqualTo(XYZ.BasisY.Negate()));
+            var analyzer = new FaceClosedLoopsAnalyzer(face, FrameVectorBase.Create(face.FaceNormal, XYZ.BasisX, XYZ.BasisZ));
+            analyzer.Analyze();
+
+            var inner = analyzer.ClosedLoopsOfFace.Single().Item1;
+            Assert.Equal(4, analyzer.FaceProfileModel.AllCurves.Count);
+            Assert.Equal(20, analyzer.FaceProfileModel.BottomCurves.Concat(analyzer.FaceProfileModel.TopCurves).Sum(c => c.Length), 6);
+            Assert.Equal(10, inner.Loop.Sum(c => c.Length), 6);
+        }
+
+        [Fact]
+        public void A7_ProfileOfWallRollsBackTheDeletionOfItsInserts()
+        {
+            var doc = new Document();
+            var level = doc.Add(new Level("Ground", 0));
+            var wallType = doc.Add(new WallType("Wall"));
+            wallType.SetCompoundStructure(new CompoundStructure(new[] { new CompoundStructureLayer(0.5, MaterialFunctionAssignment.Structure) }));
+            var family = doc.Add(new Family { Name = "Window", Category = new Category(BuiltInCategory.OST_Windows) });
+            var symbol = doc.Add(new FamilySymbol(family, "W1"));
+            Wall wall;
+            FamilyInstance window;
+            using (var t = new Transaction(doc, "model"))
+            {
+                t.Start();
+                symbol.Activate();
+                wall = doc.Add(new Wall(wallType, Line.CreateBound(P(0, 0, 0), P(10, 0, 0)), 8));
+                window = doc.Create.NewFamilyInstance(P(4, 0, 3), symbol, wall, level, StructuralType.NonStructural);
+                t.Commit();
+            }
+
+            CurveArray profile;
+            using (var t = new Transaction(doc, "profile"))
+            {
+                t.Start();
+                profile = BaseProfileManager.CalculateProfile(wall, null, null);
+                t.Commit();
+            }
+
+            Assert.Equal(36, profile.Cast<Curve>().Sum(c => c.Length), 6);
+            Assert.Same(window, doc.GetElement(window.Id));
+            Assert.Equal(new[] { window.Id }, BaseProfileManager.GetHostObjectInserts(wall));
+        }
+    }
+}

@@ -70,5 +70,27 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Profiles
             Assert.Same(window, doc.GetElement(window.Id));
             Assert.Equal(new[] { window.Id }, BaseProfileManager.GetHostObjectInserts(wall));
         }
+
+        [Fact]
+        public void A9_DimensionFacesAlongDirectionAreTheOutermostFacesOrEdgeEnds()
+        {
+            var box = GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { RectXZ(0, 0, 4, 3) }, XYZ.BasisY, 2);
+            var faces = Faces(box);
+            var right = faces.Single(f => f.FaceNormal.IsAlmostEqualTo(XYZ.BasisX));
+            var left = faces.Single(f => f.FaceNormal.IsAlmostEqualTo(XYZ.BasisX.Negate()));
+            var t = Transform.CreateTranslation(P(10, 0, 0));
+
+            var picked = new DimensionAnalyzer().GetPriorityByDirection(new Document(), t, faces.Cast<Face>().ToList(), new List<PlanarFace> { right, left }, XYZ.BasisX);
+            Assert.Same(left, picked[0].Face);
+            Assert.Same(right, picked[1].Face);
+            Assert.Same(t, picked[1].T);
+
+            // without a face across the direction at one end, the end point of the outermost edge stands in for it
+            picked = new DimensionAnalyzer().GetPriorityByDirection(new Document(), t, faces.Cast<Face>().ToList(), new List<PlanarFace> { right }, XYZ.BasisX);
+            Assert.Null(picked[0].Face);
+            Assert.Equal(10, picked[0].Point.Point.X, 6);
+            Assert.NotNull(picked[0].Reference);
+            Assert.Same(right, picked[1].Face);
+        }
     }
 }

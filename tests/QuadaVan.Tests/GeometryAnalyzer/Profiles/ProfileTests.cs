@@ -1,8 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
+using QuadaVan.ElementExtentions;
+using QuadaVan.ElementUtils;
 using QuadaVan.GeometryAnalyzer.Analyzers;
+using QuadaVan.GeometryAnalyzer.HostModel;
+using QuadaVan.GeometryAnalyzer.Models;
 using QuadaVan.GeometryAnalyzer.ValueObjects;
 using Xunit;
 
@@ -91,6 +96,33 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Profiles
             Assert.Equal(10, picked[0].Point.Point.X, 6);
             Assert.NotNull(picked[0].Reference);
             Assert.Same(right, picked[1].Face);
+        }
+
+        /// <summary>A roof face of the layer, its profile sorted by the vectors.</summary>
+        private static HostFaceM RoofFace(PlanarFace face, LayerType layer, XYZ leftToRight, XYZ bottomToTop) => new HostFaceM
+        {
+            FaceI = new FaceInfo(face, (Reference)null, null, null),
+            HostFaceProfileByVectors = new ProfileByVectors { Profile = face.GetFaceProfileModel(leftToRight, bottomToTop) },
+            FaceVectors = FrameVectorBase.Create(face.FaceNormal, leftToRight, bottomToTop),
+            Layer = layer
+        };
+
+        [Fact]
+        public void A6_GableRoofsEavesAreFoundWhereItsSlopesMeetTheFlatSoffit()
+        {
+            // a gable roof 8 wide and 10 long, its ridge 3 above the eaves, over a flat soffit
+            var roof = GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { Loop(P(0, 0, 0), P(8, 0, 0), P(4, 0, 3)) }, XYZ.BasisY, 10);
+            var faces = Faces(roof);
+            var slopes = faces.Where(f => f.FaceNormal.Z > 0.1).Select(f => RoofFace(f, LayerType.Top, XYZ.BasisY, (XYZ.BasisZ - f.FaceNormal * f.FaceNormal.Z).Normalize()));
+            var soffit = RoofFace(faces.Single(f => f.FaceNormal.Z < -0.9), LayerType.ShinglesFlat, XYZ.BasisX, XYZ.BasisY);
+            var host = new HostM { DocH = new DocumentContainer { Doc = new Document() }, Layer = LayerType.Top, HostAllFaces = slopes.Concat(new[] { soffit }).ToList() };
+
+            var analyzer = new RoofAnalyzer(host);
+            Assert.True(analyzer.AnalyzeLayerFacesForBeamTypes());
+
+            var eaves = analyzer.RoofEdgeBeams.Where(b => b.RoofbeamType == RoofBeamType.Eave).Select(b => b.LC.GetEndPoint(0).X).OrderBy(x => x).ToList();
+            Assert.Equal(new[] { 0.0, 8.0 }, eaves.Select(x => Math.Round(x, 6)));
+            Assert.Equal(3, analyzer.RoofEdgeBeams.Count);
         }
     }
 }

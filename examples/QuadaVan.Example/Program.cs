@@ -1,0 +1,66 @@
+// QuadaVan's example: what an add-in command does with these libraries, run on the Revit stand-in (stubs/RevitAPI).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Structure;
+using QuadaVan.Common.Filtering.Implementations.CriteriaComparers;
+using QuadaVan.Common.Filtering.Implementations.CriteriaComparers.StringComparers;
+using QuadaVan.Common.Filtering.Implementations.Filters.ParameterFilters;
+using QuadaVan.Common.ValueProviders.Implementations.ParameterValues.String;
+using QuadaVan.Common.ValueProviders.Implementations.Parameters;
+using QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.Config;
+using QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.Controllers;
+
+namespace QuadaVan.Example
+{
+    internal static class Program
+    {
+        private static string Describe(Element e) => $"{e.GetType().Name} {e.Id.IntegerValue}";
+
+        private static void Main()
+        {
+            // The model: two levels, a wall, a duct crossing it, a beam.
+            var doc = new Document();
+            var transaction = new Transaction(doc, "Example model");
+            transaction.Start();
+            var level1 = doc.Add(new Level("Level 1", 0));
+            var level2 = doc.Add(new Level("Level 2", 10));
+            var wall = doc.Add(new Wall(doc.Add(new WallType("Concrete 200")), Line.CreateBound(new XYZ(0, 0, 0), new XYZ(20, 0, 0)), 10));
+            wall.LevelId = level1.Id;
+            var duct = doc.Add(new Duct(Line.CreateBound(new XYZ(5, -3, 4), new XYZ(5, 3, 4)), 1, 0.5));
+            var symbol = doc.Add(new FamilySymbol(doc.Add(new Family { Name = "Timber beam" }), "120x240"));
+            symbol.Activate();
+            var beam = doc.Create.NewFamilyInstance(Line.CreateBound(new XYZ(0, 2, 10), new XYZ(12, 2, 10)), symbol, level2, StructuralType.Beam);
+            transaction.Commit();
+            Console.WriteLine($"Model: levels {level1.Name} and {level2.Name}, {Describe(wall)}, {Describe(duct)}, {Describe(beam)}");
+
+            // K2: the elements whose Comments contain "outer".
+            var elements = new List<Element> { beam, duct, wall };
+            foreach (var (e, comments) in elements.Zip(new[] { "Roof beam", "Supply air", "Outer wall" }, (e, c) => (e, c)))
+            {
+                e.AddParameter("Comments", comments);
+                e.AddParameter("Mark", "");
+            }
+            var filter = new ParameterValueFilter
+            {
+                Criteria = "outer",
+                ValueProvider = new StringByParamValueProvider(new ParameterByParameterNameProvider("Comments")),
+                CriteriaComparer = CriteriaProvider.GetAllStringCriteriaComparers().OfType<IsStringContains>().First()
+            };
+            Console.WriteLine("K2 Comments contain \"outer\": " + string.Join(", ", elements.Where(filter.Belongs).Select(Describe)));
+
+            // R9: sorted by their X position, numbered by their Comments and marked "M-<n>".
+            var text = new SMParameter(UnitType.UT_Undefined, SMParameter.ParameterType.Parameter, SMParameter.ParameterSource.Instance,
+                SMParameter.ParameterStorageType.String, SMParameter.ParameterStorageType.String, "Comments", "Comments", false);
+            var config = new SMConfig("Example");
+            config.ParamsNumberBy.Add(text);
+            config.ParamsSortBy.Add(config.PredefinedParameters.ParameterPositionX);
+            config.PredefinedParameters.ParameterSortMark.InternalName = "Mark";
+            config.Mark[0].Prefix = "M-";
+            SMNumbering.SortMarkElements(elements, config, out List<Element> sorted);
+            Console.WriteLine("R9 sorted and marked: " + string.Join(", ", sorted.Select(e => $"{Describe(e)} {e.LookupParameter("Mark").AsString()}")));
+        }
+    }
+}

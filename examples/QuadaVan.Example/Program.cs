@@ -5,6 +5,11 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutsParser;
+using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
+using QuadaVan.Revit.Extentions.CutOpening.PersistenceData;
 using QuadaVan.Common.Filtering.Implementations.CriteriaComparers;
 using QuadaVan.Common.Filtering.Implementations.CriteriaComparers.StringComparers;
 using QuadaVan.Common.Filtering.Implementations.Filters.ParameterFilters;
@@ -33,6 +38,10 @@ namespace QuadaVan.Example
             var symbol = doc.Add(new FamilySymbol(doc.Add(new Family { Name = "Timber beam" }), "120x240"));
             symbol.Activate();
             var beam = doc.Create.NewFamilyInstance(Line.CreateBound(new XYZ(0, 2, 10), new XYZ(12, 2, 10)), symbol, level2, StructuralType.Beam);
+            // its solid, 0.4 ft wide and 0.8 ft high, its end cut at an angle (side view: a trapezoid swept across the beam)
+            var side = new[] { new XYZ(0, 1.8, 9.6), new XYZ(12, 1.8, 9.6), new XYZ(11.5, 1.8, 10.4), new XYZ(0, 1.8, 10.4) };
+            var profile = CurveLoop.Create(side.Select((c, i) => (Curve)Line.CreateBound(c, side[(i + 1) % 4])).ToList());
+            beam.GeometryObjects.Add(GeometryCreationUtilities.CreateExtrusionGeometry(new[] { profile }, XYZ.BasisY, 0.4));
             transaction.Commit();
             Console.WriteLine($"Model: levels {level1.Name} and {level2.Name}, {Describe(wall)}, {Describe(duct)}, {Describe(beam)}");
 
@@ -61,6 +70,19 @@ namespace QuadaVan.Example
             config.Mark[0].Prefix = "M-";
             SMNumbering.SortMarkElements(elements, config, out List<Element> sorted);
             Console.WriteLine("R9 sorted and marked: " + string.Join(", ", sorted.Select(e => $"{Describe(e)} {e.LookupParameter("Mark").AsString()}")));
+
+            // R1: the duct/wall pairs that really cross, found by the openings' model analyzer.
+            var uiApp = new UIApplication(doc.Application);
+            uiApp.ActiveUIDocument = new UIDocument(doc, uiApp);
+            var pairs = new List<ElementPair> { new ElementPair(duct, wall), new ElementPair(beam, wall) };
+            new ModelDataAnalyzer(uiApp, false).GetModelData(ref pairs);
+            Console.WriteLine("R1 crossings: " + string.Join(", ", pairs.Select(p => $"{Describe(p.CuttingElement.oElement)} through {Describe(p.HostElement.oElement)}")));
+
+            // A1, A2: the beam parsed, and its cuts recognised for a Hundegger machine.
+            var parsed = new BeamParserOnlyBoundigPlanesProvider().Construct().Parse(beam, Transform.Identity);
+            Console.WriteLine($"A1 beam parsed: {parsed?.PV != null}, bounding planes: {parsed?.BP != null}");
+            var cuts = HundeggerCutsParser.CreateHundeggerCutsParser().AnalyzeBeamForCuts(parsed);
+            Console.WriteLine("A2 Hundegger cuts: " + string.Join(", ", cuts.Select(c => c.GetType().Name)));
         }
     }
 }

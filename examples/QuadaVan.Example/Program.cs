@@ -7,7 +7,10 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
+using QuadaVan.GeometryAnalyzer.Enums;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutsParser;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
+using QuadaVan.GeometryAnalyzer.Models;
 using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
 using QuadaVan.Revit.Extentions.CutOpening.PersistenceData;
 using QuadaVan.Common.Filtering.Implementations.CriteriaComparers;
@@ -80,9 +83,12 @@ namespace QuadaVan.Example
 
             // A1, A2: the beam parsed, and its cuts recognised for a Hundegger machine.
             var parsed = new BeamParserOnlyBoundigPlanesProvider().Construct().Parse(beam, Transform.Identity);
-            Console.WriteLine($"A1 beam parsed: {parsed?.PV != null}, bounding planes: {parsed?.BP != null}");
-            var cuts = HundeggerCutsParser.CreateHundeggerCutsParser().AnalyzeBeamForCuts(parsed);
-            Console.WriteLine("A2 Hundegger cuts: " + string.Join(", ", cuts.Select(c => c.GetType().Name)));
+            Console.WriteLine($"A1 beam parsed: length {parsed.L_by_Solids:0.###} ft, width {parsed.W_by_Solids:0.###} ft, height {parsed.H_by_Solids:0.###} ft, {parsed.Faces.Count} faces");
+            // the faces off the beam's side planes are handed to the Hundegger parser as end cuts (angles in degrees)
+            parsed.Cuts = parsed.Faces.Where(f => !parsed.BP.FaceIsOnSidePlane(f))
+                .Select(f => new CutInfo { Type = CutType.EndCut, Position = CutPosition.Right, MainFace = f, CutFaces = { f }, HostSolidData = parsed }).ToList();
+            var cuts = HundeggerCutsParser.CreateHundeggerCutsParser().AnalyzeBeamForCuts(parsed).OfType<MachineOperation>();
+            Console.WriteLine("A2 Hundegger cuts: " + string.Join(", ", cuts.Select(c => $"{c.Type} angle {c.Angle * 180 / Math.PI:0.#} bevel {c.Bevel * 180 / Math.PI:0.#} at {c.DistanceFromStart:0.###} ft")));
         }
     }
 }

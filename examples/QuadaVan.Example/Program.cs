@@ -6,20 +6,20 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
-using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
-using QuadaVan.GeometryAnalyzer.Enums;
-using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutsParser;
-using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
-using QuadaVan.GeometryAnalyzer.Models;
-using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
-using QuadaVan.Revit.Extentions.CutOpening.PersistenceData;
-using QuadaVan.Common.Filtering.Implementations.CriteriaComparers;
 using QuadaVan.Common.Filtering.Implementations.CriteriaComparers.StringComparers;
+using QuadaVan.Common.Filtering.Implementations.CriteriaComparers;
 using QuadaVan.Common.Filtering.Implementations.Filters.ParameterFilters;
 using QuadaVan.Common.ValueProviders.Implementations.ParameterValues.String;
 using QuadaVan.Common.ValueProviders.Implementations.Parameters;
+using QuadaVan.GeometryAnalyzer.Enums;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutsParser;
+using QuadaVan.GeometryAnalyzer.Models;
 using QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.Config;
 using QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.Controllers;
+using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
+using QuadaVan.Revit.Extentions.CutOpening.PersistenceData;
 
 namespace QuadaVan.Example
 {
@@ -35,7 +35,9 @@ namespace QuadaVan.Example
             transaction.Start();
             var level1 = doc.Add(new Level("Level 1", 0));
             var level2 = doc.Add(new Level("Level 2", 10));
-            var wall = doc.Add(new Wall(doc.Add(new WallType("Concrete 200")), Line.CreateBound(new XYZ(0, 0, 0), new XYZ(20, 0, 0)), 10));
+            var wallType = doc.Add(new WallType("Concrete 200"));
+            wallType.SetCompoundStructure(new CompoundStructure(new[] { new CompoundStructureLayer(0.66, MaterialFunctionAssignment.Structure) }));
+            var wall = doc.Add(new Wall(wallType, Line.CreateBound(new XYZ(0, 0, 0), new XYZ(20, 0, 0)), 10));
             wall.LevelId = level1.Id;
             var duct = doc.Add(new Duct(Line.CreateBound(new XYZ(5, -3, 4), new XYZ(5, 3, 4)), 1, 0.5));
             var symbol = doc.Add(new FamilySymbol(doc.Add(new Family { Name = "Timber beam" }), "120x240"));
@@ -74,12 +76,14 @@ namespace QuadaVan.Example
             SMNumbering.SortMarkElements(elements, config, out List<Element> sorted);
             Console.WriteLine("R9 sorted and marked: " + string.Join(", ", sorted.Select(e => $"{Describe(e)} {e.LookupParameter("Mark").AsString()}")));
 
-            // R1: the duct/wall pairs that really cross, found by the openings' model analyzer.
+            // R1: the duct/wall pairs that really cross, found by the openings' model analyzer, and the point where the opening goes.
             var uiApp = new UIApplication(doc.Application);
             uiApp.ActiveUIDocument = new UIDocument(doc, uiApp);
             var pairs = new List<ElementPair> { new ElementPair(duct, wall), new ElementPair(beam, wall) };
-            new ModelDataAnalyzer(uiApp, false).GetModelData(ref pairs);
-            Console.WriteLine("R1 crossings: " + string.Join(", ", pairs.Select(p => $"{Describe(p.CuttingElement.oElement)} through {Describe(p.HostElement.oElement)}")));
+            var analyzer = new ModelDataAnalyzer(uiApp, false) { DocManager = new CutDocumentManager(uiApp) };
+            analyzer.GetModelData(ref pairs);
+            analyzer.CalculateInitialInsertionPoints(pairs);
+            Console.WriteLine("R1 crossings: " + string.Join(", ", pairs.Select(p => $"{Describe(p.CuttingElement.oElement)} through {Describe(p.HostElement.oElement)}, opening at {p.CalculatedInsertPoint?.GetXYZ()}")));
 
             // A1, A2: the beam parsed, and its cuts recognised for a Hundegger machine.
             var parsed = new BeamParserOnlyBoundigPlanesProvider().Construct().Parse(beam, Transform.Identity);

@@ -12,8 +12,8 @@ namespace QuadaVan.Geometry
 
         /// <summary>
         /// The point where the curve meets the plane, null when it runs parallel to it or does not reach it.
-        /// A line is taken endless unless it has to be met within its ends (hasToBeInSegment) or is an unbound line;
-        /// other curves are met within their ends.
+        /// A bound line is met within its ends, also with hasToBeInSegment false (CutInfo.CheckIfFacePlaneCutIsClean and
+        /// BeamBoundaryParser test face edges and rays so), an unbound line anywhere; other curves within their ends.
         /// </summary>
         public static XYZ CurvePlaneIntersection(this Curve curve, Plane plane, bool hasToBeInSegment = false)
         {
@@ -21,7 +21,7 @@ namespace QuadaVan.Geometry
                 return null;
 
             if (curve is Line line)
-                return LinePlaneIntersection(line, plane, hasToBeInSegment && line.IsBound);
+                return LinePlaneIntersection(line, plane, line.IsBound);
 
             if (curve is Arc arc)
                 return ArcPlaneIntersection(arc, plane).FirstOrDefault();

@@ -15,13 +15,12 @@ namespace QuadaVan.Geometry
         }
 
         /// <summary>
-        /// The vector projected onto the plane, null when it stands square to it
+        /// The vector projected onto the plane, the zero vector when it stands square to it (callers compare it with XYZ.Zero)
         /// </summary>
         public static XYZ GetVectorOnPlane(this XYZ vector, Plane plane)
         {
             XYZ n = plane.Normal.Normalize();
-            XYZ onPlane = vector - n * vector.DotProduct(n);
-            return onPlane.IsZeroLength() ? null : onPlane;
+            return vector - n * vector.DotProduct(n);
         }
 
         /// <summary>

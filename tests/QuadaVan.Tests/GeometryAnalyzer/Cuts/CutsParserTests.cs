@@ -20,7 +20,7 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Cuts
         private static XYZ P(double x, double z) => new XYZ(x, -0.15, z);
 
         /// <summary>A 5 ft beam along X, 0.3 wide and 0.6 high about its location line; its end square or leaning back by the angle (degrees).</summary>
-        private static FamilyInstance Beam(double endAngle)
+        internal static FamilyInstance Beam(double endAngle)
         {
             var doc = new Document();
             var family = doc.Add(new Family { Name = "Timber", Category = new Category(BuiltInCategory.OST_StructuralFraming) });
@@ -36,7 +36,7 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Cuts
         }
 
         /// <summary>The beam parsed by its solid (BeamSolidParser), as the cut parsers read it.</summary>
-        private static ParsedBeam Parse(FamilyInstance beam)
+        internal static ParsedBeam Parse(FamilyInstance beam)
         {
             var parser = new BeamSolidParser(beam);
             parser.ParseGeometry();

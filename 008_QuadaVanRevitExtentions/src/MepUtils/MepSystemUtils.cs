@@ -35,7 +35,7 @@ namespace QuadaVan.MepUtils
 
         public static string GetSystemTypeName(Element element)
         {
-            return GetSystemType(element)?.Name ?? string.Empty;
+            return GetSystemType(element)?.Name;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Ac.Revit.CutOpeningPro.OpeningUtils;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
@@ -20,16 +21,41 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
             type.SetCompoundStructure(new CompoundStructure(new[] { new CompoundStructureLayer(0.6, MaterialFunctionAssignment.Structure) }));
             wall = doc.Add(new Wall(type, Line.CreateBound(new XYZ(0, 0, 0), new XYZ(20, 0, 0)), 10));
             wall.LevelId = level.Id;
+            var symbol = doc.Add(new FamilySymbol(doc.Add(new Family { Name = "Opening", Category = new Category(BuiltInCategory.OST_GenericModel) }), "Rect"));
+            symbol.AddParameter(GlobalParametersOpenings.b_ParameterName, 0.0);
+            symbol.AddParameter(GlobalParametersOpenings.h_ParameterName, 0.0);
             var uiApp = new UIApplication(doc.Application);
             uiApp.ActiveUIDocument = new UIDocument(doc, uiApp);
             return new ModelDataAnalyzer(uiApp, false);
+        }
+
+        private static Duct Crossing(Document doc, double x) => doc.Add(new Duct(Line.CreateBound(new XYZ(x, -3, 4), new XYZ(x, 3, 4)), 1, 0.5));
+
+        /// <summary>The openings of the ducts' pairs inserted and the pairs saved, as the openings command does.</summary>
+        private static List<ElementPair> Insert(ModelDataAnalyzer analyzer, Wall wall, params Duct[] ducts)
+        {
+            var pairs = ducts.Select(d => new ElementPair(d, wall)).ToList();
+            analyzer.GetModelData(ref pairs);
+            var result = ElementChangeTypeResult.None;
+            analyzer.DocManager.StartTransaction("Openings");
+            foreach (ElementPair pair in pairs)
+            {
+                pair.PairStateType = ElementChangeType.Add;
+                Assert.True(pair.InsertUpdatePair(analyzer.DocManager, false, ref result, false));
+                // the stand-in's families have no instance parameters: the opening family's b and h
+                pair.oElement.AddParameter(GlobalParametersOpenings.b_ParameterName, 1.0);
+                pair.oElement.AddParameter(GlobalParametersOpenings.h_ParameterName, 0.5);
+            }
+            ElementPairCollection.SaveElementPairs(analyzer.DocManager.CurrentProjectDocument, pairs);
+            analyzer.DocManager.CommitTransaction();
+            return pairs;
         }
 
         [Fact]
         public void R1_ADuctCrossingAWallGivesOnePairAndOneAlongItNone()
         {
             var analyzer = Model(out Document doc, out Wall wall);
-            var crossing = doc.Add(new Duct(Line.CreateBound(new XYZ(5, -3, 4), new XYZ(5, 3, 4)), 1, 0.5));
+            var crossing = Crossing(doc, 5);
             var along = doc.Add(new Duct(Line.CreateBound(new XYZ(1, 2, 4), new XYZ(9, 2, 4)), 1, 0.5));
             var pairs = new List<ElementPair> { new ElementPair(crossing, wall), new ElementPair(along, wall) };
 
@@ -42,29 +68,13 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
         public void R1_AnOpeningIsInsertedAtTheCrossingSavedReadBackAndAMovedDuctIsAChange()
         {
             var analyzer = Model(out Document doc, out Wall wall);
-            var symbol = doc.Add(new FamilySymbol(doc.Add(new Family { Name = "Opening", Category = new Category(BuiltInCategory.OST_GenericModel) }), "Rect"));
-            symbol.AddParameter(GlobalParametersOpenings.b_ParameterName, 0.0);
-            symbol.AddParameter(GlobalParametersOpenings.h_ParameterName, 0.0);
-            var duct = doc.Add(new Duct(Line.CreateBound(new XYZ(5, -3, 4), new XYZ(5, 3, 4)), 1, 0.5));
-            var pairs = new List<ElementPair> { new ElementPair(duct, wall) };
-            analyzer.GetModelData(ref pairs);
-            ElementPair pair = pairs.Single();
-            pair.PairStateType = ElementChangeType.Add;
-            var result = ElementChangeTypeResult.None;
-
-            analyzer.DocManager.StartTransaction("Openings");
-            Assert.True(pair.InsertUpdatePair(analyzer.DocManager, false, ref result, false));
-            ElementPairCollection.SaveElementPairs(doc, pairs);
-            analyzer.DocManager.CommitTransaction();
-            var opening = (FamilyInstance)pair.oElement;
+            var duct = Crossing(doc, 5);
+            var opening = (FamilyInstance)Insert(analyzer, wall, duct).Single().oElement;
             Assert.Same(wall, opening.Host);
             Assert.True(new XYZ(5, 0, 4).IsAlmostEqualTo(((LocationPoint)opening.Location).Point));
 
             analyzer.ExtractExistingPairsFromDocument();
             ElementPair read = analyzer.InsertedPairs.Single();
-            // the stand-in's families have no instance parameters: the opening family's b and h
-            opening.AddParameter(GlobalParametersOpenings.b_ParameterName, 1.0);
-            opening.AddParameter(GlobalParametersOpenings.h_ParameterName, 0.5);
             Assert.Equal(opening.UniqueId, read.GUID);
 
             analyzer.CollectElementsForElementPairs(analyzer.InsertedPairs);
@@ -73,6 +83,29 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
             duct.Location = new LocationCurve(Line.CreateBound(new XYZ(8, -3, 4), new XYZ(8, 3, 4)));
             analyzer.DefineElementChanges(analyzer.InsertedPairs, true);
             Assert.NotEqual(ElementChangeType.None, read.PairStateType);
+        }
+
+        [Fact]
+        public void R3_TwoNeighbouringOpeningsAreJoinedIntoOneAndUnjoined()
+        {
+            var analyzer = Model(out Document doc, out Wall wall);
+            var pairs = Insert(analyzer, wall, Crossing(doc, 5), Crossing(doc, 6.5), Crossing(doc, 15));
+            var created = new List<ElementPair>();
+
+            pairs.ForEach(JoineryUtils.CalculateElementPairOutlineForJoinery);
+            Assert.True(JoineryUtils.CheckIfJoinAvailable(pairs, 1));
+            analyzer.DocManager.StartTransaction("Join");
+            Assert.True(JoineryUtils.JoinOpeningsByOffset(analyzer.DocManager, pairs, 1, ref created));
+            analyzer.DocManager.CommitTransaction();
+            ElementPair joined = created.Single();
+            Assert.Equal(2, joined.SubElementPairs.Count);
+            Assert.Equal(5.75, ((LocationPoint)joined.oElement.Location).Point.X, 3);
+
+            analyzer.DocManager.StartTransaction("Unjoin");
+            List<ElementPair> unjoined = JoineryUtils.UnjoinOpenings(analyzer.DocManager, created);
+            analyzer.DocManager.CommitTransaction();
+            Assert.Null(joined.oElement);
+            Assert.Equal(new[] { 5.0, 6.5 }, unjoined.Where(p => p != joined).Select(p => ((LocationPoint)p.oElement.Location).Point.X).OrderBy(x => x));
         }
     }
 }

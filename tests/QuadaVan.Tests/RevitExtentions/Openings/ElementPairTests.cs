@@ -4,6 +4,7 @@ using Ac.Revit.CutOpeningPro.OpeningUtils;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
+using QuadaVan.ElementUtils.StorageClasses;
 using QuadaVan.Revit.Extentions.Common.Openings;
 using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
 using QuadaVan.Revit.Extentions.CutOpening.PersistenceData;
@@ -106,6 +107,32 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
             analyzer.DocManager.CommitTransaction();
             Assert.Null(joined.oElement);
             Assert.Equal(new[] { 5.0, 6.5 }, unjoined.Where(p => p != joined).Select(p => ((LocationPoint)p.oElement.Location).Point.X).OrderBy(x => x));
+        }
+
+        [Fact]
+        public void R5_ADamperInItsDuctIsSavedReadBackAndFollowsIt()
+        {
+            var analyzer = Model(out Document doc, out Wall wall);
+            var duct = Crossing(doc, 5);
+            var type = doc.Add(new FamilySymbol(doc.Add(new Family { Name = "Damper", Category = new Category(BuiltInCategory.OST_DuctAccessory) }), "D1"));
+            var damper = doc.Add(new FamilyInstance(type) { Location = new LocationPoint(new XYZ(5, 0, 4)) });
+            var gone = doc.Add(new FamilyInstance(type) { Location = new LocationPoint(new XYZ(9, 0, 4)) });
+            var pairs = new[] { damper, gone }.Select(d => new ElementPair(duct, wall) { oElement = d, GUID = d.UniqueId, Id = d.Id.IntegerValue, InsertedPoint = new XYZPoint(((LocationPoint)d.Location).Point) }).ToList();
+            using (var t = new Transaction(doc, "Dampers"))
+            {
+                t.Start();
+                DampersCollection.SaveElementPairs(doc, pairs);
+                doc.Delete(gone.Id);
+                t.Commit();
+            }
+
+            analyzer.ExtractExistingDampersFromDocument();
+            ElementPair read = analyzer.InsertedPairs.Single();
+            Assert.Equal(damper.UniqueId, read.GUID);
+            analyzer.CollectElementsForDamperElementPairs(analyzer.InsertedPairs);
+            Assert.Same(damper, read.oElement);
+            damper.Location = new LocationPoint(new XYZ(6, 0, 4));
+            Assert.Equal(ElementChangeType.ChangePosition, read.CheckDamperPosition(analyzer.DocManager));
         }
     }
 }

@@ -1,11 +1,14 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using Ac.Revit.CutOpeningPro.OpeningUtils;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 using QuadaVan.ElementUtils.StorageClasses;
 using QuadaVan.Revit.Extentions.Common.Openings;
+using QuadaVan.Revit.Extentions.Common.Openings.Serialization;
 using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
 using QuadaVan.Revit.Extentions.CutOpening.PersistenceData;
 using Xunit;
@@ -133,6 +136,31 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
             Assert.Same(damper, read.oElement);
             damper.Location = new LocationPoint(new XYZ(6, 0, 4));
             Assert.Equal(ElementChangeType.ChangePosition, read.CheckDamperPosition(analyzer.DocManager));
+        }
+    
+        [Fact]
+        public void R16_OlderCutDataIsReadBackAndADeletedDuctFoundMissing()
+        {
+            var analyzer = Model(out Document doc, out Wall wall);
+            var duct = Crossing(doc, 5);
+            var deleted = Crossing(doc, 8);
+            var serializer = new XmlSerializer(typeof(CORvtCut));
+            var text = new StringWriter();
+            serializer.Serialize(text, new CORvtCut { Elements = new List<PelreLiaElementPair> { new PelreLiaElementPair(duct, wall), new PelreLiaElementPair(deleted, wall) } });
+            using (var t = new Transaction(doc, "Delete"))
+            {
+                t.Start();
+                doc.Delete(deleted.Id);
+                t.Commit();
+            }
+
+            var cut = (CORvtCut)serializer.Deserialize(new StringReader(text.ToString()));
+            cut.CutDocumentsManager = new CutOpeningDocumentManager(analyzer.DocManager.UiApp);
+            cut.GetModelData(false);
+
+            Assert.Same(duct, cut.Elements[0].Main.oElement);
+            Assert.Equal(5, cut.Elements[0].Main.LocationLine.X0, 6);
+            Assert.Equal(deleted.Id.IntegerValue, cut._itemsNotInModel.Single().Main.Id);
         }
     }
 }

@@ -11,6 +11,7 @@ using QuadaVan.Revit.Extentions.Common.Openings;
 using QuadaVan.Revit.Extentions.Common.Openings.Serialization;
 using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
 using QuadaVan.Revit.Extentions.CutOpening.PersistenceData;
+using QuadaVan.Revit.Extentions.Utilities;
 using Xunit;
 
 namespace QuadaVan.Tests.RevitExtentions.Openings
@@ -161,6 +162,31 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
             Assert.Same(duct, cut.Elements[0].Main.oElement);
             Assert.Equal(5, cut.Elements[0].Main.LocationLine.X0, 6);
             Assert.Equal(deleted.Id.IntegerValue, cut._itemsNotInModel.Single().Main.Id);
+        }
+    
+        [Fact]
+        public void R2_ReportRowsAreMappedToTheElementsOfTheirModelsAndExcludedOnesLogged()
+        {
+            Model(out Document doc, out Wall wall);
+            var mep = new Document { Title = "MEP" };
+            var duct = mep.Add(new Duct(Line.CreateBound(new XYZ(5, -3, 4), new XYZ(5, 3, 4)), 1, 0.5));
+            doc.Add(new RevitLinkInstance(mep, Transform.Identity));
+            var manager = new CutDocumentManager(new UIApplication(doc.Application) { ActiveUIDocument = new UIDocument(doc) }, true);
+
+            bool check = true;
+            Assert.Same(duct, manager.GetPipeFromPipeDocumentOrFallback(duct.Id, manager.GetDocumentInfoByTitleOrDefault("MEP.rvt ").Doc, ref check));
+            Assert.True(check);
+            Assert.Same(duct, manager.GetPipeFromPipeDocumentOrFallback(duct.Id, doc, ref check));
+            Assert.False(check);
+            Assert.Null(manager.GetHostFromHostDocumentOrFallback(duct.Id, doc, ref check));
+            Assert.False(new ModelDataAnalyzer(manager.UiApp, true).ReadHtmlAndExtractElementPairs("missing.html"));
+
+            Logger.Init(false, false, false);
+            var along = doc.Add(new Duct(Line.CreateBound(new XYZ(1, 2, 4), new XYZ(9, 2, 4)), 1, 0.5));
+            var pairs = new List<ElementPair> { new ElementPair(along, wall) };
+            new ModelDataAnalyzer(manager.UiApp, true).GetModelData(ref pairs);
+            Assert.Empty(pairs);
+            Assert.True(Logger.HasEntries());
         }
     }
 }

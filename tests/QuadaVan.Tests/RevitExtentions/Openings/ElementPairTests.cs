@@ -70,7 +70,7 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
         }
 
         [Fact]
-        public void R1_AnOpeningIsInsertedAtTheCrossingSavedReadBackAndAMovedDuctIsAChange()
+        public void R1_AnOpeningIsInsertedAtTheCrossingSavedReadBackAndFollowsAMovedDuct()
         {
             var analyzer = Model(out Document doc, out Wall wall);
             var duct = Crossing(doc, 5);
@@ -88,6 +88,12 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
             duct.Location = new LocationCurve(Line.CreateBound(new XYZ(8, -3, 4), new XYZ(8, 3, 4)));
             analyzer.DefineElementChanges(analyzer.InsertedPairs, true);
             Assert.NotEqual(ElementChangeType.None, read.PairStateType);
+            var result = ElementChangeTypeResult.None;
+            analyzer.DocManager.StartTransaction("Update");
+            read.InsertUpdatePair(analyzer.DocManager, false, ref result, false);
+            analyzer.DocManager.CommitTransaction();
+            Assert.Equal(ElementChangeTypeResult.Updated, result);
+            Assert.True(new XYZ(8, 0, 4).IsAlmostEqualTo(((LocationPoint)read.oElement.Location).Point));
         }
 
         [Fact]

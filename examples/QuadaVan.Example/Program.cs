@@ -18,6 +18,7 @@ using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutsParser;
 using QuadaVan.GeometryAnalyzer.Models;
 using QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.Config;
 using QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.Controllers;
+using QuadaVan.Revit.Extentions.Common.Openings;
 using QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair;
 using QuadaVan.Revit.Extentions.CutOpening.PersistenceData;
 
@@ -47,6 +48,10 @@ namespace QuadaVan.Example
             var side = new[] { new XYZ(0, 1.8, 9.6), new XYZ(12, 1.8, 9.6), new XYZ(11.5, 1.8, 10.4), new XYZ(0, 1.8, 10.4) };
             var profile = CurveLoop.Create(side.Select((c, i) => (Curve)Line.CreateBound(c, side[(i + 1) % 4])).ToList());
             beam.GeometryObjects.Add(GeometryCreationUtilities.CreateExtrusionGeometry(new[] { profile }, XYZ.BasisY, 0.4));
+            // the opening family (a generic model whose type has b and h)
+            var opening = doc.Add(new FamilySymbol(doc.Add(new Family { Name = "Opening", Category = new Category(BuiltInCategory.OST_GenericModel) }), "Rect"));
+            opening.AddParameter(GlobalParametersOpenings.b_ParameterName, 0.0);
+            opening.AddParameter(GlobalParametersOpenings.h_ParameterName, 0.0);
             transaction.Commit();
             Console.WriteLine($"Model: levels {level1.Name} and {level2.Name}, {Describe(wall)}, {Describe(duct)}, {Describe(beam)}");
 
@@ -76,14 +81,17 @@ namespace QuadaVan.Example
             SMNumbering.SortMarkElements(elements, config, out List<Element> sorted);
             Console.WriteLine("R9 sorted and marked: " + string.Join(", ", sorted.Select(e => $"{Describe(e)} {e.LookupParameter("Mark").AsString()}")));
 
-            // R1: the duct/wall pairs that really cross, found by the openings' model analyzer, and the point where the opening goes.
+            // R1: the duct/wall pairs that really cross, found by the openings' model analyzer, and their openings inserted.
             var uiApp = new UIApplication(doc.Application);
             uiApp.ActiveUIDocument = new UIDocument(doc, uiApp);
             var pairs = new List<ElementPair> { new ElementPair(duct, wall), new ElementPair(beam, wall) };
             var analyzer = new ModelDataAnalyzer(uiApp, false) { DocManager = new CutDocumentManager(uiApp) };
             analyzer.GetModelData(ref pairs);
-            analyzer.CalculateInitialInsertionPoints(pairs);
-            Console.WriteLine("R1 crossings: " + string.Join(", ", pairs.Select(p => $"{Describe(p.CuttingElement.oElement)} through {Describe(p.HostElement.oElement)}, opening at {p.CalculatedInsertPoint?.GetXYZ()}")));
+            var result = ElementChangeTypeResult.None;
+            analyzer.DocManager.StartTransaction("Openings");
+            pairs.ForEach(p => { p.PairStateType = ElementChangeType.Add; p.InsertUpdatePair(analyzer.DocManager, false, ref result, false); });
+            analyzer.DocManager.CommitTransaction();
+            Console.WriteLine("R1 openings: " + string.Join(", ", pairs.Select(p => $"{Describe(p.CuttingElement.oElement)} through {Describe(p.HostElement.oElement)}, opening {Describe(p.oElement)} at {(p.oElement?.Location as LocationPoint)?.Point}")));
 
             // A1, A2: the beam parsed, and its cuts recognised for a Hundegger machine.
             var parsed = new BeamParserOnlyBoundigPlanesProvider().Construct().Parse(beam, Transform.Identity);

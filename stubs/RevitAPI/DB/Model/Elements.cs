@@ -1,5 +1,6 @@
 // Stand-in for the element classes of Autodesk.Revit.DB (Revit cannot be had here): types and families,
-// family instances that read their type parameters from their FamilySymbol, levels, phases and views.
+// family instances that read their type parameters from their FamilySymbol and get their family's instance parameters,
+// levels, phases and views.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +21,10 @@ namespace Autodesk.Revit.DB
 
         /// <summary>Stand-in only: the family has void forms that cut the elements its instances meet.</summary>
         public bool HasUnattachedVoids { get; set; }
+
+        /// <summary>Stand-in only: the instance parameters the family defines, by name with their default value (whose type
+        /// gives the storage type); each new instance gets its own copy of them.</summary>
+        public IDictionary<string, object> InstanceParameters { get; } = new Dictionary<string, object>();
 
         public ISet<ElementId> GetFamilySymbolIds() =>
             new HashSet<ElementId>(Document.Elements.OfType<FamilySymbol>().Where(s => s.Family == this).Select(s => s.Id));

@@ -45,6 +45,8 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Cuts
             var parsed = new ParsedBeam { Beam = beam, T = Transform.Identity, PV = parser.PV, BP = parser.oBoundingPlanesByF, BF = parser.oBoundingFaces, Faces = parser.FacesAll, Cuts = parser.Cuts };
             // the machine's caller hands in the frame vectors (WUP reads them)
             parsed.FrameVectors(parser.PV.FrameVectorsBase);
+            // and sets each cut's host, as nothing in the parsers does
+            parsed.Cuts.ForEach(c => c.HostSolidData = parsed);
             return parsed;
         }
 
@@ -53,7 +55,7 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Cuts
             new object[] { "Hundegger" }, new object[] { "BTLX" }, new object[] { "RCS" }, new object[] { "Wup" },
         };
 
-        private static IChainedCutsParser Machine(string name) =>
+        internal static IChainedCutsParser Machine(string name) =>
             name == "Hundegger" ? HundeggerCutsParser.CreateHundeggerCutsParser()
             : name == "BTLX" ? BTLXCutsParser.CreateBTLXCutsParser()
             : name == "RCS" ? RCSCutsParser.CreateRCSCutsParser()

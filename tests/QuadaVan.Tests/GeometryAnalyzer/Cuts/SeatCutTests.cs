@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using QuadaVan.GeometryAnalyzer.Enums;
+using QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts.CutTypes;
+using Xunit;
+
+namespace QuadaVan.Tests.GeometryAnalyzer.Cuts
+{
+    /// <summary>A2: a seat cut on a beam built through the Revit stand-in, for the four machines.</summary>
+    public class SeatCutTests
+    {
+        private static XYZ P(double x, double z) => new XYZ(x, 0.15, z);
+
+        /// <summary>The 5 ft beam of CutsParserTests with a notch 0.1 deep and 0.5 long in its bottom, from 2 to 2.5.</summary>
+        private static FamilyInstance NotchedBeam()
+        {
+            var doc = new Document();
+            var family = doc.Add(new Family { Name = "Timber", Category = new Category(BuiltInCategory.OST_StructuralFraming) });
+            var beam = doc.Add(new FamilyInstance(doc.Add(new FamilySymbol(family, "100x200")), StructuralType.Beam)
+            {
+                Location = new LocationCurve(Line.CreateBound(new XYZ(0, 0, 0), new XYZ(5, 0, 0))),
+            });
+            var points = new[] { P(0, -0.3), P(2, -0.3), P(2, -0.2), P(2.5, -0.2), P(2.5, -0.3), P(5, -0.3), P(5, 0.3), P(0, 0.3) };
+            var loop = CurveLoop.Create(points.Select((p, i) => (Curve)Line.CreateBound(p, points[(i + 1) % points.Length])).ToList());
+            // extruded toward -Y: the seat parsers run the notch's edge from the back side to the front (their ray from the back plane to the front one)
+            beam.GeometryObjects.Add(GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { loop }, XYZ.BasisY.Negate(), 0.3));
+            return beam;
+        }
+
+        [Theory]
+        [MemberData(nameof(CutsParserTests.Machines), MemberType = typeof(CutsParserTests))]
+        public void A2_ASeatCutIsRecognisedWithItsDepthAndReferenceSide(string machine)
+        {
+            var cuts = CutsParserTests.Machine(machine).AnalyzeBeamForCuts(CutsParserTests.Parse(NotchedBeam())).ToList();
+            // the two end cuts, and the notch as one seat cut on the bottom (FenceOpSide), 0.1 deep and 0.5 long
+            Assert.Equal(3, cuts.Count);
+            var seat = Assert.IsType<SeatCut>(Assert.Single(cuts, c => c.Type != CutType.Cut));
+            Assert.Equal(CutType.SeatCut, seat.Type);
+            Assert.Equal(CutPosition.FenceOpSide, seat.Position);
+            Assert.Equal(0.1, seat.CutDepth, 6);
+            Assert.Equal(0.5, seat.CutLenght, 6);
+        }
+    }
+}

@@ -16,9 +16,10 @@ using Xunit;
 
 namespace QuadaVan.Tests.RevitExtentions.Openings
 {
+    [Collection("Openings")]
     public class ElementPairTests
     {
-        private static ModelDataAnalyzer Model(out Document doc, out Wall wall)
+        internal static ModelDataAnalyzer Model(out Document doc, out Wall wall)
         {
             doc = new Document();
             var level = doc.Add(new Level("L1", 0));

@@ -6,6 +6,7 @@ using QuadaVan.GeometryAnalyzer.Analyzers.PositionAnalyzers.BeamPositionAnalyzer
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations;
 using QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
+using QuadaVan.GeometryAnalyzer.Models;
 using Xunit;
 
 namespace QuadaVan.Tests.GeometryAnalyzer.Parsing
@@ -57,6 +58,14 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Parsing
                 PositionVectorsCalculatorProvider = provided.PositionVectorsCalculatorProvider, SolidsExtractor = provided.SolidsExtractor, BeamFacesCollector = provided.BeamFacesCollector,
                 BoundaryPlanesParser = provided.BoundaryPlanesParser, BoundaryFacesParser = new BoundingFacesParser(), InitialCutsCollector = new CutsPrecollectorEmpty()
             }.Parse(beam, Transform.Identity);
+            // a precollected cut is handed its host, the beam parsed with it
+            var precollected = new CutInfo();
+            var withCut = new BeamParser
+            {
+                PositionVectorsCalculatorProvider = provided.PositionVectorsCalculatorProvider, SolidsExtractor = provided.SolidsExtractor, BeamFacesCollector = provided.BeamFacesCollector,
+                BoundaryPlanesParser = provided.BoundaryPlanesParser, BoundaryFacesParser = new BoundingFacesParser(), InitialCutsCollector = new CutsPrecollectorEmpty { Cuts = { precollected } }
+            }.Parse(beam, Transform.Identity);
+            Assert.Same(withCut, precollected.HostSolidData);
             Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, new[] { full.BF.LeftFaces, full.BF.RightFaces, full.BF.TopFaces, full.BF.BottomFaces, full.BF.FrontFaces, full.BF.BackFaces }.Select(f => f.Count));
             Assert.True(full.BF.TopFaces[0].F.ComputeNormal(new UV()).IsAlmostEqualTo(XYZ.BasisZ));
             Assert.Empty(full.Cuts);

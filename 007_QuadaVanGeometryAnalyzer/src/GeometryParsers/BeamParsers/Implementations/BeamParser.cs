@@ -40,7 +40,9 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                         BoundingFaces boundingFaces = BoundaryFacesParser.Parse(positionVectors, bp, bpFaces);
                         List<CutInfo> cutsPrecollected = InitialCutsCollector.CollectPossibleCuts(positionVectors, bp, boundingFaces, allFaces);
 
-                        return new ParsedBeam { Beam = beam, T = t, PV = positionVectors, BP = bp, BF = boundingFaces, Faces = allFaces, Cuts = cutsPrecollected };
+                        var parsedBeam = new ParsedBeam { Beam = beam, T = t, PV = positionVectors, BP = bp, BF = boundingFaces, Faces = allFaces, Cuts = cutsPrecollected };
+                        cutsPrecollected?.ForEach(c => c.HostSolidData = parsedBeam);
+                        return parsedBeam;
                     }
                 }
             }

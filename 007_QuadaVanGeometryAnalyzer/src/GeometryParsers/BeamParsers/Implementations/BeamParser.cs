@@ -41,7 +41,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                         List<CutInfo> cutsPrecollected = InitialCutsCollector.CollectPossibleCuts(positionVectors, bp, boundingFaces, allFaces);
 
                         var parsedBeam = new ParsedBeam { Beam = beam, T = t, PV = positionVectors, BP = bp, BF = boundingFaces, Faces = allFaces, Cuts = cutsPrecollected };
-                        cutsPrecollected?.ForEach(c => c.HostSolidData = parsedBeam);
+                        cutsPrecollected.ForEach(c => c.HostSolidData = parsedBeam);
                         return parsedBeam;
                     }
                 }

@@ -149,8 +149,8 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                             }
                         }
                         facePoints = facePoints.SortPointsInDirection(beamM.BP.Right.Normal);
-                        var bndLeftLine = LineUtils.NewLineBound(facePoints.FirstOrDefault(), facePoints.FirstOrDefault() + cutDirection * 10);
-                        var bndRightLine = LineUtils.NewLineBound(facePoints.LastOrDefault(), facePoints.LastOrDefault() + cutDirection * 10);
+                        var bndLeftLine = LineUtils.NewLineUnbound(facePoints.FirstOrDefault(), cutDirection);
+                        var bndRightLine = LineUtils.NewLineUnbound(facePoints.LastOrDefault(), cutDirection);
                         var ip1 = IntersectionUtils.CurvePlaneIntersection(bndLeftLine, cutPositionPlane3, true);
                         var ip2 = IntersectionUtils.CurvePlaneIntersection(bndLeftLine, cutPositionPlane2, true);
 

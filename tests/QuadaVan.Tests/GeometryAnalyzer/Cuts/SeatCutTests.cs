@@ -11,7 +11,7 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Cuts
     /// <summary>A2: a seat cut on a beam built through the Revit stand-in, for the four machines.</summary>
     public class SeatCutTests
     {
-        private static XYZ P(double x, double z) => new XYZ(x, 0.15, z);
+        private static XYZ P(double x, double z) => new XYZ(x, -0.15, z);
 
         /// <summary>The 5 ft beam of CutsParserTests with a notch 0.1 deep and 0.5 long in its bottom, from 2 to 2.5.</summary>
         private static FamilyInstance NotchedBeam()
@@ -24,8 +24,8 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Cuts
             });
             var points = new[] { P(0, -0.3), P(2, -0.3), P(2, -0.2), P(2.5, -0.2), P(2.5, -0.3), P(5, -0.3), P(5, 0.3), P(0, 0.3) };
             var loop = CurveLoop.Create(points.Select((p, i) => (Curve)Line.CreateBound(p, points[(i + 1) % points.Length])).ToList());
-            // extruded toward -Y: the seat parsers run the notch's edge from the back side to the front (their ray from the back plane to the front one)
-            beam.GeometryObjects.Add(GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { loop }, XYZ.BasisY.Negate(), 0.3));
+            // extruded toward +Y: the notch's edges across the beam run from the front side to the back
+            beam.GeometryObjects.Add(GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { loop }, XYZ.BasisY, 0.3));
             return beam;
         }
 

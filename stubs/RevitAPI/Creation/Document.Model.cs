@@ -90,16 +90,18 @@ namespace Autodesk.Revit.Creation
         /// <summary>An instance on the face of the referenced element, at the point, its hand along the reference direction.</summary>
         public FamilyInstance NewFamilyInstance(Reference reference, XYZ location, XYZ referenceDirection, FamilySymbol symbol) =>
             OnFace(NewInstance(symbol, StructuralType.NonStructural, new LocationPoint(location, Math.Atan2(referenceDirection.Y, referenceDirection.X)),
-                Owner.GetElement(reference), null, BuiltInParameter.FAMILY_LEVEL_PARAM), reference);
+                Owner.GetElement(reference), null, BuiltInParameter.FAMILY_LEVEL_PARAM), reference, referenceDirection);
 
         public FamilyInstance NewFamilyInstance(Face face, XYZ location, XYZ referenceDirection, FamilySymbol symbol) =>
             OnFace(NewInstance(symbol, StructuralType.NonStructural, new LocationPoint(location, Math.Atan2(referenceDirection.Y, referenceDirection.X)),
-                face.Reference == null ? null : Owner.GetElement(face.Reference), null, BuiltInParameter.FAMILY_LEVEL_PARAM), face.Reference);
+                face.Reference == null ? null : Owner.GetElement(face.Reference), null, BuiltInParameter.FAMILY_LEVEL_PARAM), face.Reference, referenceDirection, face);
 
-        /// <summary>The instance placed on the face keeps the reference to it.</summary>
-        private static FamilyInstance OnFace(FamilyInstance instance, Reference face)
+        /// <summary>The instance placed on the face keeps the reference to it, and turns to a planar face: its hand along the
+        /// reference direction laid on the face, its facing square to it on the face.</summary>
+        private static FamilyInstance OnFace(FamilyInstance instance, Reference face, XYZ referenceDirection, Face placedOn = null)
         {
             instance.HostFace = face;
+            instance.PlaceOnFace((placedOn ?? face?.GeometryObject) as PlanarFace, referenceDirection);
             return instance;
         }
 

@@ -76,6 +76,7 @@ namespace Autodesk.Revit.DB
             {
                 case LocationPoint locationPoint:
                     Location = new LocationPoint(transform.OfPoint(locationPoint.Point), locationPoint.Rotation + rotation);
+                    (this as FamilyInstance)?.TurnOnFace(transform);
                     break;
                 case LocationCurve locationCurve:
                     Location = new LocationCurve(locationCurve.Curve.CreateTransformed(transform));

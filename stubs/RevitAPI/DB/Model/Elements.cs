@@ -61,6 +61,8 @@ namespace Autodesk.Revit.DB
         private FamilySymbol symbol;
         private bool facingFlipped;
         private bool handFlipped;
+        private XYZ faceNormal;
+        private XYZ faceHand;
         private IExtension extension;
         internal readonly bool[] joinDisallowed = new bool[2];
 
@@ -119,6 +121,28 @@ namespace Autodesk.Revit.DB
 
         public void flipHand() => Document.Change(this, () => handFlipped, v => handFlipped = v, !handFlipped);
 
+        /// <summary>Stand-in only: placed on a planar face, the instance's own Z axis is the face's normal and its hand the
+        /// reference direction laid on the face; a direction square to the face leaves it turned about the vertical only.</summary>
+        internal void PlaceOnFace(PlanarFace face, XYZ referenceDirection)
+        {
+            var hand = face == null ? XYZ.Zero : referenceDirection - face.FaceNormal * referenceDirection.DotProduct(face.FaceNormal);
+            if (!hand.IsZeroLength())
+            {
+                faceNormal = face.FaceNormal;
+                faceHand = hand.Normalize();
+            }
+        }
+
+        /// <summary>Turns the face the instance was placed on with the instance.</summary>
+        internal void TurnOnFace(Transform transform)
+        {
+            if (faceHand != null)
+            {
+                Document.Change(this, () => faceHand, v => faceHand = v, transform.OfVector(faceHand));
+                Document.Change(this, () => faceNormal, v => faceNormal = v, transform.OfVector(faceNormal));
+            }
+        }
+
         /// <summary>Moves an end of the location line to the elevation.</summary>
         internal void MoveEndTo(int end, double elevation)
         {
@@ -130,7 +154,7 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        /// <summary>Along the location curve, or turned by the rotation of the location point; negated when flipped.</summary>
+        /// <summary>Along the location curve, as placed on a face, or turned by the rotation of the location point; negated when flipped.</summary>
         public XYZ HandOrientation
         {
             get
@@ -140,6 +164,9 @@ namespace Autodesk.Revit.DB
                 {
                     case LocationCurve locationCurve:
                         hand = (locationCurve.Curve.GetEndPoint(1) - locationCurve.Curve.GetEndPoint(0)).Normalize();
+                        break;
+                    case LocationPoint _ when faceHand != null:
+                        hand = faceHand;
                         break;
                     case LocationPoint locationPoint:
                         hand = new XYZ(Math.Cos(locationPoint.Rotation), Math.Sin(locationPoint.Rotation), 0);
@@ -152,13 +179,13 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        /// <summary>Square to the hand orientation in the horizontal plane; negated when flipped.</summary>
+        /// <summary>Square to the hand orientation in the horizontal plane, or on the face the instance was placed on; negated when flipped.</summary>
         public XYZ FacingOrientation
         {
             get
             {
                 var hand = handFlipped ? HandOrientation.Negate() : HandOrientation;
-                var facing = XYZ.BasisZ.CrossProduct(hand);
+                var facing = (faceNormal ?? XYZ.BasisZ).CrossProduct(hand);
                 facing = facing.IsZeroLength() ? XYZ.BasisX : facing.Normalize();
                 return facingFlipped ? facing.Negate() : facing;
             }

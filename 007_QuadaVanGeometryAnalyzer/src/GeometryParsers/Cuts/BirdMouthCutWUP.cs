@@ -210,7 +210,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                 if (depthV != null)
                 {
                     var mdPoint = CurveUtils.GetMiddlePointOfCurve(fiDepthCurve);
-                    var intrsctCutPlane = IntersectionUtils.CurvePlaneIntersection(LineUtils.NewLine(mdPoint, depthV, false), cutPlane, true);
+                    var intrsctCutPlane = IntersectionUtils.CurvePlaneIntersection(LineUtils.NewLineUnbound(mdPoint, depthV), cutPlane, true);
                     if (intrsctCutPlane != null)
                     {
                         var depthDirV = VectorUtils.GetVector(mdPoint, intrsctCutPlane);

@@ -12,15 +12,21 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Cuts
     /// <summary>A3: a CNC drill detail family hosted on the beam is found and gives its drill cut.</summary>
     public class DrillByDetailTests
     {
+        /// <summary>A CNC detail family's type, named by its "CNC Type" and "CNC Command" as the detail predicates read them.</summary>
+        internal static FamilySymbol DetailType(Document doc, string family, string command)
+        {
+            var symbol = doc.Add(new FamilySymbol(doc.Add(new Family { Name = family, Category = new Category(BuiltInCategory.OST_GenericModel) }), "BVX"));
+            symbol.AddParameter("CNC Type", "BVX");
+            symbol.AddParameter("CNC Command", command);
+            return symbol;
+        }
+
         [Fact]
         public void A3_ADrillDetailOnTheBeamGivesADrillCutWithItsDiameterAndPosition()
         {
             var beam = CutsParserTests.Beam(0);
             var doc = beam.Document;
-            var family = doc.Add(new Family { Name = "CNC Drill", Category = new Category(BuiltInCategory.OST_GenericModel) });
-            var symbol = doc.Add(new FamilySymbol(family, "BVX"));
-            symbol.AddParameter("CNC Type", "BVX");
-            symbol.AddParameter("CNC Command", "Drilling");
+            var symbol = DetailType(doc, "CNC Drill", "Drilling");
             // on the top face, 2 from the start, drilling down
             var drill = doc.Add(new FamilyInstance(symbol, StructuralType.NonStructural) { Location = new LocationPoint(new XYZ(2, 0, 0.3)), Host = beam });
             drill.AddParameter("CNC Depth", 0.6);

@@ -19,10 +19,7 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Cuts
         {
             var beam = CutsParserTests.Beam(0);
             var doc = beam.Document;
-            var family = doc.Add(new Family { Name = "CNC Tenon", Category = new Category(BuiltInCategory.OST_GenericModel) });
-            var symbol = doc.Add(new FamilySymbol(family, "BVX"));
-            symbol.AddParameter("CNC Type", "BVX");
-            symbol.AddParameter("CNC Command", "Tenon");
+            var symbol = DrillByDetailTests.DetailType(doc, "CNC Tenon", "Tenon");
             var parsed = CutsParserTests.Parse(beam);
             FamilyInstance tenon;
             using (var t = new Transaction(doc, "tenon"))

@@ -6,16 +6,11 @@ namespace QuadaVan.ElementUtils
     public static class FilteredElementCollectorUtils
     {
         /// <summary>
-        /// The elements whose bounding box holds the point (widened by the tolerance), those excluded left out.
+        /// The elements among those given whose bounding box holds the point (widened by the tolerance).
         /// </summary>
-        public static FilteredElementCollector GetFilteredElementCollectorByPointContains(Document doc, XYZ point, double tolerance, List<ElementId> exclude)
+        public static FilteredElementCollector GetFilteredElementCollectorByPointContains(Document doc, XYZ point, double tolerance, List<ElementId> ids)
         {
-            FilteredElementCollector collector = new FilteredElementCollector(doc).WherePasses(new BoundingBoxContainsPointFilter(point, tolerance));
-            if (exclude != null && exclude.Count > 0)
-            {
-                collector = collector.Excluding(exclude);
-            }
-            return collector;
+            return new FilteredElementCollector(doc, ids).WherePasses(new BoundingBoxContainsPointFilter(point, tolerance));
         }
     }
 }

@@ -17,6 +17,12 @@ namespace Autodesk.Revit.DB
             this.document = document;
         }
 
+        public FilteredElementCollector(Document document, ICollection<ElementId> elementIds) : this(document)
+        {
+            var ids = new HashSet<ElementId>(elementIds);
+            Where(e => ids.Contains(e.Id));
+        }
+
         private FilteredElementCollector Where(Func<Element, bool> condition)
         {
             conditions.Add(condition);

@@ -79,10 +79,11 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Parsing
             var parallel = Parse(Beam(P(0, 2, 3), P(5, 2, 3)));
             var apart = Parse(Beam(P(8, -1, 3), P(8, 3, 3)));
 
-            var connected = new ConnectedParsedBeamsCollectorByLocationLineIntersectionsAtEnds()
-                .CollectConnectedBeams(beam, new List<IParsedBeam> { beam, atEnd, parallel, apart });
+            var all = new List<IParsedBeam> { beam, atEnd, parallel, apart };
 
-            Assert.Same(atEnd, Assert.Single(connected).Beam);
+            Assert.Same(atEnd, Assert.Single(new ConnectedParsedBeamsCollectorByLocationLineIntersectionsAtEnds().CollectConnectedBeams(beam, all)).Beam);
+            // by bounding box: the beam with an end in the main beam's box
+            Assert.Same(atEnd, Assert.Single(new ConnectedParsedBeamsCollectorByBoundingBox().CollectConnectedBeams(beam, all)).Beam);
         }
 
         [Fact]

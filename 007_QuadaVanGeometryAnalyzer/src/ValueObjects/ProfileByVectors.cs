@@ -218,8 +218,8 @@ namespace QuadaVan.GeometryAnalyzer.ValueObjects
                 BP.ApplyTransform(linkedTransfom);
             if (this.P != null)
                 this.P = PlaneUtils.NewPlane(
-                    linkedTransfom.OfPoint(this.P.Origin),
-                    linkedTransfom.OfVector(this.P.Normal));
+                    linkedTransfom.OfVector(this.P.Normal),
+                    linkedTransfom.OfPoint(this.P.Origin));
         }
         //--------------------座標系の移動 End-------------------------
 

@@ -44,6 +44,20 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Profiles
         }
 
         [Fact]
+        public void A7_ProfileBroughtThroughALinkTransformKeepsItsPlane()
+        {
+            var pv = new PositionVectors { Top = XYZ.BasisZ, Bottom = -XYZ.BasisZ, Right = XYZ.BasisX, Left = -XYZ.BasisX, Front = -XYZ.BasisY, Back = XYZ.BasisY };
+            var profile = ProfileByVectorsAnalyzer.GetProfileByVectors(RectXZ(0, 0, 4, 3).ToList(), Plane.CreateByNormalAndOrigin(-XYZ.BasisY, XYZ.Zero), pv);
+            // the link is turned a quarter about Z and moved 10 along X
+            var link = Transform.CreateRotation(XYZ.BasisZ, Math.PI / 2);
+            link.Origin = P(10, 0, 0);
+
+            profile.ApplyTransform(link);
+
+            Assert.True(profile.P.Normal.IsAlmostEqualTo(XYZ.BasisX) && profile.P.Origin.IsAlmostEqualTo(P(10, 0, 0)));
+        }
+
+        [Fact]
         public void A7_ProfileOfWallRollsBackTheDeletionOfItsInserts()
         {
             var doc = new Document();

@@ -328,11 +328,11 @@ namespace Autodesk.Revit.DB
 
     public enum BuiltInParameterGroup
     {
-        PG_DATA,
-        PG_ELECTRICAL,
-        PG_ENERGY_ANALYSIS,
-        PG_GEOMETRY,
-        PG_MECHANICAL_AIRFLOW,
+        PG_DATA = -5000175,
+        PG_ELECTRICAL = -5000130,
+        PG_ENERGY_ANALYSIS = -5000129,
+        PG_GEOMETRY = -5000101,
+        PG_MECHANICAL_AIRFLOW = -5000127,
         INVALID = -1,
     }
 

@@ -12,7 +12,8 @@ namespace Autodesk.Revit.DB.Structure
 
     public enum StructuralMaterialType
     {
-        Wood,
+        Undefined = 0,
+        Wood = 3,
     }
 
     public enum StructuralInstanceUsage

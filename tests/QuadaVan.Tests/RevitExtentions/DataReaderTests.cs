@@ -38,6 +38,7 @@ namespace QuadaVan.Tests.RevitExtentions
             Assert.True(reader.goodFormat);
             Assert.Equal(BuiltInCategory.OST_MEPSpaces, reader.FileNameInfo.Category);
             Assert.Equal(2, reader.FileNameInfo.ParameterCount);
+            Assert.Equal(3, DataReaderData.FileNameInfoData.Init("SP_B_Rooms.SN_0.PN_3.PG_DATA.OST_Rooms.txt").ParameterCount);
             Assert.Equal(2, table.Rows.Count);
             Assert.Equal("Lab", table.Rows[1]["Type"]);
             Assert.Equal(2700d, (double)table.Rows[0]["Height"], 6);

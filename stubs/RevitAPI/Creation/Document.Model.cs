@@ -109,12 +109,12 @@ namespace Autodesk.Revit.Creation
         private static List<Curve> AtElevation(CurveArray profile, double elevation) =>
             profile.Cast<Curve>().Select(c => c.CreateTransformed(Transform.CreateTranslation(new XYZ(0, 0, elevation - c.GetEndPoint(0).Z)))).ToList();
 
-        /// <summary>The host's sketch (a model curve for each curve of the profile, deleted with it) and its solid:
+        /// <summary>The host's sketch (a model line for each line of the profile, a model curve for another curve, deleted with it) and its solid:
         /// the profile swept down (or up) by the thickness of its type.</summary>
         private void Extrude(HostObject host, List<Curve> profile, HostObjAttributes type, XYZ direction)
         {
             host.Profile = profile;
-            host.dependents.AddRange(profile.Select(c => Add(new ModelCurve(c)).Id));
+            host.dependents.AddRange(profile.Select(c => Add(c is Line line ? new ModelLine(line) : new ModelCurve(c)).Id));
             var thickness = type?.GetCompoundStructure()?.GetWidth() ?? 0;
             if (thickness > 0)
             {
@@ -122,12 +122,16 @@ namespace Autodesk.Revit.Creation
             }
         }
 
-        /// <summary>A floor of the type whose top lies on the level.</summary>
+        /// <summary>A floor of the type whose top lies on the level; each line of its sketch has a cantilever, 0 to begin with.</summary>
         public Floor NewFloor(CurveArray profile, FloorType floorType, Level level, bool structural)
         {
             var floor = new Floor(floorType) { LevelId = level.Id };
             floor.AddParameter(BuiltInParameter.FLOOR_PARAM_IS_STRUCTURAL, structural ? 1 : 0);
             Extrude(floor, AtElevation(profile, level.Elevation), floorType, XYZ.BasisZ.Negate());
+            foreach (var id in floor.dependents)
+            {
+                Owner.GetElement(id).AddParameter(BuiltInParameter.CURTAIN_WALL_ANALYTICAL_OFFSET, 0.0);
+            }
             return Add(floor);
         }
 

@@ -318,6 +318,12 @@ namespace QuadaVan.Tests.ElementUtils
             Assert.Equal(4, InTransaction(doc, () => FloorUtils.GetFloorBoundaryCurves(floor)).Count);
             Assert.Same(floor, doc.GetElement(floor.Id));
             Assert.Single(FloorUtils.GetFloorTypesDictionary(doc));
+
+            // a cantilever on the south edge (given the other way round) is set on that sketch line only
+            var south = new ConcreteCantilever { Line = Line.CreateBound(P(10, 0, 0), P(0, 0, 0)), Offset = 0.35 };
+            InTransaction(doc, () => { FloorUtils.SetConcreteCantilever(doc, floor, new List<ConcreteCantilever> { south }); return floor; });
+            Assert.Equal(new[] { 0.35, 0, 0, 0 }, new FilteredElementCollector(doc).OfClass(typeof(ModelLine))
+                .Select(l => l.get_Parameter(BuiltInParameter.CURTAIN_WALL_ANALYTICAL_OFFSET).AsDouble()));
         }
 
         [Fact]

@@ -54,12 +54,14 @@ namespace Autodesk.Revit.Creation
             return Add(instance);
         }
 
-        /// <summary>The parameters of a structural framing member: its section centred and hung from the location line, the
-        /// elevations of its ends above the level (setting one moves that end), no rotation, offsets or extensions.</summary>
+        /// <summary>The parameters of a structural framing member: its section centred and hung from the location line (the
+        /// vertical justification at the top too: 0 top, 1 centre, 2 bottom, 3 other), the elevations of its ends above the
+        /// level (setting one moves that end), no rotation, offsets or extensions.</summary>
         private static void AddFramingParameters(FamilyInstance instance, Curve curve, double levelElevation)
         {
             instance.AddParameter(BuiltInParameter.Y_JUSTIFICATION, 2);
             instance.AddParameter(BuiltInParameter.Z_JUSTIFICATION, 0);
+            instance.AddParameter(BuiltInParameter.BEAM_V_JUSTIFICATION, 0);
             instance.AddParameter(BuiltInParameter.Y_OFFSET_VALUE, 0.0);
             instance.AddParameter(BuiltInParameter.Z_OFFSET_VALUE, 0.0);
             instance.AddParameter(BuiltInParameter.STRUCTURAL_BEND_DIR_ANGLE, 0.0).Definition.ParameterType = ParameterType.Angle;

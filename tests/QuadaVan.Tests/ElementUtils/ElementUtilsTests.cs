@@ -136,6 +136,13 @@ namespace QuadaVan.Tests.ElementUtils
             beam.get_Parameter(BuiltInParameter.Z_JUSTIFICATION).Set(3);
             // bottom justified: the top lies a whole height above the location line
             Assert.True(BeamUtils.RecalculateBeamPoint(beam, P(1, 0, 3)).IsAlmostEqualTo(P(1, 0, 3.6)));
+
+            // a placed beam hangs from its top: its top bound line is its location line, centred it lies half a height above
+            beam.Symbol.Activate();
+            var placed = InTransaction(doc, () => doc.Create.NewFamilyInstance(Line.CreateBound(P(0, 0, 3), P(5, 0, 3)), beam.Symbol, doc.Add(new Level("L", 0)), StructuralType.Beam));
+            Assert.True(BeamUtils.GetTopBoundLine(doc.Application, placed).GetEndPoint(1).IsAlmostEqualTo(P(5, 0, 3)));
+            placed.get_Parameter(BuiltInParameter.BEAM_V_JUSTIFICATION).Set(1);
+            Assert.True(BeamUtils.GetTopBoundLine(doc.Application, placed).GetEndPoint(1).IsAlmostEqualTo(P(5, 0, 3.3)));
         }
 
         [Fact]

@@ -1,5 +1,5 @@
 // Stand-in for the element creation calls of Autodesk.Revit.Creation.Document (Revit cannot be had here): each adds
-// the new family instance (with its family's instance parameters), floor or roof to the in-memory model of the document,
+// the new family instance (with its family and its family's instance parameters), floor or roof to the in-memory model of the document,
 // with its location and, for floors and roofs, a solid of the thickness of its type.
 using System;
 using System.Collections.Generic;
@@ -33,6 +33,10 @@ namespace Autodesk.Revit.Creation
                 location = new LocationCurve(Line.CreateBound(point.Point, point.Point + XYZ.BasisX));
             }
             var instance = new FamilyInstance(symbol, structuralType) { Location = location, Host = host };
+            if (symbol.Family != null)
+            {
+                instance.AddParameter(BuiltInParameter.ELEM_FAMILY_PARAM, symbol.Family.Id, "Family");
+            }
             foreach (var parameter in symbol.Family?.InstanceParameters ?? new Dictionary<string, object>())
             {
                 instance.AddParameter(parameter.Key, parameter.Value);

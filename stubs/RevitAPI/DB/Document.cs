@@ -50,6 +50,7 @@ namespace Autodesk.Revit.DB
             }
             elements[element.Id.IntegerValue] = element;
             undoLog.Add(() => elements.Remove(element.Id.IntegerValue));
+            parameterBindings?.GiveParameters(element);
             return element;
         }
 

@@ -8,6 +8,7 @@ using Autodesk.Revit.UI;
 using QuadaVan.ElementExtentions;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.DataConntrollers;
+using QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify3.Classes;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify3.DataControllers;
 using QuadaVan.Revit.Extentions.Common.Openings;
@@ -92,6 +93,18 @@ namespace QuadaVan.Tests.RevitExtentions
                     Assert.Equal("", openings[0].LookupParameter("Mark").AsString());
                 }
             }
+        }
+
+        [Fact]
+        public void R7_TheCoordinatesCommandWritesAPointInTheDisplayUnitsThroughAParameterOfTheProjectInformation()
+        {
+            var doc = new Document();
+            var uiApp = new UIApplication(doc.Application);
+            uiApp.ActiveUIDocument = new UIDocument(doc, uiApp);
+            var element = doc.Add(new Element { Location = new LocationPoint(new XYZ(1, 2, 0)) });
+
+            var command = new CalculateCoordinates(uiApp, true);
+            Assert.Equal("305;610", command.CalculateCoordinatess(element, CalculateCoordinates.CurveCalculationtype.ProjectStartPoint));
         }
 
         [Fact]

@@ -1,5 +1,5 @@
 // Stand-in for Autodesk.Revit.DB.BindingMap and CategorySet (Revit cannot be had here): the project parameters
-// bound to sets of categories, as instance or type parameters.
+// bound to sets of categories, as instance or type parameters, which the elements of those categories get.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -76,7 +76,31 @@ namespace Autodesk.Revit.DB
             var binding = new KeyValuePair<Definition, Binding>(key, item);
             bindings.Add(binding);
             document.undoLog.Add(() => bindings.Remove(binding));
+            foreach (var element in document.Elements.ToList())
+            {
+                GiveParameter(element, key, item);
+            }
             return true;
+        }
+
+        /// <summary>Gives a new element the parameters bound to its category.</summary>
+        internal void GiveParameters(Element element)
+        {
+            foreach (var binding in bindings)
+            {
+                GiveParameter(element, binding.Key, binding.Value);
+            }
+        }
+
+        /// <summary>An instance binding gives the parameter to the elements of its categories, a type binding to their types.</summary>
+        private void GiveParameter(Element element, Definition definition, Binding binding)
+        {
+            if (binding is ElementBinding elementBinding && element.Category != null && !(element is Family) && elementBinding.Categories.Contains(element.Category)
+                && (binding is TypeBinding) == (element is ElementType) && element.get_Parameter(definition) == null)
+            {
+                var parameter = element.AddParameter(definition, FamilyManager.StorageTypeOf(definition.ParameterType));
+                document.undoLog.Add(() => element.parameterList.Remove(parameter));
+            }
         }
 
         public DefinitionBindingMapIterator ForwardIterator() => new DefinitionBindingMapIterator(bindings.ToList());

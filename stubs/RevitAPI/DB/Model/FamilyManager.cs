@@ -50,7 +50,7 @@ namespace Autodesk.Revit.DB
             return parameter;
         }
 
-        private static StorageType StorageTypeOf(ParameterType parameterType)
+        internal static StorageType StorageTypeOf(ParameterType parameterType)
         {
             switch (parameterType)
             {

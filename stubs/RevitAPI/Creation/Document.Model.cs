@@ -1,5 +1,5 @@
 // Stand-in for the element creation calls of Autodesk.Revit.Creation.Document (Revit cannot be had here): each adds
-// the new family instance (with its family's instance parameters), floor or roof to the in-memory model of the document,
+// the new family instance (with its family and its family's instance parameters), floor or roof to the in-memory model of the document,
 // with its location and, for floors and roofs, a solid of the thickness of its type.
 using System;
 using System.Collections.Generic;
@@ -33,6 +33,10 @@ namespace Autodesk.Revit.Creation
                 location = new LocationCurve(Line.CreateBound(point.Point, point.Point + XYZ.BasisX));
             }
             var instance = new FamilyInstance(symbol, structuralType) { Location = location, Host = host };
+            if (symbol.Family != null)
+            {
+                instance.AddParameter(BuiltInParameter.ELEM_FAMILY_PARAM, symbol.Family.Id, "Family");
+            }
             foreach (var parameter in symbol.Family?.InstanceParameters ?? new Dictionary<string, object>())
             {
                 instance.AddParameter(parameter.Key, parameter.Value);
@@ -54,12 +58,14 @@ namespace Autodesk.Revit.Creation
             return Add(instance);
         }
 
-        /// <summary>The parameters of a structural framing member: its section centred and hung from the location line, the
-        /// elevations of its ends above the level (setting one moves that end), no rotation, offsets or extensions.</summary>
+        /// <summary>The parameters of a structural framing member: its section centred and hung from the location line (the
+        /// vertical justification at the top too: 0 top, 1 centre, 2 bottom, 3 other), the elevations of its ends above the
+        /// level (setting one moves that end), no rotation, offsets or extensions.</summary>
         private static void AddFramingParameters(FamilyInstance instance, Curve curve, double levelElevation)
         {
             instance.AddParameter(BuiltInParameter.Y_JUSTIFICATION, 2);
             instance.AddParameter(BuiltInParameter.Z_JUSTIFICATION, 0);
+            instance.AddParameter(BuiltInParameter.BEAM_V_JUSTIFICATION, 0);
             instance.AddParameter(BuiltInParameter.Y_OFFSET_VALUE, 0.0);
             instance.AddParameter(BuiltInParameter.Z_OFFSET_VALUE, 0.0);
             instance.AddParameter(BuiltInParameter.STRUCTURAL_BEND_DIR_ANGLE, 0.0).Definition.ParameterType = ParameterType.Angle;
@@ -109,12 +115,12 @@ namespace Autodesk.Revit.Creation
         private static List<Curve> AtElevation(CurveArray profile, double elevation) =>
             profile.Cast<Curve>().Select(c => c.CreateTransformed(Transform.CreateTranslation(new XYZ(0, 0, elevation - c.GetEndPoint(0).Z)))).ToList();
 
-        /// <summary>The host's sketch (a model curve for each curve of the profile, deleted with it) and its solid:
+        /// <summary>The host's sketch (a model line for each line of the profile, a model curve for another curve, deleted with it) and its solid:
         /// the profile swept down (or up) by the thickness of its type.</summary>
         private void Extrude(HostObject host, List<Curve> profile, HostObjAttributes type, XYZ direction)
         {
             host.Profile = profile;
-            host.dependents.AddRange(profile.Select(c => Add(new ModelCurve(c)).Id));
+            host.dependents.AddRange(profile.Select(c => Add(c is Line line ? new ModelLine(line) : new ModelCurve(c)).Id));
             var thickness = type?.GetCompoundStructure()?.GetWidth() ?? 0;
             if (thickness > 0)
             {
@@ -122,12 +128,16 @@ namespace Autodesk.Revit.Creation
             }
         }
 
-        /// <summary>A floor of the type whose top lies on the level.</summary>
+        /// <summary>A floor of the type whose top lies on the level; each line of its sketch has a cantilever, 0 to begin with.</summary>
         public Floor NewFloor(CurveArray profile, FloorType floorType, Level level, bool structural)
         {
             var floor = new Floor(floorType) { LevelId = level.Id };
             floor.AddParameter(BuiltInParameter.FLOOR_PARAM_IS_STRUCTURAL, structural ? 1 : 0);
             Extrude(floor, AtElevation(profile, level.Elevation), floorType, XYZ.BasisZ.Negate());
+            foreach (var id in floor.dependents)
+            {
+                Owner.GetElement(id).AddParameter(BuiltInParameter.CURTAIN_WALL_ANALYTICAL_OFFSET, 0.0);
+            }
             return Add(floor);
         }
 

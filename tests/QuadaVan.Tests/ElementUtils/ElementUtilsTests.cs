@@ -136,6 +136,13 @@ namespace QuadaVan.Tests.ElementUtils
             beam.get_Parameter(BuiltInParameter.Z_JUSTIFICATION).Set(3);
             // bottom justified: the top lies a whole height above the location line
             Assert.True(BeamUtils.RecalculateBeamPoint(beam, P(1, 0, 3)).IsAlmostEqualTo(P(1, 0, 3.6)));
+
+            // a placed beam hangs from its top: its top bound line is its location line, centred it lies half a height above
+            beam.Symbol.Activate();
+            var placed = InTransaction(doc, () => doc.Create.NewFamilyInstance(Line.CreateBound(P(0, 0, 3), P(5, 0, 3)), beam.Symbol, doc.Add(new Level("L", 0)), StructuralType.Beam));
+            Assert.True(BeamUtils.GetTopBoundLine(doc.Application, placed).GetEndPoint(1).IsAlmostEqualTo(P(5, 0, 3)));
+            placed.get_Parameter(BuiltInParameter.BEAM_V_JUSTIFICATION).Set(1);
+            Assert.True(BeamUtils.GetTopBoundLine(doc.Application, placed).GetEndPoint(1).IsAlmostEqualTo(P(5, 0, 3.3)));
         }
 
         [Fact]
@@ -318,6 +325,12 @@ namespace QuadaVan.Tests.ElementUtils
             Assert.Equal(4, InTransaction(doc, () => FloorUtils.GetFloorBoundaryCurves(floor)).Count);
             Assert.Same(floor, doc.GetElement(floor.Id));
             Assert.Single(FloorUtils.GetFloorTypesDictionary(doc));
+
+            // a cantilever on the south edge (given the other way round) is set on that sketch line only
+            var south = new ConcreteCantilever { Line = Line.CreateBound(P(10, 0, 0), P(0, 0, 0)), Offset = 0.35 };
+            InTransaction(doc, () => { FloorUtils.SetConcreteCantilever(doc, floor, new List<ConcreteCantilever> { south }); return floor; });
+            Assert.Equal(new[] { 0.35, 0, 0, 0 }, new FilteredElementCollector(doc).OfClass(typeof(ModelLine))
+                .Select(l => l.get_Parameter(BuiltInParameter.CURTAIN_WALL_ANALYTICAL_OFFSET).AsDouble()));
         }
 
         [Fact]

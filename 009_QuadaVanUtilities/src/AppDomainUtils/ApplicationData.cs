@@ -93,17 +93,17 @@ namespace QuadaVan.Utilities.AppDomainUtils
             if (!System.IO.Directory.Exists(FullFolder))
             {
                 // Creamos el directorio
-                string[] carpetas = toolName.Split('\\');
+                string[] carpetas = toolName.Split(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
                 String directorio = sApplicationData;
                 for (int i = 0; i < carpetas.Length; i++)
                 {
-                    directorio = directorio + "\\" + carpetas[i];
+                    directorio = System.IO.Path.Combine(directorio, carpetas[i]);
                     if (!System.IO.Directory.Exists(directorio))
                         System.IO.Directory.CreateDirectory(directorio);
                 }
             }
 
-            String sCompleteFolder = FullFolder + "\\" + sFileName;
+            String sCompleteFolder = System.IO.Path.Combine(FullFolder, sFileName);
             if (System.IO.File.Exists(sCompleteFolder))
             {
                 switch (fileExistsAction)
@@ -166,11 +166,11 @@ namespace QuadaVan.Utilities.AppDomainUtils
             if (!System.IO.Directory.Exists(FullFolder))
             {
                 // Creamos el directorio
-                string[] carpetas = Folder.Split('\\');
+                string[] carpetas = Folder.Split(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
                 String directorio = sApplicationData;
                 for (int i = 0; i < carpetas.Length; i++)
                 {
-                    directorio = directorio + "\\" + carpetas[i];
+                    directorio = System.IO.Path.Combine(directorio, carpetas[i]);
                     if (!System.IO.Directory.Exists(directorio))
                         System.IO.Directory.CreateDirectory(directorio);
                 }
@@ -199,17 +199,17 @@ namespace QuadaVan.Utilities.AppDomainUtils
             {
                 // Creamos el directorio
                 System.IO.Directory.CreateDirectory(Folder);
-                string[] carpetas = FileName.Split('\\');
+                string[] carpetas = FileName.Split(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
                 String directorio = Folder;
                 for (int i = 0; i < carpetas.Length - 1; i++)
                 {
-                    directorio = directorio + "\\" + carpetas[i];
+                    directorio = System.IO.Path.Combine(directorio, carpetas[i]);
                     if (!System.IO.Directory.Exists(directorio))
                         System.IO.Directory.CreateDirectory(directorio);
                 }
             }
 
-            String sCompleteFolder = FullFolder + "\\" + FileName;
+            String sCompleteFolder = System.IO.Path.Combine(FullFolder, FileName);
             if (System.IO.File.Exists(sCompleteFolder))
             {
                 switch (fileExistsAction)
@@ -276,11 +276,11 @@ namespace QuadaVan.Utilities.AppDomainUtils
             if (!System.IO.Directory.Exists(FullFolder))
             {
                 // Creamos el directorio
-                string[] carpetas = FolderName.Split('\\');
+                string[] carpetas = FolderName.Split(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
                 String directorio = Folder;
                 for (int i = 0; i < carpetas.Length; i++)
                 {
-                    directorio = directorio + "\\" + carpetas[i];
+                    directorio = System.IO.Path.Combine(directorio, carpetas[i]);
                     if (!System.IO.Directory.Exists(directorio))
                         System.IO.Directory.CreateDirectory(directorio);
                 }
@@ -298,17 +298,17 @@ namespace QuadaVan.Utilities.AppDomainUtils
             if (!System.IO.Directory.Exists(FullFolder))
             {
                 // Creamos el directorio
-                string[] carpetas = sProductFolderDomain.Split('\\');
+                string[] carpetas = sProductFolderDomain.Split(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
                 String directorio = sApplicationData;
                 for (int i = 0; i < carpetas.Length; i++)
                 {
-                    directorio = directorio + "\\" + carpetas[i];
+                    directorio = System.IO.Path.Combine(directorio, carpetas[i]);
                     if (!System.IO.Directory.Exists(directorio))
                         System.IO.Directory.CreateDirectory(directorio);
                 }
             }
 
-            String sCompleteFolder = FullFolder + "\\" + FileName;
+            String sCompleteFolder = System.IO.Path.Combine(FullFolder, FileName);
             if (System.IO.File.Exists(sCompleteFolder))
             {
                 switch (fileExistsAction)
@@ -379,11 +379,11 @@ namespace QuadaVan.Utilities.AppDomainUtils
             if (!System.IO.Directory.Exists(FullFolder))
             {
                 // Creamos el directorio
-                String[] carpetas = toolName.Split('\\');
+                String[] carpetas = toolName.Split(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar);
                 String directorio = sApplicationData;
                 for (int i = 0; i < carpetas.Length; i++)
                 {
-                    directorio = directorio + "\\" + carpetas[i];
+                    directorio = System.IO.Path.Combine(directorio, carpetas[i]);
                     if (!System.IO.Directory.Exists(directorio)) { System.IO.Directory.CreateDirectory(directorio); }
                 }
             }
@@ -429,7 +429,7 @@ namespace QuadaVan.Utilities.AppDomainUtils
         public static string GetFullPath(string folder, string FileName, ApplicationData.FileExistsAction fileExistsAction)
         {
 
-            string sCompleteFolder = folder + "\\" + FileName;
+            string sCompleteFolder = System.IO.Path.Combine(folder, FileName);
             if (System.IO.File.Exists(sCompleteFolder))
             {
                 switch (fileExistsAction)
@@ -487,7 +487,7 @@ namespace QuadaVan.Utilities.AppDomainUtils
             string sApplicationData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
             string toolName = System.IO.Path.Combine(QuadaVan.Utilities.Properties.Resources.ApplicationData_ProductA60, QuadaVan.Utilities.Properties.Resources.ApplicationData_SubProductA60);
             string FullFolder = System.IO.Path.Combine(sApplicationData, toolName);
-            string testFileName = FullFolder + "\\" + "test_Permissions.txt";
+            string testFileName = System.IO.Path.Combine(FullFolder, "test_Permissions.txt");
 
             if (System.IO.Directory.Exists(FullFolder))
             {
@@ -513,7 +513,7 @@ namespace QuadaVan.Utilities.AppDomainUtils
             }
             else
             {
-                testFileName = sApplicationData + "\\" + "test_Permissions.txt";
+                testFileName = System.IO.Path.Combine(sApplicationData, "test_Permissions.txt");
                 try
                 {
                     using (System.IO.FileStream stream = new System.IO.FileStream(testFileName, System.IO.FileMode.Create))
@@ -539,7 +539,7 @@ namespace QuadaVan.Utilities.AppDomainUtils
 
         public static Boolean CheckWritePermissionsInApplicationDataFolder(string folder)
         {           
-             string testFileName = folder + "\\" + "test_Permissions.txt";
+             string testFileName = System.IO.Path.Combine(folder, "test_Permissions.txt");
 
             if (System.IO.Directory.Exists(folder))
             {

@@ -32,7 +32,6 @@ namespace QuadaVan.Tests.Utilities
         private static string Existing(string fileName)
         {
             string path = ApplicationData.GetFileName(fileName, false);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, "content");
             return path;
         }
@@ -40,9 +39,14 @@ namespace QuadaVan.Tests.Utilities
         [Fact]
         public void FileNameLiesInTheProductFolderOfTheUsersApplicationData()
         {
-            Assert.Equal(Path.Combine(config, "QuadaVan", "Tools for Revit") + "\\a.xml", ApplicationData.GetFileName("a.xml", false));
+            Assert.Equal(Path.Combine(config, "QuadaVan", "Tools for Revit", "a.xml"), ApplicationData.GetFileName("a.xml", false));
             ConfigAppDomain.SetValue("ApplicationData_SubProductA60", "Sub");
-            Assert.Equal(Path.Combine(config, "QuadaVan", "Sub") + "\\a.xml", ApplicationData.GetFileName("a.xml", false));
+            string notes = ApplicationData.GetFileName("notes.txt", false);
+            Assert.Equal(Path.Combine(config, "QuadaVan", "Sub", "notes.txt"), notes);
+            File.WriteAllText(notes, "notes");
+            Assert.Equal("notes", File.ReadAllText(notes));
+            Assert.True(Directory.Exists(ApplicationData.GetFolderNameInFolder(Path.Combine("a", "b"), config, FileExistsAction.None)));
+            Assert.True(Directory.Exists(Path.GetDirectoryName(ApplicationData.GetFileNameInUserLocal(Path.Combine("QuadaVan", "Local"), "x.txt", FileExistsAction.None))));
             ConfigAppDomain.SetValue("ApplicationData_SubProductA60_HACK", "Hack");
             Assert.Equal(Path.Combine(config, "QuadaVan", "Hack"), ApplicationData.GetApplicationDataAndToolFolder());
             Assert.True(Directory.Exists(ApplicationData.GetFolderInApplicationDataAndToolFolder("Data")));
@@ -95,15 +99,18 @@ namespace QuadaVan.Tests.Utilities
             ApplicationData.DeleteFile("copy.txt");
             Assert.False(File.Exists(copy));
             Assert.Equal("", ApplicationData.CopyFile2IsolatedStorage(Path.Combine(config, "none.txt"), "copy.txt"));
-            Assert.True(ApplicationData.CheckWritePermissionsInApplicationDataFolder());
         }
 
         [Fact]
-        public void WritePermissionFailsWhenTheTestFileCannotBeWritten()
+        public void WritePermissionIsAnsweredInTheProductFolderAndFailsWhenTheTestFileCannotBeWritten()
         {
-            Assert.True(ApplicationData.CheckWritePermissionsInApplicationDataFolder(config));
-            Directory.CreateDirectory(config + "\\test_Permissions.txt");
-            Assert.False(ApplicationData.CheckWritePermissionsInApplicationDataFolder(config));
+            ApplicationData.GetFileName("u4.txt", false);
+            Assert.True(ApplicationData.CheckWritePermissionsInApplicationDataFolder());
+            string blocked = Path.Combine(ApplicationData.GetApplicationDataAndToolFolder(), "test_Permissions.txt");
+            Directory.CreateDirectory(blocked);
+            Assert.False(ApplicationData.CheckWritePermissionsInApplicationDataFolder());
+            Assert.False(ApplicationData.CheckWritePermissionsInApplicationDataFolder(Path.GetDirectoryName(blocked)));
+            Directory.Delete(blocked);
         }
 
         [Fact]

@@ -5,8 +5,7 @@ using Xunit;
 namespace QuadaVan.Tests.Utilities
 {
     /// <summary>
-    /// Points the user's application data folder (on Mono $XDG_CONFIG_HOME) into a fresh temp folder. ApplicationData
-    /// joins paths with '\', a plain character on Linux: its folders land beside Config, inside Root.
+    /// Points the user's application data folder (on Mono $XDG_CONFIG_HOME) into a fresh temp folder.
     /// </summary>
     public class TempAppData : IDisposable
     {

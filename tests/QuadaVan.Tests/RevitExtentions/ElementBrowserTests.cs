@@ -123,6 +123,19 @@ namespace QuadaVan.Tests.RevitExtentions
                     Assert.Same(changeNodes[1], bidBrowser.treeView.SelectedNode);
                     Assert.Equal(new[] { "UNIQUE_ID DESC" }, bidBrowser.Sort);
 
+                    var configurations = (ShowOpeningHostControl)form.FormMultiConfigurationController;
+                    configurations.ChangeConfigurationName("Moved only");
+                    configurations.SaveSortFilter();
+                    configurations.SetSavedConfiguration();
+                    Assert.Equal(new[] { "Default", "Moved only" }, configurations._comboBoxSavedConfiguration.Items.Cast<string>());
+                    bidBrowser.RowFilter.Clear();
+                    bidBrowser.Sort.Clear();
+                    bidBrowser.treeView.SelectedNode = root;
+                    configurations._comboBoxSavedConfiguration.SelectedItem = "Default";
+                    configurations._comboBoxSavedConfiguration.SelectedItem = "Moved only";
+                    Assert.Same(changeNodes[1], bidBrowser.treeView.SelectedNode);
+                    Assert.Equal(new[] { "UNIQUE_ID DESC" }, bidBrowser.Sort);
+
                     var reverse = new OpeningsTreeViewReverse { bidBrowser = bidBrowser };
                     bidBrowser.treeViewController = reverse;
                     bidBrowser.UpdateTree();

@@ -2,12 +2,14 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 using QuadaVan.ElementExtentions;
 using QuadaVan.Revit.Extentions.Common.Openings;
 using Xunit;
 
 namespace QuadaVan.Tests.RevitExtentions
 {
+    [Collection("Utilities")]
     public class StructuralOpeningsTests
     {
         private const double Mm = 1 / 304.8;
@@ -26,8 +28,8 @@ namespace QuadaVan.Tests.RevitExtentions
             window.BoundingBox = new BoundingBoxXYZ { Min = new XYZ(x - 500 * Mm, -0.2, 3), Max = new XYZ(x + 500 * Mm, 0.2, 3 + 1200 * Mm) };
         }
 
-        [Fact]
-        public void R4_TheOpeningOfALinkedWindowIsInsertedAndAMovedWindowIsFoundAsAChange()
+        /// <summary>A host model with a structural wall and a linked model with a window.</summary>
+        private static (Document, Wall, FamilyInstance, List<DocumentInfo>) Model()
         {
             var doc = new Document();
             var level = doc.Add(new Level("L1", 0));
@@ -35,14 +37,19 @@ namespace QuadaVan.Tests.RevitExtentions
             wall.AddParameter((BuiltInParameter)(-1001596), 1);
             wall.BoundingBox = new BoundingBoxXYZ { Min = new XYZ(0, -0.3, 0), Max = new XYZ(20, 0.3, 10) };
             wall.LevelId = level.Id;
-            var openingType = WindowType(doc, "Opening", "1000x1200");
 
             var linked = new Document();
             var window = linked.Add(new FamilyInstance(WindowType(linked, "Window", "W1")));
             Place(window, 5);
             doc.Add(new RevitLinkInstance(linked, Transform.Identity));
-            List<DocumentInfo> links = DocumentInfo.GetLinkedDocumentsInformation(doc);
+            return (doc, wall, window, DocumentInfo.GetLinkedDocumentsInformation(doc));
+        }
 
+        [Fact]
+        public void R4_TheOpeningOfALinkedWindowIsInsertedAndAMovedWindowIsFoundAsAChange()
+        {
+            var (doc, wall, window, links) = Model();
+            var openingType = WindowType(doc, "Opening", "1000x1200");
             var persistence = OpeningsProjectInfoPersistence.Init(doc, true);
             var info = new OpeningInfo();
             string lastSymbol = "";
@@ -59,6 +66,19 @@ namespace QuadaVan.Tests.RevitExtentions
             Place(window, 8);
             rows = new OpeningsManagerWALL(doc).CollectInitailDataComareWithReal(links, out changed, out relations, out additional);
             Assert.Equal(ElementChangeType.ChangePosition, (ElementChangeType)rows.Single(r => r.Item1.Element == opening).Item2[GlobalParametersOpenings.ChangeTypeOpeningFiledName]);
+        }
+
+        [Fact]
+        public void R4_TheModelessFormOfTheLinkedWindowsIsShown()
+        {
+            var (doc, wall, window, links) = Model();
+            var uiApp = new UIApplication(doc.Application);
+            uiApp.ActiveUIDocument = new UIDocument(doc, uiApp);
+            var modless = new ModlessInsertUpdate(uiApp);
+            Assert.Equal(Result.Succeeded, modless.InspectStructuralOpeningsChanges());
+            uiApp.Idle();
+            using (modless.modifyFormModless)
+                Assert.True(modless.modifyFormModless.Visible);
         }
     }
 }

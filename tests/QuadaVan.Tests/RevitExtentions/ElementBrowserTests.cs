@@ -8,6 +8,7 @@ using Autodesk.Revit.UI;
 using QuadaVan.ElementExtentions;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.DataConntrollers;
+using QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify3.Classes;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify3.DataControllers;
 using QuadaVan.Revit.Extentions.Common.Openings;
@@ -91,6 +92,27 @@ namespace QuadaVan.Tests.RevitExtentions
                     Assert.Equal("moved", openings[1].LookupParameter("Mark").AsString());
                     Assert.Equal("", openings[0].LookupParameter("Mark").AsString());
                 }
+            }
+        }
+
+        [Fact]
+        public void R7_TheMenuOffersToProcessAMovedOpeningAndCopyValueFindsTheElementOfTheRow()
+        {
+            var (form, doc, openings) = Browser();
+            using (form)
+            {
+                var grid = form.elementBrowser.bidBrowser.dataGridView;
+                grid.ClearSelection();
+                RowOf(form, openings[1]).Cells["Mark"].Selected = true;
+                ((QuadaVan.Revit.Extentions.Common.Openings.Controllers.MenuCommandsController)form.FormController).cmGrid_Opening(grid, EventArgs.Empty);
+                Assert.True(form.elementBrowser.bidBrowser.GridContextMenu.Items["menuItemProccessTree"].Enabled);
+
+                Category category = null;
+                string parameterName = null;
+                var elements = new List<Element>();
+                Assert.True(CopyValue.CopyValueGetDataFromDataGrid(ref category, ref parameterName, ref elements, ref grid, doc));
+                Assert.Equal(new Element[] { openings[1] }, elements);
+                Assert.Equal("Mark", parameterName);
             }
         }
 

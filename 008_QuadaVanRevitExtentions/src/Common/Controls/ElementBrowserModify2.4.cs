@@ -12,6 +12,7 @@ using Autodesk.Revit.DB.Mechanical;
 using QuadaVan.ElementExtentions;
 using QuadaVan.ElementUtils;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers;
+using QuadaVan.Revit.Extentions.Common.Openings;
 using QuadaVan.Revit.Extentions.Forms;
 using AppDomainUtils = QuadaVan.Utilities.AppDomainUtils;
 
@@ -234,7 +235,8 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
                 AdditionalSpecialColumns = new List<DataColumn>();
             if (selectedParameters == null)
                 selectedParameters = new List<string>();
-            foreach (string name in new[] { "AGAElementHid", "AGAElementHIDParameters", "UNIQUE_ID", "AGARowVisible", "IS_VIRTUAL_ROW" })
+            foreach (string name in new[] { "AGAElementHid", "AGAElementHIDParameters", "UNIQUE_ID", "Id", "AGARowVisible", "IS_VIRTUAL_ROW",
+                GlobalParametersOpenings.ChangeTypeOpeningFiledName, "PelreLiaHasWHParam" })
             {
                 if (!selectedParameters.Contains(name))
                     selectedParameters.Add(name);

@@ -60,6 +60,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
             table.Columns.Add("AGAElementHid", typeof(ElementInfoCS));
             table.Columns.Add("AGAElementHIDParameters", typeof(HashSet<string>));
             table.Columns.Add("UNIQUE_ID", typeof(string));
+            table.Columns.Add("Id", typeof(int));
             table.Columns.Add("AGARowVisible", typeof(bool));
             table.Columns.Add("IS_VIRTUAL_ROW", typeof(bool));
             foreach (string name in InfoColumns)
@@ -80,6 +81,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
             if (element != null)
             {
                 row["UNIQUE_ID"] = element.UniqueId;
+                row["Id"] = element.Id.IntegerValue;
                 row["Category"] = info.Category;
                 row["Family"] = info.Family;
                 row["Type"] = info.Type;

@@ -15,7 +15,8 @@ namespace QuadaVan.Revit.Extentions.Forms
 {
     /// <summary>
     /// Window of the element browser: the browser above, the pick-categories, adjust-view and cancel buttons below.
-    /// Its menu controller and its configuration controller join the browser when the form is given its data.
+    /// Its menu controller joins the browser when the form is given its data, its configuration controller once the
+    /// browser holds them (the controls it adds use the browser's element manager).
     /// </summary>
     public class MODIFY2_TEST : Form
     {
@@ -92,10 +93,11 @@ namespace QuadaVan.Revit.Extentions.Forms
             RefreshCallback = refreshCallback;
             if (!string.IsNullOrEmpty(categorySelectedParametersXmlFile))
                 elementBrowser._specifiedParametersFileName = categorySelectedParametersXmlFile;
-            InitControllers();
+            FormController?.InitController(ref elementBrowser);
             string selectedCategory = null;
             bool result = elementBrowser.InitOpenings2(uiApp, allDocuments, elements ?? new List<ElementInfoCS>(), selectedElements ?? new HashSet<ElementInfoCS>(), null,
                 dTuples, ref selectedCategory, selectedLinkedDocumentInformationData, allOpenings, elementRelations, aditionalInfo, true);
+            FormMultiConfigurationController?.InitController(ref elementBrowser);
             FormMultiConfigurationController?.SetSortFilter();
             return result;
         }

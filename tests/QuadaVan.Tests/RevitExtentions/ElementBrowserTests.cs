@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using QuadaVan.ElementExtentions;
+using QuadaVan.Revit.Extentions.Common.Controls;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2.DataConntrollers;
 using QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands;
@@ -25,7 +26,7 @@ namespace QuadaVan.Tests.RevitExtentions
         /// A wall with two openings, one new and one moved; the form's browser filled with them as the structural
         /// openings job fills it.
         /// </summary>
-        private static (MODIFY2_TEST, Document, FamilyInstance[]) Browser()
+        private static (MODIFY2_TEST, Document, FamilyInstance[]) Browser(MultiConfigurationController2 configurationController = null)
         {
             var doc = new Document();
             var uiApp = new UIApplication(doc.Application);
@@ -62,7 +63,7 @@ namespace QuadaVan.Tests.RevitExtentions
                 relations.Rows.Add(openings[i].UniqueId, wall.UniqueId);
             }
 
-            var form = new MODIFY2_TEST { FormController = new QuadaVan.Revit.Extentions.Common.Openings.Controllers.MenuCommandsController(), FormMultiConfigurationController = new ShowOpeningHostControl("R8") };
+            var form = new MODIFY2_TEST { FormController = new QuadaVan.Revit.Extentions.Common.Openings.Controllers.MenuCommandsController(), FormMultiConfigurationController = configurationController ?? new ShowOpeningHostControl("R8") };
             form.Show();
             Assert.True(form.ShowDialogOPENINGS2MODLESS(uiApp, tuples, new List<Document> { doc }, tuples.Select(t => t.Item1).ToList(), new HashSet<ElementInfoCS>(),
                 "R8_parameters.xml", null, new List<OpeningInfo>(), relations, additionalInfo, null));
@@ -144,6 +145,7 @@ namespace QuadaVan.Tests.RevitExtentions
                     sortFilter.SetSortAndFilter(ref bidBrowser, "Generic Models", "saved.xml");
                     Assert.Same(changeNodes[1], bidBrowser.treeView.SelectedNode);
                     Assert.Equal(new[] { "UNIQUE_ID DESC" }, bidBrowser.Sort);
+                    Assert.Equal(1, bidBrowser.dataGridView.RowCount);
 
                     var reverse = new OpeningsTreeViewReverse { bidBrowser = bidBrowser };
                     bidBrowser.treeViewController = reverse;
@@ -151,6 +153,18 @@ namespace QuadaVan.Tests.RevitExtentions
                     TreeNode wallNode = Descendants(bidBrowser.treeView.Nodes[0]).Single(n => Equals((n.Tag as TreeViewTag)?.FieldValue, openings[0].Host.UniqueId));
                     Assert.Equal(new[] { "Add", "ChangePosition" }, wallNode.Nodes.Cast<TreeNode>().Select(n => ((TreeViewTag)n.Tag).FieldValue.ToString()));
                 }
+            }
+        }
+
+        [Fact]
+        public void R8_TheFileBoxAndBrowseButtonReachTheForm()
+        {
+            var browse = new BrowseForFileControl("R8");
+            var (form, doc, openings) = Browser(browse);
+            using (form)
+            {
+                Assert.Same(form, browse._tbBrowse.FindForm());
+                Assert.Same(form, browse._buttonBrowse.FindForm());
             }
         }
     }

@@ -213,7 +213,11 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
             {
                 if (kv == null || string.IsNullOrEmpty(kv.Key) || !row.Table.Columns.Contains(kv.Key))
                     continue;
-                if (Convert.ToString(row[kv.Key]) != (kv.Value ?? string.Empty))
+                object value = row[kv.Key];
+                Type type = row.Table.Columns[kv.Key].DataType;
+                if (type.IsEnum && !(value is DBNull))
+                    value = Enum.ToObject(type, value);
+                if (Convert.ToString(value) != (kv.Value ?? string.Empty))
                     return false;
             }
             return true;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Autodesk.Revit.DB;
+using QuadaVan.Common.Filtering.Implementations.CriteriaComparers.StringComparers;
 using QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.Config;
 using QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.Controllers;
 using QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.ElementData;
@@ -146,6 +147,24 @@ namespace QuadaVan.Tests.RevitExtentions
             SMNumbering.SortMarkElements(new List<Element> { e1, e2, e3 }, config, out _);
 
             Assert.Equal(new[] { "2", "2", "2" }, new[] { e1, e2, e3 }.Select(x => x.LookupParameter("Mark").AsString()));
+        }
+
+        [Fact]
+        public void R9_AConfigurationWithOneFilterRuleMarksOnlyTheElementsItKeeps()
+        {
+            var document = new Document();
+            Element e1 = Element(document, 1, "A", "10");
+            Element e2 = Element(document, 2, "B", "10");
+            var config = new SMConfig("Generic Models");
+            config.ParamsSortBy.Add(config.PredefinedParameters.ParameterPositionX);
+            config.PredefinedParameters.ParameterSortMark.InternalName = "Mark";
+            config.ElementsFilter[0].FilterByGuid = Text("Comments").ID().Value;
+            config.ElementsFilter[0].FilterCriteriaGuid = new IsStringEqual().Guid;
+            config.ElementsFilter[0].CriteriaApi = "A";
+
+            SMNumbering.SortMarkElements(new List<Element> { e1, e2 }, config, out _);
+
+            Assert.Equal(new[] { "1", "" }, new[] { e1, e2 }.Select(x => x.LookupParameter("Mark").AsString()));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Xml.Serialization;
 using Autodesk.Revit.DB;
 
+using QuadaVan.Common.Filtering.Implementations.CriteriaComparers;
 using QuadaVan.Common.Filtering.Interfaces;
 using QuadaVan.Common.Filtering.Model;
 using QuadaVan.Common.ValueConverter.Interfaces;
@@ -19,7 +20,10 @@ namespace QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.Config
     {
         public string FilterByGuid { get; set; }
 
-        public string FilterCriteriaGuid { get; set; }
+        /// <summary>
+        /// The empty comparer's until a criteria is chosen.
+        /// </summary>
+        public string FilterCriteriaGuid { get; set; } = EmptyCriteriaComparer.EmptyCriteriaComparerGUID;
 
         /// <summary>
         /// Criteria value, in API units.

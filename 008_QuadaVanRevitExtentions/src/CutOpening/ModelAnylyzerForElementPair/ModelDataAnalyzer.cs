@@ -43,7 +43,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
 
     CutDocumentManager _docManager;
 
-		public List<ElementPair> _itemsNotInModel;
+		public List<ElementPair> _itemsNotInModel = new List<ElementPair>();
 
 		#region damper
 

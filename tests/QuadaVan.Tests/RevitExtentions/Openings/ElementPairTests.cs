@@ -98,6 +98,25 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
         }
 
         [Fact]
+        public void R1_AStoredPairWhoseDuctIsDeletedIsReadBackAsNotInTheModel()
+        {
+            var analyzer = Model(out Document doc, out Wall wall);
+            var deleted = Crossing(doc, 8);
+            Insert(analyzer, wall, Crossing(doc, 5), deleted);
+            using (var t = new Transaction(doc, "Delete"))
+            {
+                t.Start();
+                doc.Delete(deleted.Id);
+                t.Commit();
+            }
+
+            analyzer.ExtractExistingPairsFromDocument();
+            List<ElementPair> stored = analyzer.InsertedPairs;
+            analyzer.GetModelData(ref stored);
+            Assert.Equal(deleted.UniqueId, analyzer._itemsNotInModel.Single().CuttingElement.GUID);
+        }
+
+        [Fact]
         public void R3_TwoNeighbouringOpeningsAreJoinedIntoOneAndUnjoined()
         {
             var analyzer = Model(out Document doc, out Wall wall);

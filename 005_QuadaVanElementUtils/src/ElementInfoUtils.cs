@@ -37,17 +37,16 @@ namespace QuadaVan.ElementUtils
         }
 
         /// <summary>
-        /// "Family : Type" of the element; with <paramref name="withId"/> the element id follows.
+        /// "Family : Type" of the element, whatever the flag: its callers split the text at ':' and compare it with names taken without the flag.
         /// </summary>
-        public static string GetFamilyAndTypeName(this Element element, bool withId = false)
+        public static string GetFamilyAndTypeName(this Element element, bool flag = false)
         {
             if (element == null)
             {
                 return string.Empty;
             }
             Element type = element is ElementType ? element : GetObjectTypeAsElement(element);
-            string name = GetFamilyName(element) + " : " + (type?.Name ?? element.Name);
-            return withId ? name + " [" + element.Id.IntegerValue + "]" : name;
+            return GetFamilyName(element) + " : " + (type?.Name ?? element.Name);
         }
 
         public static void GetFamilyAndTypeInfo(Element element, ref string familyName, ref string typeName, ref string familyAndTypeName, ref Space space)

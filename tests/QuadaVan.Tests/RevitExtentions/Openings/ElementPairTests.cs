@@ -117,6 +117,22 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
         }
 
         [Fact]
+        public void R1_UndoingATypeChangeGivesTheOpeningItsStoredTypeBack()
+        {
+            var analyzer = Model(out Document doc, out Wall wall);
+            var other = doc.Add(new FamilySymbol(doc.Add(new Family { Name = "AAA", Category = new Category(BuiltInCategory.OST_GenericModel) }), "AAA Rect"));
+            ElementPair pair = Insert(analyzer, wall, Crossing(doc, 5)).Single();
+            analyzer.DocManager.StartTransaction("Type");
+            pair.oElement.ChangeTypeId(other.Id);
+            analyzer.DefineElementChanges(new List<ElementPair> { pair });
+            Assert.Equal(ElementChangeType.ChangedOpeningType, pair.PairStateType);
+            var result = ElementChangeTypeResult.None;
+            pair.InsertUpdatePair(analyzer.DocManager, true, ref result, false);
+            analyzer.DocManager.CommitTransaction();
+            Assert.Equal("Rect", ((FamilyInstance)pair.oElement).Symbol.Name);
+        }
+
+        [Fact]
         public void R3_TwoNeighbouringOpeningsAreJoinedIntoOneAndUnjoined()
         {
             var analyzer = Model(out Document doc, out Wall wall);
@@ -127,10 +143,15 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
             Assert.True(JoineryUtils.CheckIfJoinAvailable(pairs, 1));
             analyzer.DocManager.StartTransaction("Join");
             Assert.True(JoineryUtils.JoinOpeningsByOffset(analyzer.DocManager, pairs, 1, ref created));
+            ElementPairCollection.SaveElementPairs(doc, created);
             analyzer.DocManager.CommitTransaction();
             ElementPair joined = created.Single();
             Assert.Equal(2, joined.SubElementPairs.Count);
             Assert.Equal(5.75, ((LocationPoint)joined.oElement.Location).Point.X, 3);
+            analyzer.ExtractExistingPairsFromDocument();
+            analyzer.CollectElementsForElementPairs(analyzer.InsertedPairs);
+            analyzer.DefineElementChanges(analyzer.InsertedPairs);
+            Assert.NotEqual(ElementChangeType.ChangedOpeningType, analyzer.InsertedPairs.Single(p => p.GUID == joined.GUID).PairStateType);
 
             analyzer.DocManager.StartTransaction("Unjoin");
             List<ElementPair> unjoined = JoineryUtils.UnjoinOpenings(analyzer.DocManager, created);

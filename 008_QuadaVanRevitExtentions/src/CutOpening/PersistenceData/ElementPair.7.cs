@@ -487,6 +487,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                                                     if (DuctAccesoryUtils.CheckIfPipeWillStillHaveSomeDistanceAfterDamperMove(mepCurveLine, meanPoint, directionToArrow, lengthLeftFromPositionUntillEnd))
                                                     {
                                                         ElementTransformUtils.MoveElement(oElement.Document, oElement.Id, moveVec);
+                                                        InsertedPoint = new XYZPoint(LocationUtils.GetLocationPointPoint(oElement));
                                                         if (ChangeTypes.Contains(ElementChangeType.ChangePosition))
                                                         {
                                                             ChangeTypes.Remove(ElementChangeType.ChangePosition);

@@ -187,6 +187,31 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
         }
     
         [Fact]
+        public void R5_ADamperMovedIntoTheWallIsSavedAndFoundUnchangedOnTheNextCheck()
+        {
+            var analyzer = Model(out Document doc, out Wall wall);
+            var before = doc.Add(new Duct(Line.CreateBound(new XYZ(5, -3, 4), new XYZ(5, -1.75, 4)), 1, 0.5));
+            var after = doc.Add(new Duct(Line.CreateBound(new XYZ(5, -1.25, 4), new XYZ(5, 3, 4)), 1, 0.5));
+            var type = doc.Add(new FamilySymbol(doc.Add(new Family { Name = "Damper", Category = new Category(BuiltInCategory.OST_DuctAccessory) }), "D1"));
+            var damper = doc.Add(new FamilyInstance(type) { Location = new LocationPoint(new XYZ(5, -1.5, 4)) });
+            var pair = new ElementPair(after, wall) { oElement = damper, GUID = damper.UniqueId, Id = damper.Id.IntegerValue, InsertedPoint = new XYZPoint(new XYZ(5, -1.5, 4)) };
+            using (var t = new Transaction(doc, "Damper"))
+            {
+                t.Start();
+                damper.AddConnector(ConnectorProfileType.Rectangular, new XYZ(0, -0.25, 0), new XYZ(0, -1, 0), 1, 0.5).ConnectTo(before.ConnectorManager.Connectors.Cast<Connector>().Last());
+                damper.AddConnector(ConnectorProfileType.Rectangular, new XYZ(0, 0.25, 0), new XYZ(0, 1, 0), 1, 0.5).ConnectTo(after.ConnectorManager.Connectors.Cast<Connector>().First());
+                pair.UpdatePosition(analyzer.DocManager.UiApp);
+                DampersCollection.SaveElementPairs(doc, new List<ElementPair> { pair });
+                t.Commit();
+            }
+            Assert.True(new XYZ(5, 0, 4).IsAlmostEqualTo(((LocationPoint)damper.Location).Point));
+
+            analyzer.ExtractExistingDampersFromDocument();
+            analyzer.CollectElementsForDamperElementPairs(analyzer.InsertedPairs);
+            Assert.Equal(ElementChangeType.None, analyzer.InsertedPairs.Single().CheckDamperPosition(analyzer.DocManager));
+        }
+
+        [Fact]
         public void R16_OlderCutDataIsReadBackAndADeletedDuctFoundMissing()
         {
             var analyzer = Model(out Document doc, out Wall wall);

@@ -98,6 +98,41 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
         }
 
         [Fact]
+        public void R1_AStoredPairWhoseDuctIsDeletedIsReadBackAsNotInTheModel()
+        {
+            var analyzer = Model(out Document doc, out Wall wall);
+            var deleted = Crossing(doc, 8);
+            Insert(analyzer, wall, Crossing(doc, 5), deleted);
+            using (var t = new Transaction(doc, "Delete"))
+            {
+                t.Start();
+                doc.Delete(deleted.Id);
+                t.Commit();
+            }
+
+            analyzer.ExtractExistingPairsFromDocument();
+            List<ElementPair> stored = analyzer.InsertedPairs;
+            analyzer.GetModelData(ref stored);
+            Assert.Equal(deleted.UniqueId, analyzer._itemsNotInModel.Single().CuttingElement.GUID);
+        }
+
+        [Fact]
+        public void R1_UndoingATypeChangeGivesTheOpeningItsStoredTypeBack()
+        {
+            var analyzer = Model(out Document doc, out Wall wall);
+            var other = doc.Add(new FamilySymbol(doc.Add(new Family { Name = "AAA", Category = new Category(BuiltInCategory.OST_GenericModel) }), "AAA Rect"));
+            ElementPair pair = Insert(analyzer, wall, Crossing(doc, 5)).Single();
+            analyzer.DocManager.StartTransaction("Type");
+            pair.oElement.ChangeTypeId(other.Id);
+            analyzer.DefineElementChanges(new List<ElementPair> { pair });
+            Assert.Equal(ElementChangeType.ChangedOpeningType, pair.PairStateType);
+            var result = ElementChangeTypeResult.None;
+            pair.InsertUpdatePair(analyzer.DocManager, true, ref result, false);
+            analyzer.DocManager.CommitTransaction();
+            Assert.Equal("Rect", ((FamilyInstance)pair.oElement).Symbol.Name);
+        }
+
+        [Fact]
         public void R3_TwoNeighbouringOpeningsAreJoinedIntoOneAndUnjoined()
         {
             var analyzer = Model(out Document doc, out Wall wall);
@@ -108,10 +143,15 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
             Assert.True(JoineryUtils.CheckIfJoinAvailable(pairs, 1));
             analyzer.DocManager.StartTransaction("Join");
             Assert.True(JoineryUtils.JoinOpeningsByOffset(analyzer.DocManager, pairs, 1, ref created));
+            ElementPairCollection.SaveElementPairs(doc, created);
             analyzer.DocManager.CommitTransaction();
             ElementPair joined = created.Single();
             Assert.Equal(2, joined.SubElementPairs.Count);
             Assert.Equal(5.75, ((LocationPoint)joined.oElement.Location).Point.X, 3);
+            analyzer.ExtractExistingPairsFromDocument();
+            analyzer.CollectElementsForElementPairs(analyzer.InsertedPairs);
+            analyzer.DefineElementChanges(analyzer.InsertedPairs);
+            Assert.NotEqual(ElementChangeType.ChangedOpeningType, analyzer.InsertedPairs.Single(p => p.GUID == joined.GUID).PairStateType);
 
             analyzer.DocManager.StartTransaction("Unjoin");
             List<ElementPair> unjoined = JoineryUtils.UnjoinOpenings(analyzer.DocManager, created);
@@ -146,6 +186,31 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
             Assert.Equal(ElementChangeType.ChangePosition, read.CheckDamperPosition(analyzer.DocManager));
         }
     
+        [Fact]
+        public void R5_ADamperMovedIntoTheWallIsSavedAndFoundUnchangedOnTheNextCheck()
+        {
+            var analyzer = Model(out Document doc, out Wall wall);
+            var before = doc.Add(new Duct(Line.CreateBound(new XYZ(5, -3, 4), new XYZ(5, -1.75, 4)), 1, 0.5));
+            var after = doc.Add(new Duct(Line.CreateBound(new XYZ(5, -1.25, 4), new XYZ(5, 3, 4)), 1, 0.5));
+            var type = doc.Add(new FamilySymbol(doc.Add(new Family { Name = "Damper", Category = new Category(BuiltInCategory.OST_DuctAccessory) }), "D1"));
+            var damper = doc.Add(new FamilyInstance(type) { Location = new LocationPoint(new XYZ(5, -1.5, 4)) });
+            var pair = new ElementPair(after, wall) { oElement = damper, GUID = damper.UniqueId, Id = damper.Id.IntegerValue, InsertedPoint = new XYZPoint(new XYZ(5, -1.5, 4)) };
+            using (var t = new Transaction(doc, "Damper"))
+            {
+                t.Start();
+                damper.AddConnector(ConnectorProfileType.Rectangular, new XYZ(0, -0.25, 0), new XYZ(0, -1, 0), 1, 0.5).ConnectTo(before.ConnectorManager.Connectors.Cast<Connector>().Last());
+                damper.AddConnector(ConnectorProfileType.Rectangular, new XYZ(0, 0.25, 0), new XYZ(0, 1, 0), 1, 0.5).ConnectTo(after.ConnectorManager.Connectors.Cast<Connector>().First());
+                pair.UpdatePosition(analyzer.DocManager.UiApp);
+                DampersCollection.SaveElementPairs(doc, new List<ElementPair> { pair });
+                t.Commit();
+            }
+            Assert.True(new XYZ(5, 0, 4).IsAlmostEqualTo(((LocationPoint)damper.Location).Point));
+
+            analyzer.ExtractExistingDampersFromDocument();
+            analyzer.CollectElementsForDamperElementPairs(analyzer.InsertedPairs);
+            Assert.Equal(ElementChangeType.None, analyzer.InsertedPairs.Single().CheckDamperPosition(analyzer.DocManager));
+        }
+
         [Fact]
         public void R16_OlderCutDataIsReadBackAndADeletedDuctFoundMissing()
         {

@@ -221,24 +221,24 @@ namespace QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
 
         public void CollectElementsForOpeningElementPairs(List<ElementPair> elementPairs)
         {
-            CollectElements(elementPairs, GetOpening, GetPipe);
+            CollectElements(elementPairs, GetOpening, IsValidCuttingElement);
         }
 
         public void CollectElementsForStructuralOpeningElementPairs(List<ElementPair> elementPairs)
         {
-            CollectElements(elementPairs, GetOpening, GetWindowDoor);
+            CollectElements(elementPairs, GetOpening, element => true);
         }
 
         public void CollectElementsForDamperElementPairs(List<ElementPair> elementPairs)
         {
-            CollectElements(elementPairs, GetDamper, GetPipe);
+            CollectElements(elementPairs, GetDamper, IsValidCuttingElement);
         }
 
         /// <summary>
         /// Finds again the elements the pairs (and their sub-pairs) name: the pair's own element, its host and its
-        /// cutting elements, with the information of their documents.
+        /// cutting elements (those that isCutting accepts), with the information of their documents.
         /// </summary>
-        private void CollectElements(List<ElementPair> elementPairs, Func<ElementPair, Element> getOwn, Func<ElementPair, Element> getCutting)
+        private void CollectElements(List<ElementPair> elementPairs, Func<ElementPair, Element> getOwn, Func<Element, bool> isCutting)
         {
             if (elementPairs == null)
                 return;
@@ -252,12 +252,11 @@ namespace QuadaVan.Revit.Extentions.CutOpening.ModelAnylyzerForElementPair
                 }
                 foreach (CuttingElement cutting in pair.CuttingElements)
                 {
-                    cutting.oElement = FindElement(cutting);
+                    Element element = FindElement(cutting);
+                    cutting.oElement = element != null && isCutting(element) ? element : null;
                     cutting.DocInfo = GetDocumentInfo(cutting.oElement);
                 }
-                if (pair.CuttingElement != null && pair.CuttingElement.oElement == null)
-                    pair.CuttingElement.oElement = getCutting(pair);
-                CollectElements(pair.SubElementPairs, getOwn, getCutting);
+                CollectElements(pair.SubElementPairs, getOwn, isCutting);
             }
         }
 

@@ -27,7 +27,10 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
             type.SetCompoundStructure(new CompoundStructure(new[] { new CompoundStructureLayer(0.6, MaterialFunctionAssignment.Structure) }));
             wall = doc.Add(new Wall(type, Line.CreateBound(new XYZ(0, 0, 0), new XYZ(20, 0, 0)), 10));
             wall.LevelId = level.Id;
-            var symbol = doc.Add(new FamilySymbol(doc.Add(new Family { Name = "Opening", Category = new Category(BuiltInCategory.OST_GenericModel) }), "Rect"));
+            var family = doc.Add(new Family { Name = "Opening", Category = new Category(BuiltInCategory.OST_GenericModel) });
+            family.InstanceParameters[GlobalParametersOpenings.b_ParameterName] = 0.0;
+            family.InstanceParameters[GlobalParametersOpenings.h_ParameterName] = 0.0;
+            var symbol = doc.Add(new FamilySymbol(family, "Rect"));
             symbol.AddParameter(GlobalParametersOpenings.b_ParameterName, 0.0);
             symbol.AddParameter(GlobalParametersOpenings.h_ParameterName, 0.0);
             var uiApp = new UIApplication(doc.Application);
@@ -48,9 +51,6 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
             {
                 pair.PairStateType = ElementChangeType.Add;
                 Assert.True(pair.InsertUpdatePair(analyzer.DocManager, false, ref result, false));
-                // the stand-in's families have no instance parameters: the opening family's b and h
-                pair.oElement.AddParameter(GlobalParametersOpenings.b_ParameterName, 1.0);
-                pair.oElement.AddParameter(GlobalParametersOpenings.h_ParameterName, 0.5);
             }
             ElementPairCollection.SaveElementPairs(analyzer.DocManager.CurrentProjectDocument, pairs);
             analyzer.DocManager.CommitTransaction();
@@ -150,8 +150,8 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
             Assert.Equal(5.75, ((LocationPoint)joined.oElement.Location).Point.X, 3);
             analyzer.ExtractExistingPairsFromDocument();
             analyzer.CollectElementsForElementPairs(analyzer.InsertedPairs);
-            analyzer.DefineElementChanges(analyzer.InsertedPairs);
-            Assert.NotEqual(ElementChangeType.ChangedOpeningType, analyzer.InsertedPairs.Single(p => p.GUID == joined.GUID).PairStateType);
+            analyzer.DefineElementChanges(analyzer.InsertedPairs, true);
+            Assert.Equal(ElementChangeType.None, analyzer.InsertedPairs.Single(p => p.GUID == joined.GUID).PairStateType);
 
             analyzer.DocManager.StartTransaction("Unjoin");
             List<ElementPair> unjoined = JoineryUtils.UnjoinOpenings(analyzer.DocManager, created);

@@ -188,6 +188,9 @@ namespace QuadaVan.Tests.RevitExtentions
             var (form, doc, openings) = Browser(browse);
             using (form)
             {
+                form.PerformLayout();
+                var top = (TableLayoutPanel)browse._tbBrowse.Parent.Parent;
+                Assert.Equal(new TableLayoutPanelCellPosition(0, 0), top.GetPositionFromControl(browse._tbBrowse.Parent));
                 Assert.Same(form, browse._tbBrowse.FindForm());
                 Assert.Same(form, browse._buttonBrowse.FindForm());
             }

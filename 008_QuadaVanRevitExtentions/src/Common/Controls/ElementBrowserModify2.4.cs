@@ -65,9 +65,9 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
 
             for (int i = 0; i < 6; i++)
                 tlpTop.ColumnStyles.Add(new ColumnStyle(i == 3 ? SizeType.Percent : SizeType.AutoSize, 100F));
-            tlpTop.Controls.Add(labelElementGrouping, 0, 0);
+            tlpTop.Controls.Add(labelElementGrouping);
             tlpTop.Controls.Add(pnDynamicSection, 1, 0);
-            tlpTop.Controls.Add(pnDynamicSection123, 2, 0);
+            tlpTop.Controls.Add(pnDynamicSection123);
             tlpTop.Controls.Add(labelNumberOfRows, 4, 0);
             tlpTop.Controls.Add(labelNumberOfRowsValue, 5, 0);
 

@@ -44,7 +44,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls.Modify2.Controllers.ModifyMo
             FlowLayoutPanel panel = new FlowLayoutPanel { AutoSize = true, Name = "flowLayoutPanelSavedConfiguration" };
             panel.Controls.Add(_labelSavedConfiguration);
             panel.Controls.Add(_comboBoxSavedConfiguration);
-            top.Controls.Add(panel, 3, 0);
+            top.Controls.Add(panel);
         }
 
         /// <summary>

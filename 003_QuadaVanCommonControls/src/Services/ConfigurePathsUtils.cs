@@ -18,14 +18,12 @@ namespace QuadaVan.CommonControls.Services
 				var repository = ConstructPathsConfigurationRepository(personalPath);
 				var viewModel = new ConfigurePathsViewModel(repository, null);
 				var win = new ConfigurePathsView(viewModel, helpUrl);
-				win.ShowDialog();
+				return win.ShowDialog();
 			}
 			catch
 			{
 				return false;
 			}
-
-			return false;
 		}
 
 		public static IRepository<ConfigurationPathConfig> ConstructPathsConfigurationRepository(

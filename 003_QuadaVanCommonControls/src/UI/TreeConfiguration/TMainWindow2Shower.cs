@@ -44,7 +44,10 @@ namespace QuadaVan.CommonControls.UI.TreeConfiguration
             {
                 Form.DialogResult = true;
             }
-            Form.BindCurrentConfig((TreeWindowVM)ConfigManager.GetCurentConfigVM());
+            if (ConfigManager != null)
+            {
+                Form.BindCurrentConfig((TreeWindowVM)ConfigManager.GetCurentConfigVM());
+            }
             Form.Close();
         }
 

@@ -1728,6 +1728,10 @@ namespace QuadaVan.ElementUtils
 
 						if (Count == 1)
 						{
+							if (optimalBeam == null)
+							{
+								continue;
+							}
 							FamilyInstance newBeam = _CreateBeam(uiApp, fi, optimalBeam);
 							int id_host = fi.Id.IntegerValue;
 
@@ -1744,6 +1748,10 @@ namespace QuadaVan.ElementUtils
 						{
 							if (optimalBeamArr[1] == null)
 							{
+								if (optimalBeamArr[0] == null)
+								{
+									continue;
+								}
 								FamilyInstance newBeam = _CreateBeam(uiApp, fi, optimalBeamArr[0]);
 								int id_host = fi.Id.IntegerValue;
 	
@@ -1832,11 +1840,18 @@ namespace QuadaVan.ElementUtils
 				FamilySymbol optimalCurtainBeam = null;
 				{
 					Wall curtainWall = element as Wall;
+					if (curtainWall == null)
+					{
+						continue;
+					}
 					string kind = curtainWall.WallType.Kind.ToString();
 					if (curtainWall.WallType.Kind == WallKind.Curtain)
 					{
 						optimalCurtainBeam = FindCurtainOptimalBeam(uiApp, curtainWall, symbols, SortOptimization);
-
+						if (optimalCurtainBeam == null)
+						{
+							continue;
+						}
 
 						FamilyInstance newCurtainBeam = CreateCurtainBeam(uiApp, curtainWall, optimalCurtainBeam);
 
@@ -2180,7 +2195,7 @@ namespace QuadaVan.ElementUtils
 									double smo = totalwidth - LengthElement - LengthElement1;
 
 									allOptimal.Add(Math.Abs(smo));
-									if (allOptimal.Min() >= smo)
+									if (allOptimal.Min() >= Math.Abs(smo))
 									{
 										WidthOptimalChord = (LengthElement + LengthElement1);
 									}
@@ -2259,6 +2274,8 @@ namespace QuadaVan.ElementUtils
 
 										if (lengthdiff >= 0 && lengthdiff < LengthOptimal)
 										{
+											LengthOptimal = lengthdiff;
+
 											optimalBeam = list.ElementAt(i);
 
 											optimalBeamSecond = list.ElementAt(j);

@@ -133,8 +133,12 @@ namespace QuadaVan.ElementUtils
                     XYZ pnttoRm1 = points[1];
                     XYZ pnttoRm0 = points[0];
 
-                    if (e.Document.GetRoomAtPoint(pnttoRm1) == null)
+                    Room toRoom = e.Document.GetRoomAtPoint(pnttoRm1);
+
+                    if (toRoom == null)
                         return e.Document.GetRoomAtPoint(pnttoRm0);
+
+                    return toRoom;
                 }
             }
 
@@ -154,14 +158,18 @@ namespace QuadaVan.ElementUtils
                     XYZ pnttoRm1 = points[1];
                     XYZ pnttoRm0 = points[0];
 
-                    if ((phase == null
+                    Space toSpace = phase == null
                         ? e.Document.GetSpaceAtPoint(pnttoRm1)
-                        : e.Document.GetSpaceAtPoint(pnttoRm1, phase)) == null)
+                        : e.Document.GetSpaceAtPoint(pnttoRm1, phase);
+
+                    if (toSpace == null)
                     {
                         return phase != null
                             ? e.Document.GetSpaceAtPoint(pnttoRm0, phase)
                             : e.Document.GetSpaceAtPoint(pnttoRm0);
                     }
+
+                    return toSpace;
                 }
             }
 

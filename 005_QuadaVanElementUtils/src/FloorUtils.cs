@@ -232,7 +232,7 @@ namespace QuadaVan.ElementUtils
                 Transform xTransform1 = Transform.CreateRotationAtPoint(leftToRightRotatedX, yTransformAngle, XYZ.Zero);
                 if (!VectorUtils.IsVectorsEqual(xTransform1.Inverse.OfVector(bottomToTopRotatedX).Normalize(), XYZ.BasisZ, angleTolerance))
                 {
-                    xTransform1 = Transform.CreateRotationAtPoint(leftToRight, -yTransformAngle, XYZ.Zero);
+                    xTransform1 = Transform.CreateRotationAtPoint(leftToRightRotatedX, -yTransformAngle, XYZ.Zero);
                 }
                 xTransform1 = xTransform * xTransform1;
                 return xTransform1;
@@ -401,7 +401,7 @@ namespace QuadaVan.ElementUtils
                     if (r.LinkedElementId != ElementId.InvalidElementId)
                     {
                         linkInstance = elem as RevitLinkInstance;
-                        elem = CollectorUtils.GetElement(allDocs, r.LinkedElementId);
+                        elem = CollectorUtils.GetElement(linkInstance?.GetLinkDocument(), r.LinkedElementId);
                         if (elem != null) { isLinked = true; }
                     }
                 }
@@ -541,7 +541,7 @@ namespace QuadaVan.ElementUtils
             }
             else
             {
-                selectedFloors.ForEach(r => Floors.Add(new Tuple<HostObject, Transform>(r as Floor, null)));
+                selectedFloors.OfType<Floor>().ToList().ForEach(r => Floors.Add(new Tuple<HostObject, Transform>(r, null)));
             }
 
             return Floors;
@@ -591,7 +591,7 @@ namespace QuadaVan.ElementUtils
                 Transform xTransform1 = Transform.CreateRotationAtPoint(leftToRightRotatedX, yTransformAngle, XYZ.Zero);
                 if (!VectorUtils.IsVectorsEqual(xTransform1.Inverse.OfVector(bottomToTopRotatedX).Normalize(), XYZ.BasisZ, angleTolerance))
                 {
-                    xTransform1 = Transform.CreateRotationAtPoint(leftToRightDir, -yTransformAngle, XYZ.Zero);
+                    xTransform1 = Transform.CreateRotationAtPoint(leftToRightRotatedX, -yTransformAngle, XYZ.Zero);
                 }
                 xTransform1 = xTransform * xTransform1;
                 return xTransform1;

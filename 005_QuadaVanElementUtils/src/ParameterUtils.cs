@@ -817,7 +817,7 @@ namespace QuadaVan.ElementUtils
         {
             try
             {
-                return (int)GetParameterValue(GetParameter(element, parameterName));
+                return GetParameterValueAsInteger(GetParameter(element, parameterName), defaultValue);
             }
             catch
             {
@@ -934,7 +934,7 @@ namespace QuadaVan.ElementUtils
         {
             try
             {
-                return (int)GetParameterValue(element.get_Parameter(builtInParameter));
+                return GetParameterValueAsInteger(element.get_Parameter(builtInParameter), defaultValue);
             }
             catch
             {

@@ -20,7 +20,7 @@ namespace QuadaVan.ElementUtils
                 var we = sharedBasePoint.GetParameterValueAsDoubleNotNullable(BuiltInParameter.BASEPOINT_EASTWEST_PARAM);
                 var el = sharedBasePoint.GetParameterValueAsDoubleNotNullable(BuiltInParameter.BASEPOINT_ELEVATION_PARAM);
 
-                projBase = new XYZ(projBase.X + ns, projBase.Y + we, projBase.Z + el);
+                projBase = new XYZ(projBase.X + we, projBase.Y + ns, projBase.Z + el);
             }
 
             return projBase;

@@ -385,7 +385,7 @@ namespace QuadaVan.Tests.ElementUtils
             doc.Add(new BasePoint(false, 3, 4, 5));
             doc.ActiveProjectLocation.Position = new ProjectPosition(10, 20, 30, 0);
 
-            Assert.True(ProjectBasePointUtils.GetProjectBaseCoordinate(doc).IsAlmostEqualTo(P(13, 24, 35)));
+            Assert.True(ProjectBasePointUtils.GetProjectBaseCoordinate(doc).IsAlmostEqualTo(P(14, 23, 35)));
         }
     }
 }

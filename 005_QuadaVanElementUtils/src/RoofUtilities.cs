@@ -35,7 +35,7 @@ namespace QuadaVan.ElementUtils
                     if (r.LinkedElementId != ElementId.InvalidElementId)
                     {
                         rli = element as RevitLinkInstance;
-                        element = CollectorUtils.GetElement(allDocs, r.LinkedElementId);
+                        element = CollectorUtils.GetElement(rli?.GetLinkDocument(), r.LinkedElementId);
                         if (element != null)
                         {
                             fromLink = true;
@@ -137,7 +137,7 @@ namespace QuadaVan.ElementUtils
 
             if (!selectedRoofs.IsNullOrEmptyIList())
             {
-                return selectedRoofs.Select(x => x as RoofBase).ToList();
+                return selectedRoofs.OfType<RoofBase>().ToList();
             }
 
             return null;
@@ -170,7 +170,7 @@ namespace QuadaVan.ElementUtils
             }
             else
             {
-                selectedRoofs.ForEach(r => roofs.Add(new Tuple<HostObject, Transform>(r as HostObject, null)));
+                selectedRoofs.OfType<HostObject>().ToList().ForEach(r => roofs.Add(new Tuple<HostObject, Transform>(r, null)));
             }
             return roofs;
         }
@@ -202,7 +202,7 @@ namespace QuadaVan.ElementUtils
                 var secondTransform = Transform.CreateRotationAtPoint(transform.Inverse.OfVector(leftToRightDir).Normalize(), secondAngle, XYZ.Zero);
                 if (!secondTransform.Inverse.OfVector(tranformedBottomToTopDir).Normalize().IsVectorsEqual(XYZ.BasisZ, coef))
                 {
-                    secondTransform = Transform.CreateRotationAtPoint(leftToRightDir, -secondAngle, XYZ.Zero);
+                    secondTransform = Transform.CreateRotationAtPoint(transform.Inverse.OfVector(leftToRightDir).Normalize(), -secondAngle, XYZ.Zero);
                 }
                 secondTransform = transform * secondTransform;
                 return secondTransform;

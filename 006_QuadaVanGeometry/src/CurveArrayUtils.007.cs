@@ -293,7 +293,7 @@ namespace QuadaVan.Geometry
                 return null;
 
             XYZ onLoop = PointInLoop(curve.GetEndPoint(0), loop) == 0 ? curve.GetEndPoint(0) : curve.GetEndPoint(1);
-            XYZ inside = onLoop == curve.GetEndPoint(0) ? curve.GetEndPoint(1) : curve.GetEndPoint(0);
+            XYZ inside = PointInLoop(curve.GetEndPoint(0), loop) == 0 ? curve.GetEndPoint(1) : curve.GetEndPoint(0);
             point = inside;
             XYZ direction = (inside - onLoop).Normalize();
             Line ray = Line.CreateUnbound(inside, direction);

@@ -10,8 +10,7 @@ namespace QuadaVan.Geometry
     {
         /// <summary>
         /// The points where the line meets the faces of the element's geometry; <paramref name="faces"/> gets the face
-        /// of each point (same order), <paramref name="transform"/> the transform of the instance geometry (points are in
-        /// model coordinates).
+        /// of each point (same order); faces and points are in model coordinates, so <paramref name="transform"/> is null.
         /// </summary>
         public static List<XYZ> FindIntersectionsMethodEPP(Line line, Element element, ref List<Face> faces, Autodesk.Revit.ApplicationServices.Application app, ref Autodesk.Revit.DB.Transform transform)
         {
@@ -19,14 +18,14 @@ namespace QuadaVan.Geometry
             List<XYZ> points = new List<XYZ>();
             Autodesk.Revit.DB.Transform t = null;
             List<Face> allFaces = GetElementFaces(element.get_Geometry(new Options { ComputeReferences = true }), ref t);
-            transform = t;
-            Line local = t == null ? line : (Line)line.CreateTransformed(t.Inverse);
+            transform = null;
+            Line local = line;
             foreach (Face face in allFaces)
             {
                 foreach (XYZ point in GetIntersections(local, face))
                 {
                     faces.Add(face);
-                    points.Add(t == null ? point : t.OfPoint(point));
+                    points.Add(point);
                 }
             }
             return points;
@@ -76,7 +75,7 @@ namespace QuadaVan.Geometry
                 {
                     t = instance.Transform;
                     Autodesk.Revit.DB.Transform inner = null;
-                    faces.AddRange(GetElementFaces(instance.GetSymbolGeometry(), ref inner));
+                    faces.AddRange(GetElementFaces(instance.GetInstanceGeometry(), ref inner));
                 }
             }
             return faces;

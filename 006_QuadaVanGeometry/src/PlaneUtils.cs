@@ -521,7 +521,7 @@ namespace QuadaVan.Geometry
                 //var point on the plane(if some lines will not intersect it's still null)
                 var pointOnPlane = IntersectionUtils.LinePlaneIntersectionRealNotProjection(p, l);
 
-                if (pointOnPlane != null || (pointOnPlane != null && PointUtils.IsTwoPointsEqualByDoubleComparison(pointOnPlane, point, 0.0001) == false))
+                if (pointOnPlane != null && PointUtils.IsTwoPointsEqualByDoubleComparison(pointOnPlane, point, 0.0001) == false)
                     return false;
 
                 if (checkIfPointIsOnPlane == true)

@@ -136,7 +136,7 @@ namespace QuadaVan.Tests.Geometry
             Assert.True(P(0, 0, inside).IsPointInFrontOfPlaneByNormal(Ground));
             Assert.False(P(0, 0, inside).IsPointInFrontOfPlaneByNormal(Ground, true));
             Assert.True(P(0, 0, outside).IsPointInFrontOfPlaneByNormal(Ground, true));
-            Assert.False(XYZ.Zero.IsPointInFrontOfPlaneByNormal(Ground));
+            Assert.True(XYZ.Zero.IsPointInFrontOfPlaneByNormal(Ground));
         }
 
         [Fact]

@@ -550,13 +550,7 @@ namespace QuadaVan.GeometryAnalyzer.Analyzers
 
                 if (notConnectedEdges.Count() > 0)
                 {
-                    allNotConnectedCurves.RemoveAll(x =>
-                    {
-                        if (x is Arc && x.IsBound == false || CollectionUtils.IsNullOrEmptyIList(allNotConnectedCurves.GetConnectedCurvesOnEndsOfCurve(x)) || allNotConnectedCurves.GetConnectedCurvesOnEndsOfCurve(x).Count == 1)
-                            return true;
-                        else
-                            return false;
-                    });
+                    allNotConnectedCurves.RemoveAll(x => notConnectedEdges.Contains(x));
                     notDefinedEdges = notConnectedEdges.ToList();
                 }
 
@@ -794,7 +788,7 @@ namespace QuadaVan.GeometryAnalyzer.Analyzers
                                     List<ContourAnalyzerByVectors> contourAnalyzers = new List<ContourAnalyzerByVectors>();
                                     foreach (List<Curve> loop in loops)
                                     {
-                                        ContourAnalyzerByVectors analyzer = ContourAnalyzerByVectors.CreateContourAnalyzer(Doc, P, loop, PV.Left, PV.Top);
+                                        ContourAnalyzerByVectors analyzer = ContourAnalyzerByVectors.CreateContourAnalyzer(Doc, P, loop, PV.Right, PV.Top);
                                         analyzer.DefineGeneralBoundings();
 
                                         if (analyzer.CalculateProfileFromCurves(false))

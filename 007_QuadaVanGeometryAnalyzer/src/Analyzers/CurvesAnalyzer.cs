@@ -263,7 +263,7 @@ namespace QuadaVan.GeometryAnalyzer.Analyzers
         {
             List<List<Curve>> contourLoops = new List<List<Curve>>();
             bool stillIn = true;
-            while (stillIn)
+            while (stillIn && curves.Count > 0)
             {
                 List<Curve> newLoop = FindContourLoop(curves[0], curves);
                 if (newLoop.IsNullOrEmptyIList())

@@ -77,10 +77,7 @@ namespace QuadaVan.GeometryAnalyzer.Analyzers
 
                 if (tt.Count() > 0)
                 {
-                    curves.RemoveAll(x => x is Arc && x.IsBound == false
-                                          || CollectionUtils.IsNullOrEmptyIList(
-                                              CurveUtils.GetConnectedCurvesOnEndsOfCurve(curves, x))
-                                          || CurveUtils.GetConnectedCurvesOnEndsOfCurve(curves, x).Count == 1);
+                    curves.RemoveAll(x => tt.Contains(x));
                     notDefinedEdges = tt.ToList();
                 }
 

@@ -74,7 +74,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                         return LineUtils.NewLine(fIntersection, sIntersection);
                     }
                 }
-                else if (BP != null)
+                else if (BP != null && lc == null)
                 {
                     lc = BP.CenterL;
                 }

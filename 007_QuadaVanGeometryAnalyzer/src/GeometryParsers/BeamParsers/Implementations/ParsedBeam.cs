@@ -22,7 +22,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
 
         public List<FaceInfo> Faces { get; set; }
 
-        public List<CutInfo> Cuts { get; set; }
+        public List<CutInfo> Cuts { get; set; } = new List<CutInfo>();
 
         public List<ConnectedParsedBeamInfo> ConnectedBeams { get; set; } = new List<ConnectedParsedBeamInfo>();
         public List<ConnectedParsedBeamInfo> IntersectingBeams { get; set; } = new List<ConnectedParsedBeamInfo>();

@@ -112,7 +112,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                                             };
                                             operation.CrossMeas1 = isCleanCutFace ? pickedPointOfIntersection.DistanceTo(ProjectionUtils.PointProjectionOnPlane(mainPositionPlane, pickedPointOfIntersection)) : operation.InsertionPoint.DistanceTo(ProjectionUtils.PointProjectionOnPlane(mainPositionPlane, operation.InsertionPoint));
                                             operation.CrossMeas2 = isCleanCutFace ? pickedPointOfIntersection.DistanceTo(ProjectionUtils.PointProjectionOnPlane(sidePlane_2, pickedPointOfIntersection)) : operation.InsertionPoint.DistanceTo(ProjectionUtils.PointProjectionOnPlane(sidePlane_2, operation.InsertionPoint));
-                                            operation.DistanceFromEnd = operation.InsertionPoint.DistanceTo(ProjectionUtils.PointProjectionOnPlane(beamM.BP.Right, pickedPointOfIntersection));
+                                            operation.DistanceFromEnd = operation.InsertionPoint.DistanceTo(ProjectionUtils.PointProjectionOnPlane(beamM.BP.Right, operation.InsertionPoint));
                                             return new List<ICut>() { operation };
                                         }
                                     }

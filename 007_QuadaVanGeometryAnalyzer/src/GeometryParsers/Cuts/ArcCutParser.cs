@@ -59,6 +59,13 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                         if (!apc.IsNullOrEmptyIList() && apc.Count == 2)
                         {
                             XYZ arcPointInCrossSection = apc.GetMiddlePoint();
+                            XYZ toChord = arcPointInCrossSection - arc.Center;
+                            BoundingBoxUV faceBox = cylindricalFace.GetBoundingBox();
+                            XYZ facePoint = cylindricalFace.Evaluate(new UV((faceBox.Min.U + faceBox.Max.U) / 2, (faceBox.Min.V + faceBox.Max.V) / 2));
+                            if ((facePoint - arc.Center).DotProduct(toChord) < 0)
+                            {
+                                arcPointInCrossSection = arc.Center - toChord;
+                            }
                             Line line = Line.CreateBound(arc.Center, arc.Center + arc.Center.GetVector(arcPointInCrossSection) * 1000);
                             XYZ pointOfArcMiddle = arc.GetCurvesIntersectionPoint(line);
                             if (pointOfArcMiddle != null)

@@ -387,10 +387,10 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                         result.CutAngleInRespectToRightSide = directionDeep.AngleOnPlaneTo(beamM.BP.Right.Normal, backPlaneOppositeSide.Normal);
 
                         result.Depth = result.InsertionPoint.DistanceTo(ProjectionUtils.PointProjectionOnPlane(beamM.BP.Front, result.InsertionPoint));
-                        result.DepthByOppositeSide = result.InsertionPointOnOpositeSide.DistanceTo(ProjectionUtils.PointProjectionOnPlane(backPlaneOppositeSide, result.InsertionPointOnOpositeSide));
+                        result.DepthByOppositeSide = result.InsertionPointOnOpositeSide.DistanceTo(ProjectionUtils.PointProjectionOnPlane(beamM.BP.Front, result.InsertionPointOnOpositeSide));
 
                         result.CutWidth = result.InsertionPoint.DistanceTo(ProjectionUtils.PointProjectionOnPlane(beamM.BP.Bottom, result.InsertionPoint));
-                        result.CutWidthByOppositeSide = result.InsertionPointOnOpositeSide.DistanceTo(ProjectionUtils.PointProjectionOnPlane(beamM.BP.Bottom, result.InsertionPointOnOpositeSide));
+                        result.CutWidthByOppositeSide = result.InsertionPointOnOpositeSide.DistanceTo(ProjectionUtils.PointProjectionOnPlane(beamM.BP.Top, result.InsertionPointOnOpositeSide));
                     }
                     else
                     {

@@ -84,7 +84,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
 
                                     var Solid_PredZ_X_ls1 = Geometry.LineUtils.NewLineUnbound(dirCutAnchorPoint1, DirCutAnchorVector);
                                     var intersectPlane =beamM.BP.FindPlaneByNormal(cutPossitionPlane.Normal.Negate(), false);
-                                    IntersectionUtils.CurvePlaneIntersection(Solid_PredZ_X_ls1, intersectPlane, true);
+                                    var intersectOpposite = IntersectionUtils.CurvePlaneIntersection(Solid_PredZ_X_ls1, intersectPlane, true);
                                     var intersect = IntersectionUtils.CurvePlaneIntersection(Solid_PredZ_X_ls1, cutPossitionPlane, true);
 
                                     var Solid_PredZ_X_ls2 = LineUtils.NewLineBound(dirCutAnchorPoint1, intersect);
@@ -133,8 +133,8 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                                     cutSeat1.Position = beamM.BP.FindPositionByNormal(leftPlane.Normal);
                                     cutSeat1.Angle = Math.PI / 2;
                                     cutSeat1.Bevel = mortiseAngle;
-                                    var projection1 = ProjectionUtils.PointProjectionOnPlane(leftPlane, intersect);
-                                    cutSeat1.CutDepth = intersect.DistanceTo(projection1);
+                                    var projection1 = ProjectionUtils.PointProjectionOnPlane(leftPlane, intersectOpposite);
+                                    cutSeat1.CutDepth = intersectOpposite.DistanceTo(projection1);
                                     cutSeat1.CutLenght = depth;
                                     cutSeat1.DistanceFromStart = CutParsingHelperUtils.DistanceFromStart(seatPoint1, beamM.BP.StartPlaneForDistance);
                                     cuts.Add(cutSeat1);

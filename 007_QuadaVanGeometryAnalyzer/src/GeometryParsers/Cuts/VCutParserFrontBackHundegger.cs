@@ -87,7 +87,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.Cuts
                 var otherSidePlane = beamM.BP.GetBoundingPlaneByPosition(otherSidePosition);
 
                 var otherSidePosition2 =
-                    otherSidePosition == CutPosition.TableSide ? CutPosition.TopSide : CutPosition.TableSide;
+                    otherSidePosition == CutPosition.TableSide ? CutPosition.FenceSide : CutPosition.TableSide;
                 var otherSidePlane2 = beamM.BP.GetBoundingPlaneByPosition(otherSidePosition2);
 
                 // Reversed plane , because there are parallel planes there and beamparser.FindPlaneByNormal gets first plane.

@@ -638,7 +638,7 @@ namespace QuadaVan.GeometryAnalyzer.ValueObjects
             {
                 if (!CollectionUtils.IsNullOrEmptyIList(points))
                 {
-                    return points.Find((p) => AllPlanes.All((plane) => PlaneUtils.IsPointInFrontOfPlaneByNormal(p, plane)));
+                    return points.Find((p) => AllPlanes.All((plane) => !PlaneUtils.IsPointInFrontOfPlaneByNormal(p, plane)));
                 }
             }
             catch { }

@@ -150,7 +150,7 @@ namespace QuadaVan.GeometryAnalyzer.ValueObjects
             {
                 if (!CollectionUtils.IsNullOrEmptyIList(ContourLoop) && !CollectionUtils.IsNullOrEmptyIList(InnerContourCurves))
                 {
-                    var filted = ContourLoop.FindAll(c => InnerContourCurves.Any(innerLoop => innerLoop.Any(inner => c.IsCurvesEqualAnyDirection(inner))));
+                    var filted = ContourLoop.FindAll(c => !InnerContourCurves.Any(innerLoop => innerLoop.Any(inner => c.IsCurvesEqualAnyDirection(inner))));
                     return filted;
                 }
                 else if (!CollectionUtils.IsNullOrEmptyIList(ContourLoop))

@@ -111,6 +111,8 @@ namespace Ac.Revit.CutOpeningPro.OpeningUtils
                     for (int index2 = index - 1; index2 >= 0; index2--)
                     {
                         var secondTuple = groupPairs[index2];
+                        if (combined.Any(x => ElementPair.IsEqual(x, secondTuple)))
+                            continue;
                         try
                         {
                             ElementPair intersectingCut = null;
@@ -218,7 +220,6 @@ namespace Ac.Revit.CutOpeningPro.OpeningUtils
                     }
                     var familySymbol = firstFamiliInstance.Symbol;
                     var openingSymbol = ElementPair.GetOpeningSymbol(docManager.CurrentProjectDocument, familySymbol, widthJoinedOpening, heightJoinedOpening);
-                    DocumentUtils.DeleteElements(elementsToRemove, docManager.CurrentProjectDocument);
                     FamilyInstance newOpening = null;
          
                     try
@@ -227,6 +228,7 @@ namespace Ac.Revit.CutOpeningPro.OpeningUtils
                         transaction.Start();
                         try
                         {
+                            DocumentUtils.DeleteElements(elementsToRemove, docManager.CurrentProjectDocument);
                             newOpening = QuadaVan.ElementUtils.CreateElementUtils.CreateFamilyInstanceUtils.NewFamilyInstance(docManager.CurrentProjectDocument, middleJoinedOpening, openingSymbol, host, LevelUtils.Level(host), StructuralType.NonStructural);
                             try
                             {
@@ -237,9 +239,15 @@ namespace Ac.Revit.CutOpeningPro.OpeningUtils
                             catch
                             {
                                 transaction.RollBack();
+                                newOpening = null;
                             }
                         }
-                        catch { }
+                        catch
+                        {
+                            if (transaction.HasStarted())
+                                transaction.RollBack();
+                        }
+                        transaction.Dispose();
                         if (newOpening != null)
                         {
                             try
@@ -251,10 +259,10 @@ namespace Ac.Revit.CutOpeningPro.OpeningUtils
                                 CommonOpening.FlipFacingIfNeeded(newOpening, host as Wall);
                             }
                             catch { }
-                            newOpening.SetParameterValue(BuiltInParameter.FAMILY_WIDTH_PARAM, heightJoinedOpening);
-                            newOpening.SetParameterValue(BuiltInParameter.FAMILY_HEIGHT_PARAM, widthJoinedOpening);
-                            newOpening.SetParameterValue(BuiltInParameter.FAMILY_ROUGH_WIDTH_PARAM, heightJoinedOpening);
-                            newOpening.SetParameterValue(BuiltInParameter.FAMILY_ROUGH_HEIGHT_PARAM, widthJoinedOpening);
+                            newOpening.SetParameterValue(BuiltInParameter.FAMILY_WIDTH_PARAM, widthJoinedOpening);
+                            newOpening.SetParameterValue(BuiltInParameter.FAMILY_HEIGHT_PARAM, heightJoinedOpening);
+                            newOpening.SetParameterValue(BuiltInParameter.FAMILY_ROUGH_WIDTH_PARAM, widthJoinedOpening);
+                            newOpening.SetParameterValue(BuiltInParameter.FAMILY_ROUGH_HEIGHT_PARAM, heightJoinedOpening);
                         }
                     }
                     catch { }
@@ -288,6 +296,7 @@ namespace Ac.Revit.CutOpeningPro.OpeningUtils
         public static ElementPair JoinOpenings(CutDocumentManager docManager, List<ElementPair> openings)
         {
             ElementPair joinedElementPair = null;
+            SubTransaction transaction = null;
             if (docManager != null && !CollectionUtils.IsNullOrEmpty(openings) && openings.Count > 0)
             {
                 try
@@ -416,6 +425,8 @@ namespace Ac.Revit.CutOpeningPro.OpeningUtils
                     Level commonLevel = GetGoodLevel(docManager.CurrentProjectDocument, levels, middleJoinedOpening);
                     FamilySymbol openingSymbol = CutDocumentManager.GetOpeningSymbolByOpeningShape(docManager.CurrentProjectDocument, OpeningShape.Rectangle);
                     var faceReference = hostFace?.Reference;
+                    transaction = new SubTransaction(docManager.CurrentProjectDocument);
+                    transaction.Start();
                     DocumentUtils.DeleteElements(elementsToRemove, docManager.CurrentProjectDocument);
                     FamilyInstance newOpening = null;
                     if (hostFace == null)
@@ -550,8 +561,16 @@ namespace Ac.Revit.CutOpeningPro.OpeningUtils
                         catch { }
                         joinedElementPair = joinedPair;
                     }
+                    if (joinedElementPair != null)
+                        transaction.Commit();
+                    else
+                        transaction.RollBack();
                 }
-                catch { }
+                catch
+                {
+                    if (transaction != null && transaction.HasStarted())
+                        transaction.RollBack();
+                }
             }
             return joinedElementPair;
         }

@@ -159,7 +159,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
             _treeRows.Clear();
             treeView.Nodes.Clear();
             TreeNode root = treeView.Nodes.Add(_uidoc?.Document?.Title ?? "Document");
-            foreach (DataRow row in _dataTable.Rows)
+            foreach (DataRow row in _dataTable.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted))
             {
                 TreeNode parent = root;
                 foreach (string field in GroupFields.Where(f => _dataTable.Columns.Contains(f)))
@@ -234,7 +234,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
             TreeNode node = treeView.SelectedNode;
             IEnumerable<DataRow> rows = node != null && _treeRows.Count > 0
                 ? GetNodeRows(node)
-                : _dataTable.Rows.Cast<DataRow>();
+                : _dataTable.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted && r.RowState != DataRowState.Detached);
             rows = rows.Where(r => PassesFilter(r, RowFilter) && PassesFilter(r, RowFilterGrid));
 
             List<string> visible = VisibleColumns != null && VisibleColumns.Count > 0 ? VisibleColumns : null;

@@ -278,7 +278,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls {
                                         csvLine += "0";
                                     }
                                 } else {
-                                    csvLine += row[column].ToString();
+                                    csvLine += Convert.ToString(row[column], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                         }
@@ -382,7 +382,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls {
                                     continue;
                                 }
                             }
-                            if (dr.Table.Columns[info.ColumnName].DataType.Equals(typeof(double)) && _dataReaderParameterInfo.ContainsKey(info.ColumnName) && _dataReaderParameterInfo[info.ColumnName].displayUnitType != null) {
+                            if (dr.Table.Columns[info.ColumnName].DataType.Equals(typeof(double))) {
 
                                 dr[info.ColumnName] = row.GetAsDouble(info.ColumnName);
 

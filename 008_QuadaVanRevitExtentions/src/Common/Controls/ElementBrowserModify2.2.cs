@@ -562,7 +562,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
                                 {
                                     if (eHD != null && !DocumentUtils.IsElementLinked(eHD, uiApp.ActiveUIDocument.Document))
                                     {
-                                        selectedParameter = ParameterUtils.GetParameter(eHD, selectedParameter.Definition.Name);
+                                        selectedParameter = ParameterUtils.GetParameter(eHD, labelRightPane);
                                         if (selectedParameter.StorageType == StorageType.String)
                                         {
                                             selectedParameter.Set(r.Cells[fromTextParameter].Value is DBNull ? String.Empty : Convert.ToString(r.Cells[fromTextParameter].Value));

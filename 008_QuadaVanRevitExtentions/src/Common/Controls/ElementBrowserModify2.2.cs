@@ -523,7 +523,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
                         rowsAllDataGrid = GetAllRows().Where(r => !r.ReadOnly).Select(r => r).ToList();
                     }
                     Element element = (GetBoundRow(rowFirst)["AGAElementHid"] as ElementInfoCS).Element;
-                    Autodesk.Revit.DB.Parameter selectedParameter = ParameterUtils.GetParameter(element, labelRightPane);
+                    Autodesk.Revit.DB.Parameter selectedParameter = ParameterUtils.GetParameter(element, labelRightPane) ?? rowsAllDataGrid.Select(r => ParameterUtils.GetParameter((GetBoundRow(r)["AGAElementHid"] as ElementInfoCS).Element, labelRightPane)).FirstOrDefault(p => p != null);
                     DataTable dtt = PrepareDataTable(bidBrowser.dataGridView.Columns
                                             .Cast<DataGridViewColumn>()
                                             .Where(col => col.Visible)

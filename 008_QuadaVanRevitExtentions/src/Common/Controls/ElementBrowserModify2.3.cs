@@ -77,12 +77,12 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
                     Element lastSelectedElement = ((ElementInfoCS)GetBoundRow(lastSelectedRow)["AGAElementHid"])
                         .Element;
                     var selectedParameter =
-                        ParameterUtils.GetParameter(lastSelectedElement, parameterName);
+                        ParameterUtils.GetParameter(lastSelectedElement, parameterName) ?? selectedRows.Select(r => ParameterUtils.GetParameter(((ElementInfoCS)GetBoundRow(r)["AGAElementHid"]).Element, parameterName)).FirstOrDefault(p => p != null);
 
                     DataTable dataTable = PrepareDataTable(bidBrowser.dataGridView.Columns.Cast<DataGridViewColumn>()
                         .Where(col => col.Visible)
                         .Select(col => new { col.Name, Param = ParameterUtils.GetParameter(lastSelectedElement, col.Name) })
-                        .Where(ad => selectedParameter.StorageType == StorageType.String || ad.Param != null &&
+                        .Where(ad => selectedParameter == null || selectedParameter.StorageType == StorageType.String || ad.Param != null &&
                         ad.Param.StorageType == selectedParameter.StorageType)
                         .Select(p => new KeyValuePair<string, object>(p.Name, p.Param)).ToList());
 

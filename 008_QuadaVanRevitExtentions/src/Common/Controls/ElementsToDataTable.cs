@@ -38,16 +38,32 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
                         groupingParameters.Add(name, new ParameterInfo(name, StorageType.String));
                 }
             }
+            Dictionary<string, ParameterInfo> common = null;
             foreach (Tuple<ElementInfoCS, DataRow> tuple in dTuples ?? new List<Tuple<ElementInfoCS, DataRow>>())
             {
-                AddRow(table, tuple.Item1, tuple.Item2, allParameters);
+                Dictionary<string, ParameterInfo> rowParameters = new Dictionary<string, ParameterInfo>();
+                AddRow(table, tuple.Item1, tuple.Item2, rowParameters);
+                foreach (KeyValuePair<string, ParameterInfo> pair in rowParameters)
+                {
+                    if (allParameters != null && !allParameters.ContainsKey(pair.Key))
+                        allParameters.Add(pair.Key, pair.Value);
+                }
+                common = common == null ? rowParameters : common.Where(p => rowParameters.ContainsKey(p.Key)).ToDictionary(p => p.Key, p => p.Value);
                 foreach (string column in readOnlyColumns ?? new HashSet<string>())
                 {
                     if (table.Columns.Contains(column))
                         ((HashSet<string>)table.Rows[table.Rows.Count - 1]["AGAElementHIDParameters"]).Remove(column);
                 }
             }
-            commonParameters = new Dictionary<string, ParameterInfo>(allParameters);
+            commonParameters = common ?? new Dictionary<string, ParameterInfo>();
+            if (onlyCommonParameters && allParameters != null)
+            {
+                foreach (string name in allParameters.Keys)
+                {
+                    if (!commonParameters.ContainsKey(name) && table.Columns.Contains(name))
+                        table.Columns.Remove(name);
+                }
+            }
             return table;
         }
 

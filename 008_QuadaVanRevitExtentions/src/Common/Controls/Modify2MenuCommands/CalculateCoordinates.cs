@@ -660,20 +660,19 @@ namespace QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands
 
                 if (Math.Abs(locationPoint.Point.X) < 0.01)
                 {
-                    alpha = Math.PI / 2;
+                    alpha = Math.Atan2(locationPoint.Point.X, locationPoint.Point.Y) - angle;
                 }
                 else
                 {
-                    alpha = Math.Atan(Math.Abs(locationPoint.Point.X) / Math.Abs(locationPoint.Point.Y)) 
-                        - locationPoint.Point.X / Math.Abs(locationPoint.Point.X) * (locationPoint.Point.Y / Math.Abs(locationPoint.Point.Y)) * angle;
+                    alpha = Math.Atan2(locationPoint.Point.X, locationPoint.Point.Y) - angle;
                 }
 
                 double x = 0;
                 double y = 0;
                 double z = elevation + locationPoint.Point.Z;
 
-                x = radius * Math.Sin(alpha) * locationPoint.Point.X / Math.Abs(locationPoint.Point.X) + projectPoint.X;
-                y = radius * Math.Cos(alpha) * locationPoint.Point.Y / Math.Abs(locationPoint.Point.Y) + projectPoint.Y;
+                x = radius * Math.Sin(alpha) + projectPoint.X;
+                y = radius * Math.Cos(alpha) + projectPoint.Y;
 
                 return new XYZ(x, y, z);   
             }
@@ -689,19 +688,19 @@ namespace QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands
 
             if (Math.Abs(point.X) < 0.01)
             {
-                alpha = Math.PI / 2;
+                alpha = Math.Atan2(point.X, point.Y) - angle;
             }
             else
             {
-                alpha = Math.Atan(Math.Abs(point.X) / Math.Abs(point.Y)) - point.X / Math.Abs(point.X) * (point.Y / Math.Abs(point.Y)) * angle;
+                alpha = Math.Atan2(point.X, point.Y) - angle;
             }
 
             double x = 0;
             double y = 0;
             double z = elevation + point.Z;
 
-            x = radius * Math.Sin(alpha) * point.X / Math.Abs(point.X) + projectPoint.X;
-            y = radius * Math.Cos(alpha) * point.Y / Math.Abs(point.Y) + projectPoint.Y;
+            x = radius * Math.Sin(alpha) + projectPoint.X;
+            y = radius * Math.Cos(alpha) + projectPoint.Y;
 
             if (double.IsNaN(x))
             {

@@ -119,7 +119,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls.Modify3.DataControllers
                     nodeHost = nodeHost.Nodes.Add("New Opening");
                     var newTreeTag = new TreeViewTag("new", Guid.NewGuid().ToString(), "New Opening");
                     var drAdditionalInfo = bidBrowser.GetAditionalInfoDataRowUniqueID(bidBrowser.AdditionalInfo, row["UNIQUE_ID"].ToString());
-                    newTreeTag.OpeningInf = drAdditionalInfo["OpeningInfo"] as OpeningInfo;
+                    newTreeTag.OpeningInf = drAdditionalInfo != null ? drAdditionalInfo["OpeningInfo"] as OpeningInfo : null;
                     nodeHost.Tag = newTreeTag;
                 }
 

@@ -181,6 +181,9 @@ namespace Autodesk.Revit.DB
 
         public BuiltInParameter BuiltInParameter { get; }
 
+        /// <summary>The id of the parameter's element in the document; invalid for a built-in parameter.</summary>
+        public ElementId Id { get; set; } = ElementId.InvalidElementId;
+
         public bool Visible { get; set; } = true;
 
         public bool VariesAcrossGroups { get; private set; }
@@ -191,6 +194,21 @@ namespace Autodesk.Revit.DB
             Document.Change(document, () => VariesAcrossGroups, v => VariesAcrossGroups = v, allowVaryBetweenGroups);
             return new List<ElementId>();
         }
+    }
+
+    public partial class ParameterElement : Element
+    {
+    }
+
+    /// <summary>The element of a shared parameter in a document, with the shared parameter's GUID.</summary>
+    public partial class SharedParameterElement : ParameterElement
+    {
+        public SharedParameterElement(Guid guid)
+        {
+            GuidValue = guid;
+        }
+
+        public Guid GuidValue { get; }
     }
 
     public partial class ExternalDefinition : Definition

@@ -32,8 +32,10 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
             DefinitionBindingMapIterator iterator = document.ParameterBindings.ForwardIterator();
             while (iterator.MoveNext())
             {
-                if (iterator.Key is ExternalDefinition definition && !result.ContainsKey(definition.Name))
-                    result[definition.Name] = new SharedParameterInfo { Name = definition.Name, Guid = definition.GUID, ParameterType = definition.ParameterType, IsBound = true };
+                if (iterator.Key is ExternalDefinition external && !result.ContainsKey(external.Name))
+                    result[external.Name] = new SharedParameterInfo { Name = external.Name, Guid = external.GUID, ParameterType = external.ParameterType, IsBound = true };
+                else if (iterator.Key is InternalDefinition definition && document.GetElement(definition.Id) is SharedParameterElement shared && !result.ContainsKey(definition.Name))
+                    result[definition.Name] = new SharedParameterInfo { Name = definition.Name, Guid = shared.GuidValue, ParameterType = definition.ParameterType, IsBound = true };
             }
             if (!includeFile)
                 return result;

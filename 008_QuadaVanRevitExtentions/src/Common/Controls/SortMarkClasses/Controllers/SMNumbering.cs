@@ -252,7 +252,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls.SortMarkClasses.Controllers
                     for (int i = 1; i < paramsSortBy.Count; i++)
                     {
                         int index = i;
-                        sortedElements = sortedElements.ThenBy(x => reader.GetParameterValueAsDBValue(
+                        sortedElements = sortedElements.ThenByDescending(x => reader.GetParameterValueAsDBValue(
                        x, paramsSortBy[index], config, linkedDocuments)?.ToString() ?? "",
                        new AlphanumComparatorFast<string>(false));
                     }

@@ -138,7 +138,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                                 {
                                     elementsForRemoving.Add(elementPair);
                                 }
-                                break;
+                                continue;
                             }
                         }
                     }

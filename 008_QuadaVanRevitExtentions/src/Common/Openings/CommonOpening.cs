@@ -114,7 +114,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                                 return p;
                             }
                         }
-                        else
+                        else if (IsValidSizeParameter(p))
                         {
                             return p;
                         }
@@ -332,8 +332,8 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
         private static void GetWidthAndHeightAsProjectUnits(Element el, out double width, out double height, Document doc)
         {
             Units projectUnits = doc.GetUnits();
-            double wiValue = (double)ParameterUtils.GetParameterValue(CommonOpening.GetValidBuiltinParameter(el, new List<BuiltInParameter> { BuiltInParameter.WINDOW_WIDTH, BuiltInParameter.DOOR_WIDTH, BuiltInParameter.GENERIC_WIDTH }));
-            double heValue = (double)ParameterUtils.GetParameterValue(CommonOpening.GetValidBuiltinParameter(el, new List<BuiltInParameter> { BuiltInParameter.WINDOW_HEIGHT, BuiltInParameter.DOOR_HEIGHT, BuiltInParameter.GENERIC_HEIGHT }));
+            double wiValue = ParameterUtils.GetParameterValueAsDoubleNotNullable(CommonOpening.GetValidBuiltinParameter(el, new List<BuiltInParameter> { BuiltInParameter.WINDOW_WIDTH, BuiltInParameter.DOOR_WIDTH, BuiltInParameter.GENERIC_WIDTH }));
+            double heValue = ParameterUtils.GetParameterValueAsDoubleNotNullable(CommonOpening.GetValidBuiltinParameter(el, new List<BuiltInParameter> { BuiltInParameter.WINDOW_HEIGHT, BuiltInParameter.DOOR_HEIGHT, BuiltInParameter.GENERIC_HEIGHT }));
 
             width = MyUnit.CovertFromAPI(doc, UnitType.UT_Length, wiValue);
             height = MyUnit.CovertFromAPI(doc, UnitType.UT_Length, heValue);

@@ -158,6 +158,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                                                 FamilySymbol finalfsselected = fsselected;
                                                 try
                                                 {
+                                                    newOpening = null;
                                                     newOpening = CreateFamilyInstanceUtils.NewFamilyInstance(
                                                    currentDocument, finalxyzPoint,
                                                    finalfsselected, finalw,
@@ -355,6 +356,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                                         FamilySymbol finalfsselected = fsselected;
                                         try
                                         {
+                                            newOpening = null;
                                             newOpening = CreateFamilyInstanceUtils.NewFamilyInstance(
                                                 currentDocument, finalxyzPoint,
                                                 finalfsselected, finalw,

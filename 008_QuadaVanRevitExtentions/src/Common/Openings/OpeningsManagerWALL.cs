@@ -284,7 +284,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                                 {
                                     if (gg != null)
                                     {
-                                        if (gg.Id == wall.Id)
+                                        if (wall != null && gg.Id == wall.Id)
                                         {
                                             hasWall = false;
                                             break;
@@ -397,7 +397,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                     changeElementRow1["OpeningUID"] = opI.openingUID;
                     changeElementRow1[GlobalParametersOpenings.ChangeTypeOpeningFiledName] = ElementChangeType.Add;
                     changeElementRow1["ChangeTypeWindow"] = ElementChangeType.None;
-                    changeElementRow1["OpeningCutsUID"] = wall.UniqueId;
+                    changeElementRow1["OpeningCutsUID"] = wall != null ? wall.UniqueId : opI.openingCutsUID;
                     changeElementRow1["AGARowVisible"] = true;
                     changeElementRow1["IS_VIRTUAL_ROW"] = true;
                     changeElementRow1["PelreLiaHasWHParam"] = opI.HasWHParam;
@@ -429,7 +429,10 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                     dtaInfo["IS_VIRTUAL_ROW"] = true;
                     AditionalInfo.Rows.Add(dtaInfo);
 
-                    ElementRelations.Rows.Add(new object[] { opI.openingUID, wall.UniqueId });
+                    if (wall != null)
+                    {
+                        ElementRelations.Rows.Add(new object[] { opI.openingUID, wall.UniqueId });
+                    }
                 }
                 #endregion
                 allChangedOpenings.AddRange(newCreatedOpenings);
@@ -579,7 +582,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                                     {
                                         if (gg != null)
                                         {
-                                            if (gg.Id == wall.Id)
+                                            if (wall != null && gg.Id == wall.Id)
                                             {
                                                 hasWall = false;
                                                 break;
@@ -668,6 +671,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                                     }
                                     catch
                                     {
+                                        tr.RollBack();
                                     }
                                     finally
                                     {

@@ -184,7 +184,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
                             lDel.Add(el);
                         }
                     }
-                    else if (string.IsNullOrWhiteSpace(elPair.Main.uId))
+                    else
                     {
                         if (el.Main.Id == elPair.Main.Id)
                         {
@@ -462,7 +462,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
                                 else if (locCurve.Curve is HermiteSpline)
                                 {
                                     var oHermiteSpline = (HermiteSpline)locCurve.Curve;
-                                    if (excludeReason != ExcludeReason.NotExcluded)
+                                    if (excludeReason == ExcludeReason.NotExcluded)
                                     {
                                         AddData4LocationCurveHermiteSpline(oHermiteSpline, ref oElementPair,
                                             false);
@@ -1158,7 +1158,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
                 }
             }
 
-            if (points.Count == 2)
+            if (points != null && points.Count == 2)
             {
                 XYZ centerPoint = (points[0] + points[1]) / 2;
                 oElementPair.Main.CalculatedInsertPoint = new PelreLiaCutPoint(centerPoint);
@@ -1184,7 +1184,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
                 }
             }
 
-            if (points.Count == 2)
+            if (points != null && points.Count == 2)
             {
                 PlanarFace pFace = oFaces[0] as PlanarFace;
                 XYZ normal = new XYZ(0, 0, 0);

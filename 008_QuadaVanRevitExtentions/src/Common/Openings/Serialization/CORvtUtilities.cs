@@ -80,7 +80,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
                 XYZ _p0 = null;
                 XYZ _p1 = null;
                 IntersectionResultArray ira;
-                left.Intersect(line10, out ira);
+                left.Intersect(LineUtils.NewLineUnbound(p0, (v0 + v1).Normalize()), out ira);
                 if (ira.Size != 1)
                 {
                     return false;
@@ -90,7 +90,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings.Serialization
                     _p0 = t.XYZPoint;
                 }
                 ira = null;
-                left.Intersect(line11, out ira);
+                left.Intersect(LineUtils.NewLineUnbound(p1, (v0 - v1).Normalize()), out ira);
                 if (ira.Size != 1)
                 {
                     return false;

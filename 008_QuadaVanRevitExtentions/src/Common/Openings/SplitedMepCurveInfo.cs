@@ -142,6 +142,10 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                         return;
                     }
                 }
+
+                SplitedMepCurveInfo newInfo = new SplitedMepCurveInfo(mainCurve);
+                newInfo.AddSplit(splitPart);
+                splitedMepCurvesInfo.Add(newInfo);
             }
         }
 

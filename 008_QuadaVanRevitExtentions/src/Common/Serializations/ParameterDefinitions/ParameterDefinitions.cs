@@ -71,6 +71,10 @@ namespace QuadaVan.Revit.Extentions.Common.Serializations.ParameterDefinitions
             p.InituiApp(uiApp);
             
             ParameterDefinitions oParams = p.DeserializeXml();
+            if (oParams == null)
+            {
+                throw new InvalidOperationException("Parameter definitions could not be read from: " + p._normativePath);
+            }
             oParams.InitFolders(libraryLocation, builtInParametersFileName, sharedParametersFileName);
             oParams.InituiApp(uiApp);
             return oParams;

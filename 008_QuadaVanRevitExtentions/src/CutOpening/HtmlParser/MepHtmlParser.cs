@@ -96,16 +96,17 @@ namespace QuadaVan.Revit.Extentions.CutOpening.HtmlParser
             if (fullFilePath.FileExists() && CutDocuments != null && CutDocuments.AllDocuments != null &&
                 OpenHtmlDocument(ref fullFilePath))
             {
-                HtmlDocument hDoc = wbData.Document;
                 try
                 {
-                    Application.DoEvents();
+                    while (wbData.ReadyState != WebBrowserReadyState.Complete)
+                        Application.DoEvents();
                 }
                 catch
                 {
                     // ignored
                 }
 
+                HtmlDocument hDoc = wbData.Document;
                 HtmlElementCollection elementCollection=  hDoc.GetElementsByTagName("tr");
 
                 bool isLinkedHtmlReversed = false;

@@ -27,6 +27,7 @@ namespace QuadaVan.ElementExtentions
         public string Level { get; set; }
         public string SystemName { get; set; }
         public string SystemType { get; set; }
+        public string SpaceName { get; set; }
         public string SpaceNumber { get; set; }
         public string ZoneName { get; set; }
 
@@ -64,6 +65,7 @@ namespace QuadaVan.ElementExtentions
                     Space = element.GetSpace();
                 }
                 catch { }
+                SpaceName = Space?.get_Parameter(BuiltInParameter.ROOM_NAME)?.AsString() ?? string.Empty;
                 SpaceNumber = Space?.Number ?? string.Empty;
                 ZoneName = Space?.Zone?.Name ?? string.Empty;
             }

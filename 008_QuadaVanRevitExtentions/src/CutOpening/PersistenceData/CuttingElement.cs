@@ -255,7 +255,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
 				}
 				if (bidGroupingParameter.Name == "Space Name")
 				{
-					bidGroupingParameter.Value = elementInfo.SystemName;
+					bidGroupingParameter.Value = elementInfo.SpaceName;
 					continue;
 				}
 				if (bidGroupingParameter.Name == "Space Number")
@@ -369,7 +369,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
 				}
 				if (bidGroupingParameter.Name == "Space Name")
 				{
-					elementInfo.SystemName = bidGroupingParameter.Value;
+					elementInfo.SpaceName = bidGroupingParameter.Value;
 					continue;
 				}
 				if (bidGroupingParameter.Name == "Space Number")

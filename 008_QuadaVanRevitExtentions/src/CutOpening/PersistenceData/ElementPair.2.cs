@@ -324,7 +324,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                             if (!string.IsNullOrWhiteSpace(subPair.CuttingElement.LinkedDocInstancesGUID))
                                 cuttingElementInstance = docManager.GetRVTInstanceForCuttingElement(subPair) as Instance;
 
-                            if (cuttingElementInstance == null)
+                            if (!string.IsNullOrWhiteSpace(subPair.CuttingElement.LinkedDocInstancesGUID) && cuttingElementInstance == null)
                                 subPair.PairStateType = ElementChangeType.DeletedLinkedFileInstance;
                             else if (subPair.CuttingElement.oElement == null)
                                 subPair.PairStateType = ElementChangeType.Delete;
@@ -555,10 +555,13 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                                             catch
                                             {
                                                 transaction.RollBack();
+                                                opening = null;
                                             }
                                         }
                                         catch
                                         {
+                                            if (transaction.GetStatus() == TransactionStatus.Started)
+                                                transaction.RollBack();
                                         }
                                         if (opening != null)
                                         {

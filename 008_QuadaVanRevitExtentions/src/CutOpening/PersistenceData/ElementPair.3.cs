@@ -165,6 +165,8 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                             }
                         }
                         catch { }
+                        if (oElement == null)
+                            PairStateType = ElementChangeType.Delete;
 
                         break;
                 }
@@ -218,12 +220,12 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                 fs = ((FamilyInstance)opening).Symbol;
                 double curWMM = MyUnit.CovertToAPI(w, opening.Document, UnitType.UT_Length);
                 double curHMM = MyUnit.CovertToAPI(h, opening.Document, UnitType.UT_Length);
-                var b2 = ParameterUtils.SetParameterValue(opening, BuiltInParameter.DOOR_WIDTH, curHMM);
-                var a2 = ParameterUtils.SetParameterValue(opening, BuiltInParameter.DOOR_HEIGHT, curWMM);
-                var b3 = ParameterUtils.SetParameterValue(opening, BuiltInParameter.WINDOW_WIDTH, curHMM);
-                var a3 = ParameterUtils.SetParameterValue(opening, BuiltInParameter.WINDOW_HEIGHT, curWMM); ;
-                var b1 = ParameterUtils.SetParameterValue(opening, BuiltInParameter.DOOR_WIDTH, curHMM);
-                var a1 = ParameterUtils.SetParameterValue(opening, BuiltInParameter.DOOR_HEIGHT, curWMM);
+                var b2 = ParameterUtils.SetParameterValue(opening, BuiltInParameter.DOOR_WIDTH, curWMM);
+                var a2 = ParameterUtils.SetParameterValue(opening, BuiltInParameter.DOOR_HEIGHT, curHMM);
+                var b3 = ParameterUtils.SetParameterValue(opening, BuiltInParameter.WINDOW_WIDTH, curWMM);
+                var a3 = ParameterUtils.SetParameterValue(opening, BuiltInParameter.WINDOW_HEIGHT, curHMM); ;
+                var b1 = ParameterUtils.SetParameterValue(opening, BuiltInParameter.DOOR_WIDTH, curWMM);
+                var a1 = ParameterUtils.SetParameterValue(opening, BuiltInParameter.DOOR_HEIGHT, curHMM);
 
                 return ((b2 | b3 | b1) && (a2 | a3 | a1));
             }

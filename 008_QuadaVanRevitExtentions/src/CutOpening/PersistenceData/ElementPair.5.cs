@@ -738,7 +738,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                     if (xmlOpening.CuttingElement.Category.Name == rvtOpening.CuttingElement.Category.Name &&
                         xmlOpening.CuttingElement.CutCategoryName == rvtOpening.CuttingElement.CutCategoryName &&
                         xmlOpening.HostElement.Id == rvtOpening.HostElement.Id &&
-                        xmlOpening.HostElement.Id == rvtOpening.HostElement.Id)
+                        xmlOpening.CuttingElement.Id == rvtOpening.CuttingElement.Id)
                     {
                         if (!string.IsNullOrWhiteSpace(xmlOpening.CuttingElement.GUID))
                         {

@@ -45,7 +45,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
             try
             {
                 if (elementInfo != null && elementInfo.Element != null)
-                    return IsOpening(elementInfo.Element);
+                    return IsMepCurve(elementInfo.Element);
             }
             catch { }
             return false;
@@ -516,7 +516,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
             else
             if (HostElement.oElement != null && HostElement.oElement is RoofBase)
             {
-                height = HostElement.oElement.GetParameterValueAsDoubleNotNullable(BuiltInParameter.ROOF_LEVEL_HEIGHT_OFFSET_PARAM);
+                height = HostElement.oElement.GetParameterValueAsDoubleNotNullable(BuiltInParameter.ROOF_ATTR_THICKNESS_PARAM);
             }
             return height;
         }

@@ -29,7 +29,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                 if (oElement != null)
                 {
                     List<MEPCurve> connetedFloists = DamperUtils.GetStartAndEndMepCurvesForElementWith2Connectors(oElement);
-                    if (CollectionUtils.IsNullOrEmptyIList(connetedFloists) && connetedFloists.Count != 2)
+                    if (CollectionUtils.IsNullOrEmptyIList(connetedFloists) || connetedFloists.Count != 2)
                     {
                         PairStateType = ElementChangeType.NotConnected;
                         return;
@@ -58,7 +58,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                     ElementChangeType changeTypeType = CheckType(docManager.CurrentProjectDocument, mappingConfig, connetedFloists, out newFamilySymbol);
                     if(changeTypeType != ElementChangeType.None)
                     {
-                        if (changeTypeBasedOnConnection == ElementChangeType.InvalidChangeType || changeTypeBasedOnConnection == ElementChangeType.Delete)
+                        if (changeTypeType == ElementChangeType.InvalidChangeType || changeTypeType == ElementChangeType.Delete)
                         {
                             PairStateType = changeTypeType;
                             return;

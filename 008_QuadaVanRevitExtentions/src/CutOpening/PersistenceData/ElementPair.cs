@@ -610,7 +610,6 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                         }
                     }
 
-                    if (returnType == ElementChangeType.None)
                     {
                         param = ParameterUtils.GetMultiLanguageParameter(oElement, GlobalParametersOpenings.ParameterName_Additional_Top_Cut_Offset);
                         if (param != null && param.StorageType == StorageType.Double)
@@ -628,7 +627,6 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                         }
                     }
 
-                    if (returnType == ElementChangeType.None)
                     {
                         param = ParameterUtils.GetMultiLanguageParameter(oElement, GlobalParametersOpenings.ParameterName_Additional_Bottom_Cut_Offset);
                         if (param != null && param.StorageType == StorageType.Double)
@@ -646,7 +644,6 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
                         }
                     }
 
-                    if (returnType == ElementChangeType.None)
                     {
                         param = ParameterUtils.GetMultiLanguageParameter(oElement, GlobalParametersOpenings.ParameterName_DepthOffset);
                         if (param != null && param.StorageType == StorageType.Double)

@@ -33,6 +33,9 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
 
 		private List<ElementPair> _elementPairs;
 
+		[ThreadStatic]
+		private static bool _rethrowReadErrors;
+
 		public string CutOpeningXMLVersion
 		{
 			get
@@ -88,7 +91,16 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
 
 		public static void SaveElementPairs(Document doc, List<ElementPair> elementPairs)
 		{
-			List<ElementPair> list = ReadElementPairCollectionForDocument(doc);
+			List<ElementPair> list;
+			_rethrowReadErrors = true;
+			try
+			{
+				list = ReadElementPairCollectionForDocument(doc);
+			}
+			finally
+			{
+				_rethrowReadErrors = false;
+			}
 			ModelDataAnalyzer.UpdateElementPairEntries(elementPairs, ref list);
 			if (CollectionUtils.IsNullOrEmptyIList(list))
 			{
@@ -146,7 +158,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
 					}
 				}
 			}
-			catch
+			catch when (!_rethrowReadErrors)
 			{
 			}
 			return null;

@@ -61,6 +61,14 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
         public static void SaveElementPairs(Document doc, List<ElementPair> elementPairs)
         {
             var existingPairs = ReadElementPairCollectionForDocument(doc);
+            if (existingPairs == null)
+            {
+                var storedEntity = GetSchemaEntity(doc);
+                if (storedEntity != null && storedEntity.IsValid())
+                {
+                    throw new InvalidOperationException("Stored element pair data could not be read; existing data was not overwritten.");
+                }
+            }
 
             //replace or delete exishing pairs or adds the new pairs with ElementChangeType.Add
             UpdateElementPairEntries(elementPairs, ref existingPairs);

@@ -53,6 +53,7 @@ namespace QuadaVan.Revit.Extentions.Forms
             CancelButton = buttonCancel;
             Size = new System.Drawing.Size(1000, 500);
             StartPosition = FormStartPosition.CenterScreen;
+            buttonCancel.Click += (s, e) => Close();
 
             buttonAdjustView.Click += (s, e) =>
             {

@@ -111,6 +111,10 @@ namespace QuadaVan.Revit.Extentions.InsertElements.ByCategory.Rules
             RulesMain.InsetUnderWindow2SpatialElement(insertedRadiatorData.FamilySymbol as FamilySymbol, insertedRadiatorData.RelatedElement as FamilyInstance, selectedRuleParameterSet, ref putYourFamilyInstanceHere);
           }
         }
+        else
+        {
+          putYourFamilyInstanceHere = this._document.GetElement(insertedRadiatorData.FoundRadiatorUid) as FamilyInstance;
+        }
         try
         {
           RadiatorParameters setupRadiator = new RadiatorParameters(putYourFamilyInstanceHere, true);

@@ -66,6 +66,7 @@ namespace QuadaVan.Revit.Extentions.InsertElements.ByCategory.RulesConfiguration
         }
         else
         {
+          ri  = SerializationUtils.Serializer.DeserializeXml(typeof(RulesConfiguration), fileName, false, false) as RulesConfiguration;
           if(ri == null)
           {
             return null;
@@ -457,7 +458,7 @@ namespace QuadaVan.Revit.Extentions.InsertElements.ByCategory.RulesConfiguration
     }
     
 
-    public List<RulesConfigurationItem> Items;
+    public List<RulesConfigurationItem> Items = new List<RulesConfigurationItem>();
     private DataTable     dtRelatedCategories;
     private DataTable     dtInsertFamilyType;
     private DataTable     dtRules;

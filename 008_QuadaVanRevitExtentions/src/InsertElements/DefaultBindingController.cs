@@ -66,6 +66,8 @@ namespace QuadaVan.Revit.Extentions.InsertElements
             if (groupIds != null)
             {
                 var _vgGroupElements = new List<FamilyInstance>();
+                var firstFi = vgGroupElements.FirstOrDefault(x => x != null);
+                Document doc = firstFi != null ? firstFi.Document : null;
                 foreach (var fi in vgGroupElements)
                 {
                     if (fi != null && groupIds.Any(x => x == fi.Id.IntegerValue))
@@ -74,16 +76,16 @@ namespace QuadaVan.Revit.Extentions.InsertElements
                         DocumentUtils.DeleteElement(fi.Document, fi);
                 }
 
-                if (vgGroupElements.Count > 0)
+                if (doc != null)
                 {
                     for (int i = groupIds.Count - 1; i >= 0; i--)
                     {
-                        if (!vgGroupElements.Any(x => x != null && x.Id.IntegerValue == groupIds[i]))
+                        if (!_vgGroupElements.Any(x => x.Id.IntegerValue == groupIds[i]))
                         {
                             var id = new ElementId(groupIds[i]);
                             if (id.IntegerValue != -1)
                             {
-                                DocumentUtils.DeleteElement(vgGroupElements[0].Document, id);
+                                DocumentUtils.DeleteElement(doc, id);
                                 groupIds.RemoveAt(i);
                             }
                         }

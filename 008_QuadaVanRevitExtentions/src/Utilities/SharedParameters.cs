@@ -106,7 +106,9 @@ namespace QuadaVan.Revit.Extentions.Utilities
                 path = ApplicationData.GetFilePath(path);
             if (!File.Exists(path))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                string directory = Path.GetDirectoryName(path);
+                if (!string.IsNullOrEmpty(directory))
+                    Directory.CreateDirectory(directory);
                 File.WriteAllText(path, string.Empty);
             }
 
@@ -135,6 +137,7 @@ namespace QuadaVan.Revit.Extentions.Utilities
                         {
                             foreach (Category category in definition.Categories)
                                 binding.Categories.Insert(category);
+                            document.ParameterBindings.ReInsert(bound, binding);
                         }
                         continue;
                     }
@@ -150,16 +153,16 @@ namespace QuadaVan.Revit.Extentions.Utilities
                         definition.ParameterType = external.ParameterType;
                     }
                     if (external == null)
-                        external = group.Definitions.Create(new ExternalDefinitionCreationOptions(definition.Name, definition.ParameterType));
+                        external = group.Definitions.Create(new ExternalDefinitionCreationOptions(definition.Name, definition.ParameterType) { Visible = definition.Visible });
 
                     Bind(document, external, definition.TypeParameter, definition.Categories, definition.ParameterGroup);
                     _createdParametersNameList.Add(definition.Name);
                 }
 
-                if (transaction != null)
-                    transaction.Commit();
                 if (regenerateDocument)
                     document.Regenerate();
+                if (transaction != null)
+                    transaction.Commit();
             }
             catch
             {

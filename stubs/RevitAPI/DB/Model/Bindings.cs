@@ -83,6 +83,24 @@ namespace Autodesk.Revit.DB
             return true;
         }
 
+        /// <summary>Replaces the binding of a bound definition (inserts it when unbound) and gives the parameter to the elements of its categories.</summary>
+        public bool ReInsert(Definition key, Binding item)
+        {
+            int index = bindings.FindIndex(b => b.Key == key);
+            if (index < 0)
+            {
+                return Insert(key, item);
+            }
+            var old = bindings[index];
+            bindings[index] = new KeyValuePair<Definition, Binding>(key, item);
+            document.undoLog.Add(() => bindings[index] = old);
+            foreach (var element in document.Elements.ToList())
+            {
+                GiveParameter(element, key, item);
+            }
+            return true;
+        }
+
         /// <summary>Gives a new element the parameters bound to its category.</summary>
         internal void GiveParameters(Element element)
         {

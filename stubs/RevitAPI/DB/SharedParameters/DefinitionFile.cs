@@ -122,7 +122,7 @@ namespace Autodesk.Revit.DB
             {
                 throw new ArgumentException("The name " + options.Name + " is empty or already in the file.");
             }
-            var definition = Add(new ExternalDefinition(options.Name, Guid.NewGuid()) { ParameterType = options.Type });
+            var definition = Add(new ExternalDefinition(options.Name, Guid.NewGuid()) { ParameterType = options.Type, Visible = options.Visible });
             file.Write();
             return definition;
         }
@@ -150,5 +150,7 @@ namespace Autodesk.Revit.DB
         public string Name { get; set; }
 
         public ParameterType Type { get; set; }
+
+        public bool Visible { get; set; } = true;
     }
 }

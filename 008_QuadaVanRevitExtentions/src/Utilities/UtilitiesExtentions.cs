@@ -48,6 +48,10 @@ namespace QuadaVan.Revit.Extentions.Utilities
             {
                 view.RowFilter = "[" + columnName + "] = '" + value.ToString().Replace("'", "''") + "'";
             }
+            else if (value is DateTime)
+            {
+                view.RowFilter = "[" + columnName + "] = #" + ((DateTime)value).ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "#";
+            }
             else
             {
                 view.RowFilter = "[" + columnName + "] = " + Convert.ToString(value, CultureInfo.InvariantCulture);

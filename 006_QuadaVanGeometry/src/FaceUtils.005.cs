@@ -54,7 +54,7 @@ namespace QuadaVan.Geometry
         public static List<Face> GetFacesAll(this Element element)
         {
             Autodesk.Revit.DB.Transform t = null;
-            return GetFaces(element.get_Geometry(new Options { ComputeReferences = true }), ref t);
+            return GetFaces(element.get_Geometry(new Options { ComputeReferences = true }), ref t, true);
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace QuadaVan.Geometry
             return GetFaces(part.get_Geometry(options), ref t);
         }
 
-        private static List<Face> GetFaces(GeometryElement geometry, ref Autodesk.Revit.DB.Transform t)
+        private static List<Face> GetFaces(GeometryElement geometry, ref Autodesk.Revit.DB.Transform t, bool instanceGeometry = false)
         {
             List<Face> faces = new List<Face>();
             if (geometry == null)
@@ -87,7 +87,7 @@ namespace QuadaVan.Geometry
                 {
                     t = instance.Transform;
                     Autodesk.Revit.DB.Transform inner = null;
-                    faces.AddRange(GetFaces(instance.GetSymbolGeometry(), ref inner));
+                    faces.AddRange(GetFaces(instanceGeometry ? instance.GetInstanceGeometry() : instance.GetSymbolGeometry(), ref inner, instanceGeometry));
                 }
             }
             return faces;

@@ -67,6 +67,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands
                     newElement = CollectorUtils.GetElement(doc, (int)dg.Rows[dg.SelectedCells[0].RowIndex].Cells["Id"].Value);
                     if (newElement.Category != null)
                     {
+                        elements.Add(newElement);
                         category = newElement.Category;
                     }
 

@@ -62,6 +62,10 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
             if (!elementPairs.IsNullOrEmptyIList())
             {
                 var oldElementPairs = DampersCollection.ReadElementPairCollectionForDocument(doc);
+                if (oldElementPairs == null && GetSchemaEntity(doc) is Entity stored && stored.IsValid())
+                {
+                    throw new InvalidOperationException("Stored element pair data could not be read; existing data was not overwritten.");
+                }
 
                 ModelDataAnalyzer.UpdateElementPairEntries(elementPairs, ref oldElementPairs);
 

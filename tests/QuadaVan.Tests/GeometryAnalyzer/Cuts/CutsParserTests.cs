@@ -76,6 +76,14 @@ namespace QuadaVan.Tests.GeometryAnalyzer.Cuts
             Assert.Equal(5 - 0.6 * Math.Tan(Math.PI / 6), cuts[1].DistanceFromStart, 6);
         }
 
+        [Fact]
+        public void A2_AWupEndCutIsAsDeepAndAsWideReadFromEitherSide()
+        {
+            var end = Machine("Wup").AnalyzeBeamForCuts(Parse(Beam(30))).Cast<MachineOperation>().Last();
+            // through the 0.3 of the beam's width and the 0.6 of its height, from the top and from the bottom alike
+            Assert.Equal(new[] { 0.3, 0.3, 0.6, 0.6 }, new[] { end.Depth, end.DepthByOppositeSide, end.CutWidth, end.CutWidthByOppositeSide }.Select(d => Math.Round(d, 6)));
+        }
+
         [Theory]
         [MemberData(nameof(Machines))]
         public void A2_ABeamWithNoCutGivesOnlyItsEndOperations(string machine)

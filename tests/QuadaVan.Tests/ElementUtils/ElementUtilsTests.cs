@@ -60,6 +60,33 @@ namespace QuadaVan.Tests.ElementUtils
             return type;
         }
 
+        /// <summary>A window 3 wide at (2,0,1) on the level, in a wall whose structure layer is 0.8 thick.</summary>
+        private static FamilyInstance Window(Document doc, Level level)
+        {
+            var wallType = doc.Add(new WallType("Wall"));
+            wallType.SetCompoundStructure(new CompoundStructure(new[] { new CompoundStructureLayer(0.8, MaterialFunctionAssignment.Structure) }));
+            var window = doc.Add(new FamilyInstance(Symbol(doc, "Window", "W", BuiltInCategory.OST_Windows))
+            {
+                Location = new LocationPoint(P(2, 0, 1)),
+                LevelId = level.Id,
+                Host = doc.Add(new Wall(wallType)),
+            });
+            window.AddParameter(BuiltInParameter.FAMILY_WIDTH_PARAM, 3.0);
+            window.AddParameter(BuiltInParameter.FAMILY_HEIGHT_PARAM, 2.0);
+            return window;
+        }
+
+        /// <summary>A lintel type 0.4 wide and 0.2 high of the length, resting 0.5 on each side.</summary>
+        private static FamilySymbol Lintel(Document doc, string name, double length)
+        {
+            var symbol = Symbol(doc, "Lintel", name, BuiltInCategory.OST_StructuralFraming);
+            symbol.AddParameter("b", 0.4);
+            symbol.AddParameter("d", 0.2);
+            symbol.AddParameter("Length", length);
+            symbol.AddParameter("MinSupport", 0.5);
+            return symbol;
+        }
+
         [Fact]
         public void E1_BeamSectionSizesAreReadFromTheTypeAndSwappedForARotatedSection()
         {
@@ -172,6 +199,31 @@ namespace QuadaVan.Tests.ElementUtils
         }
 
         [Fact]
+        public void E3_NoLintelIsPlacedOverAWindowWhenEveryTypeIsTooShort()
+        {
+            var doc = new Document();
+            var window = Window(doc, doc.Add(new Level("Ground", 0)));
+            var shortLintel = Lintel(doc, "L3", 3.5);
+            var uiApp = new UIApplication(doc.Application);
+            uiApp.ActiveUIDocument = new UIDocument(doc, uiApp);
+
+            InTransaction(doc, () => { BeamUtils.Insert(uiApp, new HashSet<Element> { window }, new HashSet<FamilySymbol> { shortLintel }, "1", "L", true); return window; });
+            Assert.Empty(new FilteredElementCollector(doc).OfCategory(BuiltInCategory.OST_StructuralFraming).OfClass(typeof(FamilyInstance)));
+        }
+
+        [Fact]
+        public void E3_ThePairOfLintelsByWidthIsTheShortestLongEnough()
+        {
+            var doc = new Document();
+            var window = Window(doc, doc.Add(new Level("Ground", 0)));
+            var lintel5 = Lintel(doc, "L5", 5);
+            var lintel6 = Lintel(doc, "L6", 6);
+
+            var pair = BeamUtils.FindOptimalBeamSet(new UIApplication(doc.Application), window, new List<FamilySymbol> { lintel5, lintel6 }, "W");
+            Assert.Equal(new[] { "L5", "L5" }, pair.Select(s => s.Name));
+        }
+
+        [Fact]
         public void E4_ParametersAreSetAndReadByNameBuiltInParameterAndDefinition()
         {
             var doc = new Document();
@@ -185,6 +237,8 @@ namespace QuadaVan.Tests.ElementUtils
             Assert.Same(beam.Symbol.GetParameter("h"), beam.GetParameter_InstanceOrType("h"));
             Assert.True(beam.SetParameterValue("Count", 5));
             Assert.Equal(5, beam.GetParameterValueAsInteger("Count", 0));
+            beam.AddParameter("Fire Rated", 1).Definition.ParameterType = ParameterType.YesNo;
+            Assert.Equal(1, beam.GetParameterValueAsInteger("Fire Rated", -1));
             Assert.True(beam.SetParameterValue(BuiltInParameter.ALL_MODEL_MARK, "B2"));
             Assert.Equal("B2", ParameterUtils.GetMark(beam));
             Assert.False(beam.HasParameter("missing"));
@@ -269,6 +323,23 @@ namespace QuadaVan.Tests.ElementUtils
             Assert.Equal("101", ((Parameter)chair.GetCalculatedParameter("Room Number")).AsString());
             Assert.Equal(3.0, chair.GetCalculatedParameter("Coordinate_Y"));
             Assert.Null(chair.GetCalculatedParameter("Unknown"));
+        }
+
+        [Fact]
+        public void E6_ADoorIsInTheRoomOnItsToSide()
+        {
+            var doc = new Document();
+            var level = doc.Add(new Level("Ground", 0));
+            doc.Add(new Room("Kitchen", "101", level) { BoundingBox = new BoundingBoxXYZ { Min = P(0, 0, 0), Max = P(10, 10, 10) } });
+            var door = doc.Add(new FamilyInstance(Symbol(doc, "Door", "D", BuiltInCategory.OST_Doors))
+            {
+                // in the wall south of the room: the to-side point lies in the room, the from-side one outside
+                Location = new LocationPoint(P(2, -0.5, 0)),
+                SpatialElementFromToCalculationPoints = new List<XYZ> { P(0, -1, 1), P(0, 1, 1) },
+                LevelId = level.Id,
+            });
+
+            Assert.Equal("101", ((Parameter)door.GetCalculatedParameter("Room Number"))?.AsString());
         }
 
         [Fact]
@@ -375,6 +446,11 @@ namespace QuadaVan.Tests.ElementUtils
             uiDoc.Selection.PendingPicks.Enqueue(new Reference(roof));
             Assert.Same(roof, RoofUtilities.GetSelectedOrPrompt(uiDoc).Single());
             Assert.Equal(new[] { roof.Id }, uiDoc.Selection.GetElementIds());
+
+            // an in-place roof in the selection is no roof element and is left out
+            var inPlace = doc.Add(new FamilyInstance(Symbol(doc, "In-place roof", "R", BuiltInCategory.OST_Roofs)));
+            uiDoc.Selection.SetElementIds(new List<ElementId> { inPlace.Id, roof.Id });
+            Assert.Same(roof, RoofUtilities.GetSelectedOrPrompt(uiDoc).Single());
         }
 
         [Fact]

@@ -64,6 +64,25 @@ namespace QuadaVan.Tests.RevitExtentions
         }
 
         [Fact]
+        public void R10_ANumberColumnWithoutUnitsIsReadUnderADecimalCommaCulture()
+        {
+            string file = Path.Combine(folder, "SP_A_Ratios.SN_0.PN_1.PG_DATA.OST_MEPSpaces.txt");
+            File.WriteAllLines(file, new[] { "Type##other,Ratio##Number", "Office,2.5" });
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                DataTable table = new DataReaderData(file, true).ToDataTable(new Document());
+
+                Assert.Equal(2.5, (double)table.Rows[0]["Ratio"], 6);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void R13_TheDecomposeWallConfigurationIsSavedAndReadBack()
         {
             ApplicationData.DeleteFile("DecomposeWallsConfiguration.xml");

@@ -106,6 +106,10 @@ namespace QuadaVan.Tests.RevitExtentions
 
             var command = new CalculateCoordinates(uiApp, true);
             Assert.Equal("305;610", command.CalculateCoordinatess(element, CalculateCoordinates.CurveCalculationtype.ProjectStartPoint));
+
+            doc.ActiveProjectLocation.Position = new ProjectPosition(10, 0, 0, 0);
+            var onTheYAxis = doc.Add(new Element { Location = new LocationPoint(new XYZ(0, 2, 0)) });
+            Assert.Equal("3048;610", command.CalculateCoordinatess(onTheYAxis, CalculateCoordinates.CurveCalculationtype.SharedStartPoint));
         }
 
         [Fact]

@@ -129,6 +129,24 @@ namespace QuadaVan.Tests.RevitExtentions
         }
 
         [Fact]
+        public void R9_ADescendingSortSortsEverySortParameterDescending()
+        {
+            var document = new Document();
+            Element a1 = Element(document, 1, "A", "10");
+            Element a3 = Element(document, 3, "A", "10");
+            Element b2 = Element(document, 2, "B", "10");
+            var config = new SMConfig("Generic Models");
+            config.ParamsSortBy.Add(Text("Comments"));
+            config.ParamsSortBy.Add(config.PredefinedParameters.ParameterPositionX);
+            config.DescendingSort = true;
+            config.PredefinedParameters.ParameterSortMark.InternalName = "Mark";
+
+            SMNumbering.SortMarkElements(new List<Element> { a1, a3, b2 }, config, out List<Element> sorted);
+
+            Assert.Equal(new[] { "B 2", "A 3", "A 1" }, sorted.Select(x => x.LookupParameter("Comments").AsString() + " " + ((LocationPoint)x.Location).Point.X));
+        }
+
+        [Fact]
         public void R9_NonCompactRenumberingKeepsTheNumbersKeptOnTheElements()
         {
             var document = new Document();

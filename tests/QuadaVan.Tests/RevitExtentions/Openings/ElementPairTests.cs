@@ -161,6 +161,22 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
         }
 
         [Fact]
+        public void R3_AnOpeningNeighbouringTwoOthersIsJoinedOnlyOnce()
+        {
+            var analyzer = Model(out Document doc, out Wall wall);
+            var pairs = Insert(analyzer, wall, Crossing(doc, 13.5), Crossing(doc, 15), Crossing(doc, 12));
+            var created = new List<ElementPair>();
+
+            pairs.ForEach(JoineryUtils.CalculateElementPairOutlineForJoinery);
+            analyzer.DocManager.StartTransaction("Join");
+            Assert.True(JoineryUtils.JoinOpeningsByOffset(analyzer.DocManager, pairs, 1, ref created));
+            analyzer.DocManager.CommitTransaction();
+            ElementPair joined = Assert.Single(created);
+            Assert.Equal(12.75, ((LocationPoint)joined.oElement.Location).Point.X, 3);
+            Assert.Equal(new[] { 12.0, 13.5 }, joined.SubElementPairs.Select(p => ((LocationCurve)p.CuttingElement.oElement.Location).Curve.GetEndPoint(0).X).OrderBy(x => x));
+        }
+
+        [Fact]
         public void R5_ADamperInItsDuctIsSavedReadBackAndFollowsIt()
         {
             var analyzer = Model(out Document doc, out Wall wall);

@@ -83,6 +83,33 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
         }
 
         [Fact]
+        public void R1_AChangedCutOffsetIsTakenOverAndTheAdditionalOffsetsKept()
+        {
+            ElementPair pair = Insert(p =>
+            {
+                p.CutOffset = 0.1;
+                p.AdditionalTopCutOffset = 0.2;
+                p.AdditionalBottomCutOffset = 0.3;
+            })[0];
+            Document doc = pair.oElement.Document;
+            var uiApp = new UIApplication(doc.Application);
+            uiApp.ActiveUIDocument = new UIDocument(doc, uiApp);
+            var result = ElementChangeTypeResult.None;
+            using (var t = new Transaction(doc, "Update"))
+            {
+                t.Start();
+                pair.oElement.LookupParameter("Cut Offset").Set(0.15);
+                pair.PairStateType = ElementChangeType.ChangeCutOffset;
+                Assert.True(pair.InsertUpdatePair(new CutDocumentManager(uiApp, false), false, ref result, false));
+                t.Commit();
+            }
+
+            Assert.Equal(0.15, pair.CutOffset, 6);
+            Assert.Equal(0.2, pair.AdditionalTopCutOffset, 6);
+            Assert.Equal(0.3, pair.AdditionalBottomCutOffset, 6);
+        }
+
+        [Fact]
         public void R1_APredefinedSizeGivesTheSizesOfTheSettingsAndNoOffsets()
         {
             var pairs = Insert(pair =>

@@ -523,7 +523,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
                         rowsAllDataGrid = GetAllRows().Where(r => !r.ReadOnly).Select(r => r).ToList();
                     }
                     Element element = (GetBoundRow(rowFirst)["AGAElementHid"] as ElementInfoCS).Element;
-                    Autodesk.Revit.DB.Parameter selectedParameter = ParameterUtils.GetParameter(element, labelRightPane);
+                    Autodesk.Revit.DB.Parameter selectedParameter = ParameterUtils.GetParameter(element, labelRightPane) ?? rowsAllDataGrid.Select(r => ParameterUtils.GetParameter((GetBoundRow(r)["AGAElementHid"] as ElementInfoCS).Element, labelRightPane)).FirstOrDefault(p => p != null);
                     DataTable dtt = PrepareDataTable(bidBrowser.dataGridView.Columns
                                             .Cast<DataGridViewColumn>()
                                             .Where(col => col.Visible)
@@ -562,7 +562,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
                                 {
                                     if (eHD != null && !DocumentUtils.IsElementLinked(eHD, uiApp.ActiveUIDocument.Document))
                                     {
-                                        selectedParameter = ParameterUtils.GetParameter(eHD, selectedParameter.Definition.Name);
+                                        selectedParameter = ParameterUtils.GetParameter(eHD, labelRightPane);
                                         if (selectedParameter.StorageType == StorageType.String)
                                         {
                                             selectedParameter.Set(r.Cells[fromTextParameter].Value is DBNull ? String.Empty : Convert.ToString(r.Cells[fromTextParameter].Value));

@@ -22,7 +22,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
 
         public List<FaceInfo> Faces { get; set; }
 
-        public List<CutInfo> Cuts { get; set; }
+        public List<CutInfo> Cuts { get; set; } = new List<CutInfo>();
 
         public List<ConnectedParsedBeamInfo> ConnectedBeams { get; set; } = new List<ConnectedParsedBeamInfo>();
         public List<ConnectedParsedBeamInfo> IntersectingBeams { get; set; } = new List<ConnectedParsedBeamInfo>();
@@ -74,7 +74,7 @@ namespace QuadaVan.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                         return LineUtils.NewLine(fIntersection, sIntersection);
                     }
                 }
-                else if (BP != null)
+                else if (BP != null && lc == null)
                 {
                     lc = BP.CenterL;
                 }

@@ -11,14 +11,14 @@ namespace QuadaVan.ElementUtils
             XYZ zero = new XYZ(0, 0, 0);
             XYZ projBase = document.ActiveProjectLocation.GetTotalTransform().OfPoint(zero);
 
-            var sharedBasePoint = CollectorUtils.GetElementsOfCategory(document, BuiltInCategory.OST_ProjectBasePoint)
+            var projectBasePoint = CollectorUtils.GetElementsOfCategory(document, BuiltInCategory.OST_ProjectBasePoint)
                 .Cast<BasePoint>().FirstOrDefault(x => !x.IsShared);
 
-            if (sharedBasePoint != null)
+            if (projectBasePoint != null)
             {
-                var ns = sharedBasePoint.GetParameterValueAsDoubleNotNullable(BuiltInParameter.BASEPOINT_NORTHSOUTH_PARAM);
-                var we = sharedBasePoint.GetParameterValueAsDoubleNotNullable(BuiltInParameter.BASEPOINT_EASTWEST_PARAM);
-                var el = sharedBasePoint.GetParameterValueAsDoubleNotNullable(BuiltInParameter.BASEPOINT_ELEVATION_PARAM);
+                var ns = projectBasePoint.GetParameterValueAsDoubleNotNullable(BuiltInParameter.BASEPOINT_NORTHSOUTH_PARAM);
+                var we = projectBasePoint.GetParameterValueAsDoubleNotNullable(BuiltInParameter.BASEPOINT_EASTWEST_PARAM);
+                var el = projectBasePoint.GetParameterValueAsDoubleNotNullable(BuiltInParameter.BASEPOINT_ELEVATION_PARAM);
 
                 projBase = new XYZ(projBase.X + we, projBase.Y + ns, projBase.Z + el);
             }

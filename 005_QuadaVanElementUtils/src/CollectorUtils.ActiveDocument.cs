@@ -3,7 +3,7 @@ using Autodesk.Revit.UI;
 
 namespace QuadaVan.ElementUtils
 {
-    // Members of CollectorUtils that part 008 calls.
+    // Members of CollectorUtils that look an element up by its id in the active document.
     public static partial class CollectorUtils
     {
         /// <summary>

@@ -3,7 +3,7 @@ using Autodesk.Revit.UI;
 
 namespace QuadaVan.ElementUtils
 {
-    // Members of DocumentUtils that part 008 calls.
+    // Members of DocumentUtils that tell whether an element comes from a link, asked of a UI document.
     public static partial class DocumentUtils
     {
         /// <summary>

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace QuadaVan.Utilities
 {
-    // Members of CollectionUtils that part 007 calls.
+    // Members of CollectionUtils that test a list that is there for no items.
     public static partial class CollectionUtils
     {
         /// <summary>

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace QuadaVan.Utilities
 {
-    // Members of CollectionUtils that part 005 calls and 006 does not.
+    // Members of CollectionUtils that test any sequence for null or no items.
     public static partial class CollectionUtils
     {
         public static bool IsNullOrEmpty<T>(this IEnumerable<T> items)

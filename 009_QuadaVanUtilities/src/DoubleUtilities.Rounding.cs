@@ -2,7 +2,7 @@ using System;
 
 namespace QuadaVan.Utilities
 {
-    // Members of DoubleUtilities that part 007 calls.
+    // Members of DoubleUtilities that round off to a number of decimal places.
     public static partial class DoubleUtilities
     {
         /// <summary>

@@ -3,7 +3,7 @@ using System;
 namespace QuadaVan.Utilities
 {
     /// <summary>
-    /// safe trigonometry and angle tests of part 004 (CNCElement)
+    /// safe trigonometry and angle tests
     /// </summary>
     public static partial class DoubleUtilities
     {

@@ -3,7 +3,7 @@ using System.Globalization;
 
 namespace QuadaVan.Utilities
 {
-    // Members of DoubleUtilities that part 005 calls and 006 does not.
+    // Members of DoubleUtilities that parse decimal text and compare more-or-equal within 0.0001.
     public static partial class DoubleUtilities
     {
         /// <summary>

@@ -2,7 +2,7 @@ using System.Linq;
 
 namespace QuadaVan.Utilities
 {
-    // Members of StringUtils that part 008 calls.
+    // Members of StringUtils that give the next symbol of a running naming.
     public static partial class StringUtils
     {
         /// <summary>

@@ -4,7 +4,7 @@ using Autodesk.Revit.DB;
 namespace QuadaVan.Geometry
 {
     /// <summary>
-    /// angles of part 004 (CNCElement)
+    /// angles between directions whose sense does not count
     /// </summary>
     public static partial class AngleUtils
     {

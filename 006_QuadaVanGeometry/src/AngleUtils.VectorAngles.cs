@@ -4,7 +4,7 @@ using QuadaVan.Utilities;
 
 namespace QuadaVan.Geometry
 {
-    // Members of AngleUtils that part 007 calls.
+    // Members of AngleUtils for right-angle constants and the angles between vectors, also on a plane and to the horizontal.
     public static partial class AngleUtils
     {
         public const double PiBy2 = Math.PI / 2;

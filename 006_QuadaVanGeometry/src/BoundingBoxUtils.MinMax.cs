@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of BoundingBoxUtils that part 007 calls.
+    // Members of BoundingBoxUtils for putting a box's two corners in min and max order.
     public static partial class BoundingBoxUtils
     {
         /// <summary>

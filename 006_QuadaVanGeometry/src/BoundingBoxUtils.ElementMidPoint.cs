@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of BoundingBoxUtils that part 005 calls and 006 does not.
+    // Members of BoundingBoxUtils for the middle of an element's bounding box.
     public static partial class BoundingBoxUtils
     {
         public static XYZ GetBoundingBoxMidPoint(this Element element)

@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of BoundingBoxUtils that part 008 calls and 006 and 007 do not.
+    // Members of BoundingBoxUtils for elements' bounding boxes and outlines: their middle, one outline within another, outlines grown along a direction.
     public static partial class BoundingBoxUtils
     {
         public static BoundingBoxXYZ GetBoundingBox(Element element, View view = null)

@@ -6,7 +6,7 @@ using QuadaVan.Geometry.Comparers;
 
 namespace QuadaVan.Geometry
 {
-    // Members of CurveArrayUtils that part 007 calls.
+    // Members of CurveArrayUtils for lists of curves as loops: made distinct, joined, split, ordered, closed, and what lies inside a loop.
     public static partial class CurveArrayUtils
     {
         private const double LoopTolerance = 0.001;

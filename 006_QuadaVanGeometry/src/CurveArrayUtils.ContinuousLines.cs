@@ -4,7 +4,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of CurveArrayUtils that part 005 calls and 006 does not.
+    // Members of CurveArrayUtils for collinear runs of lines merged into one line, and the model curves of profile loops.
     public static partial class CurveArrayUtils
     {
         /// <summary>

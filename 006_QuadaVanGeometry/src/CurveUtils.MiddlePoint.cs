@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 namespace QuadaVan.Geometry
 {
     /// <summary>
-    /// curve helpers of part 004 (CNCElement)
+    /// curve helpers for the middle point of a curve
     /// </summary>
     public static partial class CurveUtils
     {

@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of CurveUtils that part 005 calls and 006 does not.
+    // Members of CurveUtils for curves compared and measured: equal, collinear, vertical, their angle, length and direction.
     public static partial class CurveUtils
     {
         /// <summary>

@@ -5,7 +5,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of CurveUtils that part 007 calls.
+    // Members of CurveUtils for curves' end points, points and vectors, how curves lie on each other, run parallel and connect, loops, transforms, lengthening and arcs.
     public static partial class CurveUtils
     {
         private const double ConnectionTolerance = 0.001;

@@ -5,7 +5,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of FaceUtils that part 005 calls and 006 does not.
+    // Members of FaceUtils for faces of elements and parts, their normals and origins, faces compared, and the faces nearest to a line's ends.
     public static partial class FaceUtils
     {
         /// <summary>

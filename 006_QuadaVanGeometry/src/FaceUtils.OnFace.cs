@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of FaceUtils that part 007 calls.
+    // Members of FaceUtils for curves and faces lying on a face, the way into a face from its edge, a face's material and a cylindrical face's radius.
     public static partial class FaceUtils
     {
         /// <summary>

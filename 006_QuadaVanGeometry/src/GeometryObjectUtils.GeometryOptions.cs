@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of GeometryObjectUtils that part 007 calls.
+    // Members of GeometryObjectUtils for an element's geometry read with the options of a view or a detail level, and a direct shape's geometry.
     public static partial class GeometryObjectUtils
     {
         /// <summary>

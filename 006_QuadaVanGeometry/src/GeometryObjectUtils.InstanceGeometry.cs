@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of GeometryObjectUtils that part 005 calls and 006 does not.
+    // Members of GeometryObjectUtils for an element's geometry with the options given or fine ones, and the instance geometry of a geometry instance.
     public static partial class GeometryObjectUtils
     {
         /// <summary>

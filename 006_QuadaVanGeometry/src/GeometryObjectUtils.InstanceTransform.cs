@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of GeometryObjectUtils that part 008 calls and 006 and 007 do not.
+    // Members of GeometryObjectUtils for the transform of the instance geometry of an element.
     public static partial class GeometryObjectUtils
     {
         /// <summary>

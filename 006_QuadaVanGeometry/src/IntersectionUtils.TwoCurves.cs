@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 namespace QuadaVan.Geometry
 {
     /// <summary>
-    /// intersections of part 004 (CNCElement)
+    /// intersections of two curves
     /// </summary>
     public static partial class IntersectionUtils
     {

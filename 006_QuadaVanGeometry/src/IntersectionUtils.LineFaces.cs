@@ -5,7 +5,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of IntersectionUtils that part 005 calls and 006 does not.
+    // Members of IntersectionUtils for the points where a line meets faces, those of an element's geometry or of a list.
     public static partial class IntersectionUtils
     {
         /// <summary>

@@ -4,7 +4,7 @@ using Autodesk.Revit.UI;
 
 namespace QuadaVan.Geometry
 {
-    // Members of IntersectionUtils that part 008 calls and 006 and 007 do not.
+    // Members of IntersectionUtils for where a line meets the faces of an element, and where a line taken unbound meets a plane.
     public static partial class IntersectionUtils
     {
         /// <summary>

@@ -5,7 +5,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of IntersectionUtils that part 007 calls.
+    // Members of IntersectionUtils for where curves, lines and planes meet each other, and a line meets a face.
     public static partial class IntersectionUtils
     {
         private const double Tolerance = 1e-9;

@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of LineUtils that part 007 calls.
+    // Members of LineUtils for lines carried on to a point, turned to a direction, and the upward perpendicular of a line.
     public static partial class LineUtils
     {
         /// <summary>

@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of LineUtils that part 008 calls and 006 and 007 do not.
+    // Members of LineUtils for two points moved apart along their line.
     public static partial class LineUtils
     {
         /// <summary>

@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of LineUtils that part 005 calls and 006 does not.
+    // Members of LineUtils for unbound lines, a line's end points and middle, and lines lengthened at their ends.
     public static partial class LineUtils
     {
         public static Line NewLineUnbound(XYZ origin, XYZ direction)

@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 namespace QuadaVan.Geometry
 {
     /// <summary>
-    /// line edits of part 004 (CNCElement)
+    /// line edits: unbound and moved lines
     /// </summary>
     public static partial class LineUtils
     {

@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of LocationUtils that part 007 calls.
+    // Members of LocationUtils for the point of an element's location point.
     public static partial class LocationUtils
     {
         /// <summary>

@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of LocationUtils that part 005 calls and 006 does not.
+    // Members of LocationUtils for elements' location curves, their middle and direction, and the facing and hand orientation of instances.
     public static partial class LocationUtils
     {
         /// <summary>

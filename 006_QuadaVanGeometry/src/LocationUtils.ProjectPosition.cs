@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of LocationUtils that part 008 calls and 006 and 007 do not.
+    // Members of LocationUtils for the project position of a point, and a copy and the direction of an element's location curve.
     public static partial class LocationUtils
     {
         /// <summary>

@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of PointUtils that part 005 calls and 006 does not.
+    // Members of PointUtils for a point with another Z, a point on a face, and a point in the coordinates of the project location.
     public static partial class PointUtils
     {
         public static XYZ GetXYZWithZ(this XYZ point, double z)

@@ -5,7 +5,7 @@ using QuadaVan.Geometry.Comparers;
 
 namespace QuadaVan.Geometry
 {
-    // Members of PointUtils that part 007 calls.
+    // Members of PointUtils for lists of points sorted, averaged, made distinct and searched; points compared, tested on a face and swapped.
     public static partial class PointUtils
     {
         public static bool IsTwoPointsEqual(this XYZ a, XYZ b)

@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of PointUtils that part 008 calls and 006 and 007 do not.
+    // Members of PointUtils for the point of a line nearest to a point, a point moved along a direction, and points compared.
     public static partial class PointUtils
     {
         /// <summary>

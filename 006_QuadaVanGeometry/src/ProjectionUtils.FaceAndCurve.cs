@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of ProjectionUtils that part 008 calls and 006 and 007 do not.
+    // Members of ProjectionUtils for a point projected onto a face, and square onto a curve.
     public static partial class ProjectionUtils
     {
         /// <summary>

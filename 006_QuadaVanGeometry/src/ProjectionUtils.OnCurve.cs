@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 namespace QuadaVan.Geometry
 {
     /// <summary>
-    /// projections of part 004 (CNCElement)
+    /// projections of points onto curves
     /// </summary>
     public static partial class ProjectionUtils
     {

@@ -4,7 +4,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of ProjectionUtils that part 007 calls.
+    // Members of ProjectionUtils for points projected square onto lines and planes, curves onto a plane and a line onto a line.
     public static partial class ProjectionUtils
     {
         /// <summary>

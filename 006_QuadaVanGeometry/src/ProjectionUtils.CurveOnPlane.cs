@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of ProjectionUtils that part 005 calls and 006 does not.
+    // Members of ProjectionUtils for a line projected onto a plane.
     public static partial class ProjectionUtils
     {
         /// <summary>

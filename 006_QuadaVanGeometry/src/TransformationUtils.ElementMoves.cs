@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of TransformationUtils that part 005 calls and 006 does not.
+    // Members of TransformationUtils for elements moved and rotated, the document regenerated when asked.
     public static partial class TransformationUtils
     {
         /// <summary>

@@ -3,7 +3,7 @@ using Microsoft.VisualBasic;
 
 namespace QuadaVan.Geometry
 {
-    // Members of VectorUtils that part 007 calls.
+    // Members of VectorUtils for vectors compared (parallel, square, the same either way), laid onto a plane, and tested for the left side.
     public static partial class VectorUtils
     {
         /// <summary>

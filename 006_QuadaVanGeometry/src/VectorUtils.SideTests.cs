@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 namespace QuadaVan.Geometry
 {
     /// <summary>
-    /// vector tests of part 004 (CNCElement)
+    /// vector tests of sides and directions
     /// </summary>
     public static partial class VectorUtils
     {

@@ -3,7 +3,7 @@ using QuadaVan.Utilities;
 
 namespace QuadaVan.Geometry
 {
-    // Members of VectorUtils that part 008 calls and 006 and 007 do not.
+    // Members of VectorUtils for the up-slope vector of a face, and whether a vector is vertical.
     public static partial class VectorUtils
     {
         /// <summary>

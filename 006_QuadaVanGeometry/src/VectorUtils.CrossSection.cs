@@ -2,7 +2,7 @@ using Autodesk.Revit.DB;
 
 namespace QuadaVan.Geometry
 {
-    // Members of VectorUtils that part 005 calls and 006 does not.
+    // Members of VectorUtils for cross products, the axes of a framing element's cross section, and vectors compared by angle.
     public static partial class VectorUtils
     {
         public static XYZ GetCrossProduct(this XYZ a, XYZ b)

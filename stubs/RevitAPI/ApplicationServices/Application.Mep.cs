@@ -1,5 +1,5 @@
 // Stand-in for Autodesk.Revit.ApplicationServices.Application (Revit cannot be had here): the name of the user signed
-// in to the session, which part 008 writes on the openings it inserts, and the host closing a document, which raises
+// in to the session, and the host closing a document, which raises
 // the DocumentClosing and DocumentClosed events that modeless windows follow.
 using System;
 using Autodesk.Revit.DB.Events;

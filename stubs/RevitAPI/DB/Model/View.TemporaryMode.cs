@@ -1,4 +1,4 @@
-// Stand-in for the temporary view modes of Autodesk.Revit.DB.View that part 008 calls (Revit cannot be had here): the
+// Stand-in for the temporary view modes of Autodesk.Revit.DB.View (Revit cannot be had here): the
 // elements a view isolates for the time being, until the temporary hide/isolate mode is turned off.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the zone members of Autodesk.Revit.DB.Mechanical that part 008 calls (Revit cannot be had here): a set
+// Stand-in for the zone members of Autodesk.Revit.DB.Mechanical (Revit cannot be had here): a set
 // of spaces, putting spaces into a zone, the zone's name, and a new zone on a level in a phase.
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the members of Autodesk.Revit.DB elements that part 002 reads (Revit cannot be had here): assembly
+// Stand-in for the members of Autodesk.Revit.DB elements (Revit cannot be had here): assembly
 // and group membership of an element, the type and scale of a view, and drafting views created in a transaction.
 using System;
 

@@ -1,4 +1,4 @@
-// Stand-in for Autodesk.Revit.UI.UIDocument members that part 005's utilities call (Revit cannot be had here).
+// Stand-in for Autodesk.Revit.UI.UIDocument members (Revit cannot be had here): refreshing the active view.
 namespace Autodesk.Revit.UI
 {
     public partial class UIDocument

@@ -1,4 +1,4 @@
-// Stand-in for the indexers of Autodesk.Revit.DB.Categories that part 008 uses (Revit cannot be had here): the
+// Stand-in for the indexers of Autodesk.Revit.DB.Categories (Revit cannot be had here): the
 // document's category of a built-in category or of a category id, as get_Item gives it.
 using System.Runtime.CompilerServices;
 

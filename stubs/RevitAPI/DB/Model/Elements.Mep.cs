@@ -1,4 +1,4 @@
-// Stand-in for the members of Autodesk.Revit.DB that part 008 reads beside its MEP elements (Revit cannot be had here):
+// Stand-in for the members of Autodesk.Revit.DB beside its MEP elements (Revit cannot be had here):
 // references to the geometry of a linked document, the room of a space, worksharing, 3D views and their orientation.
 using System;
 using Autodesk.Revit.DB.Architecture;

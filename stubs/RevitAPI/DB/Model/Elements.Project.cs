@@ -1,4 +1,4 @@
-// Stand-in for the element members of Autodesk.Revit.DB that parts 007 and 008 read (Revit cannot be had here): the
+// Stand-in for the element members of Autodesk.Revit.DB (Revit cannot be had here): the
 // project information and category settings of a document, duplicated types, the rooms a door joins, wall sweeps.
 using System;
 using System.Collections.Generic;

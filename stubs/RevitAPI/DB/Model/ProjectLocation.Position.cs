@@ -1,5 +1,5 @@
-// Stand-in for Autodesk.Revit.DB.ProjectLocation (Revit cannot be had here): the members part 008 reaches through
-// QuadaVan.Geometry.LocationUtils.
+// Stand-in for Autodesk.Revit.DB.ProjectLocation (Revit cannot be had here): the project position of a
+// point, as QuadaVan.Geometry.LocationUtils reads it.
 namespace Autodesk.Revit.DB
 {
     public partial class ProjectLocation

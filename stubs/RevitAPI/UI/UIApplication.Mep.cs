@@ -1,4 +1,4 @@
-// Stand-in for the members of Autodesk.Revit.UI.UIApplication and UIDocument that part 008 calls (Revit cannot be had
+// Stand-in for the members of Autodesk.Revit.UI.UIApplication and UIDocument (Revit cannot be had
 // here): the DialogBoxShowing event, which the host raises before it shows a dialog and whose handlers may answer it
 // in the user's place, the add-in's id, and showing elements.
 using System;

@@ -19,7 +19,7 @@ using AppDomainUtils = QuadaVan.Utilities.AppDomainUtils;
 namespace QuadaVan.Revit.Extentions.Common.Controls
 {
     /// <summary>
-    /// The fourth piece of the element browser: its controls, the menu commands' handlers and the members the other
+    /// The element browser's controls, the menu commands' handlers and the members the other
     /// pieces, the forms and the controllers use.
     /// </summary>
     public partial class ElementBrowserModify2

@@ -70,15 +70,15 @@ namespace QuadaVan.GeometryAnalyzer.Analyzers
                     curves = CurveArrayUtils.ConnectecConnectedParallelCurves(curves, null);
                 }
 
-                List<Curve> tt = curves.FindAll(x =>
+                List<Curve> notConnectedEdges = curves.FindAll(x =>
                     x is Arc && x.IsBound == false
                     || CollectionUtils.IsNullOrEmptyIList(CurveUtils.GetConnectedCurvesOnEndsOfCurve(curves, x))
                     || CurveUtils.GetConnectedCurvesOnEndsOfCurve(curves, x).Count == 1);
 
-                if (tt.Count() > 0)
+                if (notConnectedEdges.Count() > 0)
                 {
-                    curves.RemoveAll(x => tt.Contains(x));
-                    notDefinedEdges = tt.ToList();
+                    curves.RemoveAll(x => notConnectedEdges.Contains(x));
+                    notDefinedEdges = notConnectedEdges.ToList();
                 }
 
                 //Outer Curve is the most far to plane with normal like cameraDirection

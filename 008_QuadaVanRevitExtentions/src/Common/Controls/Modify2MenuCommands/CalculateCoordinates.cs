@@ -656,16 +656,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands
             {
                 XYZ projectPoint = new XYZ(eastWest, northSouth, elevation);
                 double radius = Math.Sqrt(Math.Pow(locationPoint.Point.X, 2) + Math.Pow(locationPoint.Point.Y, 2));
-                double alpha = 0;
-
-                if (Math.Abs(locationPoint.Point.X) < 0.01)
-                {
-                    alpha = Math.Atan2(locationPoint.Point.X, locationPoint.Point.Y) - angle;
-                }
-                else
-                {
-                    alpha = Math.Atan2(locationPoint.Point.X, locationPoint.Point.Y) - angle;
-                }
+                double alpha = Math.Atan2(locationPoint.Point.X, locationPoint.Point.Y) - angle;
 
                 double x = 0;
                 double y = 0;
@@ -684,16 +675,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls.Modify2MenuCommands
         {
             XYZ projectPoint = new XYZ(eastWest, northSouth, elevation);
             double radius = Math.Sqrt(Math.Pow(point.X, 2) + Math.Pow(point.Y, 2));
-            double alpha = 0;
-
-            if (Math.Abs(point.X) < 0.01)
-            {
-                alpha = Math.Atan2(point.X, point.Y) - angle;
-            }
-            else
-            {
-                alpha = Math.Atan2(point.X, point.Y) - angle;
-            }
+            double alpha = Math.Atan2(point.X, point.Y) - angle;
 
             double x = 0;
             double y = 0;

@@ -196,12 +196,8 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public partial class ParameterElement : Element
-    {
-    }
-
     /// <summary>The element of a shared parameter in a document, with the shared parameter's GUID.</summary>
-    public partial class SharedParameterElement : ParameterElement
+    public partial class SharedParameterElement : Element
     {
         public SharedParameterElement(Guid guid)
         {

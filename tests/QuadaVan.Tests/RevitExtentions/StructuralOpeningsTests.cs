@@ -69,6 +69,23 @@ namespace QuadaVan.Tests.RevitExtentions
         }
 
         [Fact]
+        public void R4_AWindowThroughTwoWallsKeepsTheRecordOfTheOpeningInEach()
+        {
+            var (doc, wall, window, links) = Model();
+            var inner = doc.Add(new Wall(wall.WallType, Line.CreateBound(new XYZ(0, 0.5, 0), new XYZ(20, 0.5, 0)), 10));
+            inner.AddParameter((BuiltInParameter)(-1001596), 1);
+            inner.BoundingBox = new BoundingBoxXYZ { Min = new XYZ(0, 0.2, 0), Max = new XYZ(20, 0.8, 10) };
+            inner.LevelId = wall.LevelId;
+            var persistence = OpeningsProjectInfoPersistence.Init(doc, true);
+            var info = new OpeningInfo();
+            string lastSymbol = "";
+            OpeningWinodwsSharedFile.InsertOpening(doc, links, WindowType(doc, "Opening", "1000x1200"), null, ref lastSymbol, persistence, window, ref info);
+            var openings = new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Where(o => o.Host != null).ToList();
+            Assert.Equal(new Element[] { wall, inner }, openings.Select(o => o.Host).OrderBy(h => h.Id.IntegerValue));
+            Assert.All(openings, o => Assert.Equal(window.UniqueId, persistence.GetOpeningInfo(o.UniqueId)?.formOpeningFromUID));
+        }
+
+        [Fact]
         public void R4_TheModelessFormOfTheLinkedWindowsIsShown()
         {
             var (doc, wall, window, links) = Model();

@@ -20,6 +20,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
             OpeningsProjectInfoPersistence openingsPersistance, Element linkedWindow, ref OpeningInfo openingInfo)
         {
             FamilyInstance newOpening = null;
+            OpeningInfo replacedOpeningInfo = openingInfo;
 
             try
             {
@@ -227,7 +228,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                                                     {
 
                                                     }
-                                                    openingsPersistance.RemoveOpeningInfo(openingInfo);
+                                                    openingsPersistance.RemoveOpeningInfo(replacedOpeningInfo);
 
                                                     openingInfo =  new OpeningInfo(newOpening.UniqueId,
                                                         linkedWindow.UniqueId,
@@ -421,7 +422,7 @@ namespace QuadaVan.Revit.Extentions.Common.Openings
                                             {
 
                                             }
-                                            openingsPersistance.RemoveOpeningInfo(openingInfo);
+                                            openingsPersistance.RemoveOpeningInfo(replacedOpeningInfo);
 
                                             openingInfo = new OpeningInfo(newOpening.UniqueId,
                                                 linkedWindow.UniqueId,

@@ -58,7 +58,8 @@ namespace QuadaVan.Common.Excecutors.Implementations
         /// <param name="task"></param>
         public void Execute(Action task)
         {
-            _tasks.Enqueue(task);
+            lock (_tasks)
+                _tasks.Enqueue(task);
         }
 
 
@@ -71,7 +72,8 @@ namespace QuadaVan.Common.Excecutors.Implementations
         /// <param name="task"></param>
         public void ExecuteWithExternalEvent(Action task)
         {
-            _tasks.Enqueue(()=> ExternalEventExecutor.EnqueueTask(task));
+            lock (_tasks)
+                _tasks.Enqueue(()=> ExternalEventExecutor.EnqueueTask(task));
 
         }
         /// <summary>

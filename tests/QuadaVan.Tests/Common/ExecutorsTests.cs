@@ -50,6 +50,7 @@ namespace QuadaVan.Tests.Common
         {
             var executor = new ActionExecutor(_uiApp);
             executor.Execute(() => _done.Add("a"));
+            executor.Execute(() => throw new InvalidOperationException());
             executor.Execute(() => _done.Add("b"));
             executor.Execute(() => _done.Add("c"));
             _uiApp.Idle();

@@ -99,6 +99,9 @@ namespace QuadaVan.Common.Excecutors.Implementations
             }
             catch
             {
+                // a failing task is dropped; the others still run
+                if (runAll)
+                    ProceedTasks(true);
             }
         }
         /// <summary>

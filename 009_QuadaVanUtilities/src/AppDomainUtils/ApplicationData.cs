@@ -195,7 +195,7 @@ namespace QuadaVan.Utilities.AppDomainUtils
         public static string GetFileNameInFolder(string FileName, string Folder, ApplicationData.FileExistsAction fileExistsAction)
         {
             string FullFolder = Folder;
-            if (!System.IO.Directory.Exists(FullFolder))
+            if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(System.IO.Path.Combine(FullFolder, FileName))))
             {
                 // Creamos el directorio
                 System.IO.Directory.CreateDirectory(Folder);
@@ -234,7 +234,7 @@ namespace QuadaVan.Utilities.AppDomainUtils
                                 do
                                 {
                                     string sFileName_i = System.IO.Path.GetFileNameWithoutExtension(FileName) + i + System.IO.Path.GetExtension(FileName);
-                                    sCompleteFolder = System.IO.Path.Combine(Folder, sFileName_i);
+                                    sCompleteFolder = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(sCompleteFolder), sFileName_i);
                                     i++;
                                 }
                                 while (System.IO.File.Exists(sCompleteFolder));
@@ -250,7 +250,7 @@ namespace QuadaVan.Utilities.AppDomainUtils
                             do
                             {
                                 string sFileName_i = System.IO.Path.GetFileNameWithoutExtension(FileName) + i + System.IO.Path.GetExtension(FileName);
-                                sCompleteFolder = System.IO.Path.Combine(Folder, sFileName_i);
+                                sCompleteFolder = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(sCompleteFolder), sFileName_i);
                                 i++;
                             }
                             while (System.IO.File.Exists(sCompleteFolder));

@@ -67,6 +67,15 @@ namespace QuadaVan.Tests.Utilities
         }
 
         [Fact]
+        public void AFileInASubfolderOfAnExistingFolderGetsItsSubfolderAndIsIndexedThere()
+        {
+            string path = ApplicationData.GetFileNameInFolder(Path.Combine("sub", "g.txt"), config, FileExistsAction.None);
+            Assert.Equal(Path.Combine(config, "sub", "g.txt"), path);
+            File.WriteAllText(path, "content");
+            Assert.Equal(Path.Combine(config, "sub", "g1.txt"), ApplicationData.GetFileNameInFolder(Path.Combine("sub", "g.txt"), config, FileExistsAction.AddIndex));
+        }
+
+        [Fact]
         public void SettingsAreSavedAndLoadedAsXml()
         {
             ApplicationData.SerializeXml(new Settings { Name = "x", Count = 3 }, "settings.xml");

@@ -299,7 +299,7 @@ namespace QuadaVan.Revit.Extentions.CutOpening.PersistenceData
             Dictionary<string, List<ElementPair>> result = null;
             try
             {
-                var groupedElementPairsByHost = elementPairs.GroupBy(op => op.HostElement.GUID)
+                var groupedElementPairsByHost = elementPairs.GroupBy(op => op.HostElement?.GUID ?? string.Empty)
                                                             .OrderBy(openingsByHostGroup => openingsByHostGroup.Key);
                 if (groupedElementPairsByHost != null &&
                     groupedElementPairsByHost.Count() > 0)

@@ -71,6 +71,16 @@ namespace QuadaVan.Tests.RevitExtentions.Openings
         }
 
         [Fact]
+        public void R1_PairsAreGroupedByHostAndAPairWithoutAHostKeepsItsOwnGroup()
+        {
+            Model(out Document doc, out Wall wall);
+            var pairs = new List<ElementPair> { new ElementPair(Crossing(doc, 5), wall), new ElementPair(Crossing(doc, 9), wall), new ElementPair(Crossing(doc, 13)) };
+            var groups = ElementPair.GroupByHost(pairs);
+            Assert.Equal(new[] { 1, 2 }, groups.Values.Select(g => g.Count).OrderBy(c => c));
+            Assert.Equal(pairs.Take(2), groups[wall.UniqueId]);
+        }
+
+        [Fact]
         public void R1_AnOpeningIsInsertedAtTheCrossingSavedReadBackAndFollowsAMovedDuct()
         {
             var analyzer = Model(out Document doc, out Wall wall);

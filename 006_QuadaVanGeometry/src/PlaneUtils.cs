@@ -724,7 +724,7 @@ namespace QuadaVan.Geometry
                 return 0;
 
             // if one of the points is in plane then it can be treated as infront of plane for our purposes.
-            if (p0 == 1 || p1 == 1)
+            if (p0 >= 0 || p1 >= 0)
                 return 1;
 
             return -1;

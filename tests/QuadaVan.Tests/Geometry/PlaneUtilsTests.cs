@@ -94,6 +94,7 @@ namespace QuadaVan.Tests.Geometry
             Assert.True(Ground.IsCurveInFrontOfPlaneByAnyEndPoint(Line.CreateBound(P(0, 0, -1), P(0, 0, 1))));
             Assert.Equal(1, PlaneUtils.LineSideOfPlane(Ground, above));
             Assert.Equal(0, PlaneUtils.LineSideOfPlane(Ground, onGround));
+            Assert.Equal(1, PlaneUtils.LineSideOfPlane(Ground, Line.CreateBound(P(0, 0, 0), P(0, 0, -1))));
             Assert.True(PlaneUtils.IsPointCloserToPlaneThen(Ground, P(9, 9, 1), P(0, 0, -2)));
 
             var lifted = PlaneUtils.NewPlane(XYZ.BasisZ, P(5, 5, 3));

@@ -448,6 +448,7 @@ namespace QuadaVan.Revit.Extentions.Common.Controls
                     {
                         if ( tranDataGrid != null )
                             TransactionUtilities.RollBack ( tranDataGrid );
+                        RefreshDataLIGHT ( columnName, new List<Element> { element }, true, true, false );
                     }
                 }
             }
